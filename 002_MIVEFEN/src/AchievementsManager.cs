@@ -21,6 +21,7 @@ public class AchievementsManager : MonoBehaviour
     //ach bundles
     string[] achievBundle = new string[66];
     string[] leaderboardBundle = new string[7];
+    public enum Leaderboard {score = 0, combo = 1, nearMiss = 2, distance = 3, totalScore = 4, totalNearMiss = 5, totalDistance = 6};	// leaderboardBundle slots
 
     public bool newAchiev;
     public int nearMissOG;
@@ -299,7 +300,7 @@ public class AchievementsManager : MonoBehaviour
 
         if((AchievementsData.instance.bossRace[achievID] && Global.playModeType == Global.PlayModeType.boss)
         || (AchievementsData.instance.dailyRace[achievID] && Global.playModeType == Global.PlayModeType.bonus)
-        || (AchievementsData.instance.normalRace[achievID] && (Global.playModeType == Global.PlayModeType.normal || Global.playModeType == Global.PlayModeType.twoWay)))
+        || (AchievementsData.instance.normalRace[achievID] && (Global.playModeType == Global.PlayModeType.oneWay || Global.playModeType == Global.PlayModeType.twoWay)))
         {
             returnBool = true;
         }

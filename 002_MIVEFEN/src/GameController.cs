@@ -1516,7 +1516,7 @@ public class GameController : MonoBehaviour
         if(radarLimitReached){
             extraRadar += Global.radarLimit * GameParameters.instance.continueExtraRadar;
             if(extraRadar >= 1){
-                RoadGenerator.radarLimit += Mathf.FloorToInt(extraRadar);
+                Global.radarLimit += Mathf.FloorToInt(extraRadar);
                 extraRadar -= Mathf.Floor(extraRadar);
             }
         }

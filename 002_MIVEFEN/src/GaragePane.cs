@@ -415,7 +415,7 @@ public class GaragePane : MonoBehaviour
             PlayerPrefs.SetString("GarageAd", "Ad20003");
         }
         recommendedCar = Global.CarToAvailableCar(recommendedCar);
-		MenuController2.instance.ShowUpperBelt(state: false);
+		MenuController2.instance.ShowUpperBelt(optionsBtn: false);
 		pane.SetActive(value: true);
 		customize.SetActive(value: false);
 		upgrades.SetActive(value: false);
@@ -532,7 +532,7 @@ public class GaragePane : MonoBehaviour
 	/// </summary>
 	public void OpenCustomize()
 	{
-		MenuController2.instance.ShowUpperBelt(state: false);
+		MenuController2.instance.ShowUpperBelt(optionsBtn: false);
 		pane.SetActive(value: true);
 		customize.SetActive(value: true);
 		upgrades.SetActive(value: false);

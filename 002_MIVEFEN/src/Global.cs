@@ -17,6 +17,7 @@ public static class Global{
 	public static AsyncOperation loadingOperation;
 
 	public enum PlayModeType{oneWay = 0, twoWay = 1, bonus = 2, boss = 3};
+	public enum Notifications{newDailyRace = 1, retryDailyRace = 2, comeBack = 3};	// ids of Notifications.SetNotification
 	public enum SceneType{suburbs = 0, desert = 1, snow = 2, snowNight = 3, postapoDay = 4, postapoNight = 5, tokyo = 6, lasVegas = 7};
 
 	public static float stageBonus;

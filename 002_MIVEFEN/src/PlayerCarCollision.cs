@@ -181,7 +181,7 @@ public class PlayerCarCollision : MonoBehaviour {
     	else if (!GameController.instance.carResetting)
     	{	
 			GameController.instance.carResetting = true;
-			Invoke("RestartCar", 1f);
+			GameController.instance.playerObj.Invoke("RestartCar", 1f);
 
 	        if (roadtrap.name != "Rocket") {
 	            while (roadtrap.transform.parent != null) {

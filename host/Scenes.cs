@@ -1,0 +1,46 @@
+using System;
+using UnityEngine;
+using MIVEFEN.Other.Info;
+using MIVEFEN.Rater.Example;
+using static SceneKit;
+
+/// <summary>
+/// One small builder per scene name the code loads. Each creates the game's own components of that
+/// scene; SceneKit.Finish fills the rest with blank placeholders.
+/// </summary>
+public static class Scenes
+{
+	public const string First = "Loader";
+	public static readonly string[] Races = { "Hawaii_Final", "desert1_A", "Snow_bis", "beach", "Postapo_day_export", "Postapo_night_export_A", "tokyo_lights_04", "las_vegas_modules" };
+
+	public static void Register()
+	{
+		Engine.SceneBuilders[First] = BuildFirst;
+		Engine.SceneBuilders["loader_scene"] = () => { Add<LoaderScene>("LoaderScene"); Finish(); };
+		Engine.SceneBuilders["Intro"] = () => { Add<IntroComixClick>("Intro"); Finish(); };
+		Engine.SceneBuilders["NewMainMenu"] = MenuScene.Build;
+		foreach (var race in Races) Engine.SceneBuilders[race] = RaceScene.Build;
+	}
+
+	/// <summary>The first scene: the loader and the persistent singletons.</summary>
+	static void BuildFirst()
+	{
+		var policy = Add<PrivacyPolicy>("PrivacyPolicy");
+		Add<Loader>("Loader").privacyBgr = policy.gameObject;
+		var data = Obj("Data", null).transform;
+		foreach (var t in new[] { typeof(CarsData), typeof(GameParameters), typeof(TextsData), typeof(TracksData), typeof(DailyRaceData),
+			typeof(DailyRewardData), typeof(DecalsData), typeof(CustomizeData), typeof(TiersData), typeof(LettersData), typeof(BoostsData),
+			typeof(StoreData), typeof(AchievementsData) })
+			Obj(t.Name, data, t);
+		Add<PrefsManager>("PrefsManager");
+		Add<AchievementsManager>("AchievementsManager");
+		Add<PlayerLevelController>("PlayerLevelController");
+		Add<SoundManager>("SoundManager");
+		Add<SpritesContainer>("SpritesContainer");
+		Add<ButtonController>("ButtonController");
+		Add<ShopManager>("ShopManager");
+		Add<Rater>("Rater");
+		Add<InstantVideo>("InstantVideo", Obj("InstantVideoRoot", null).transform);
+		Finish();
+	}
+}

@@ -1,0 +1,158 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+using UnityEngine;
+using MIVEFEN.Other.Info;
+using Xunit;
+
+/// <summary>J1-J6: the boot to the main menu, the loading screen, the policy, saves, texts, intro.</summary>
+public class BootTests
+{
+	/// <summary>Accepts the policy on Back and lets the loader finish.</summary>
+	static void PastPolicy()
+	{
+		World.Step("key Escape", "wait 10");
+	}
+
+	[Fact]
+	public void J1_Start_loads_tables_texts_and_opens_the_main_menu()
+	{
+		using var w = new World();
+		Assert.False(Global.loaderDone);        // waits for the policy on a first run
+		PastPolicy();
+		Assert.True(Global.loaderDone);
+		Assert.Equal("NewMainMenu", Engine.ActiveScene);
+		Assert.Equal(2000, GameParameters.instance.softStartAmount);
+		Assert.Equal("buttons_auto\r", GameParameters.instance.defaultSteering);
+		Assert.True(TracksData.instance.initialized);
+		Assert.NotNull(MenuController2.instance);
+	}
+
+	[Fact]
+	public void J1_First_run_with_comics_opens_the_intro()
+	{
+		using var w = new World(boot: false);
+		var table = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/GAME_PARAMETERS.txt"));
+		File.WriteAllText(Path.Combine(w.DataPath, "GAME_PARAMETERS.txt"), table.Replace("comics\tFalse", "comics\tTrue"));
+		Program.Boot(w.DataPath, 7);
+		PastPolicy();
+		Assert.Equal("Intro", Engine.ActiveScene);
+	}
+
+	[Fact]
+	public void J2_J6_Intro_taps_step_the_comic_then_load_the_menu_through_the_loading_screen()
+	{
+		using var w = new World(boot: false);
+		var table = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/GAME_PARAMETERS.txt"));
+		File.WriteAllText(Path.Combine(w.DataPath, "GAME_PARAMETERS.txt"), table.Replace("comics\tFalse", "comics\tTrue"));
+		Program.Boot(w.DataPath, 7);
+		PastPolicy();
+		var intro = UnityEngine.Object.FindObjectOfType<IntroComixClick>();
+		for (int i = 0; i < 7; i++) World.Step("key Mouse0");
+		Assert.Equal("ComicState07", intro.animator.lastTrigger);
+		World.Step("key Mouse0", "wait 0.1");
+		Assert.Equal("NewMainMenu", Global.sceneToLoad);
+		Assert.Equal("loader_scene", Engine.ActiveScene);
+		var hint = UnityEngine.Object.FindObjectOfType<LoaderScene>().hint;
+		World.Step("wait 5");
+		Assert.Equal("NewMainMenu", Engine.ActiveScene);
+		Assert.StartsWith("", hint.text);
+	}
+
+	[Fact]
+	public void J3_Policy_is_downloaded_shown_and_closed_once()
+	{
+		var listener = new HttpListener();
+		int port = 18000 + Environment.ProcessId % 1000;
+		listener.Prefixes.Add("http://localhost:" + port + "/");
+		listener.Start();
+		var policy = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data/privacy_policy.txt"));
+		var serving = new Thread(() =>
+		{
+			try
+			{
+				while (listener.IsListening)
+				{
+					var ctx = listener.GetContext();
+					var body = System.Text.Encoding.UTF8.GetBytes(ctx.Request.Url.AbsolutePath.EndsWith("privacy_policy.txt") ? policy : "ok");
+					ctx.Response.OutputStream.Write(body, 0, body.Length);
+					ctx.Response.Close();
+				}
+			}
+			catch (Exception) { }
+		});
+		serving.Start();
+		try
+		{
+			var map = "http://google.com=http://localhost:" + port + ";http://marketing.studio.example=http://localhost:" + port;
+			using var w = new World(urlMap: map);
+			World.Step("call PrivacyPolicy.Show", "wait 2");
+			var window = UnityEngine.Object.FindObjectOfType<PrivacyPolicy>();
+			Assert.Equal(3, window.sizes.Length);
+			Assert.Equal(0, PlayerPrefs.GetInt("smigielko"));
+			World.Step("key Escape", "wait 10");
+			Assert.True(window == null);
+			Assert.Equal(1, PlayerPrefs.GetInt("smigielko"));
+			Assert.True(Global.loaderDone);
+			w.Restart(map);
+			Assert.True(Global.loaderDone);       // once seen, the window closes itself
+		}
+		finally
+		{
+			listener.Stop();
+		}
+	}
+
+	[Fact]
+	public void J3_Without_a_server_the_policy_says_no_connection_and_still_closes()
+	{
+		using var w = new World(urlMap: "http://google.com=http://localhost:1;http://marketing.studio.example=http://localhost:1");
+		World.Step("call PrivacyPolicy.Show", "wait 2");
+		var window = UnityEngine.Object.FindObjectOfType<PrivacyPolicy>();
+		Assert.Equal("No internet connection.", window.errorTextObject.text);
+		PastPolicy();
+		Assert.True(Global.loaderDone);
+	}
+
+	[Fact]
+	public void J4_Progress_is_saved_after_the_quiet_time_and_comes_back_on_a_new_start()
+	{
+		using var w = new World();
+		PastPolicy();
+		PrefsManager.prefsContainer.moneyBalance = 4321;
+		World.Step("call PrefsManager.SavePrefs", "wait 5");
+		Assert.DoesNotContain("4321", PlayerPrefs.GetString("PrefsV1"));
+		World.Step("wait 8");
+		Assert.Contains("4321", PlayerPrefs.GetString("PrefsV1"));
+		w.Restart();
+		Assert.Equal(4321, PrefsManager.prefsContainer.moneyBalance);
+	}
+
+	[Fact]
+	public void J4_Quick_save_on_pause()
+	{
+		using var w = new World();
+		PastPolicy();
+		PrefsManager.prefsContainer.premiumBalance = 77;
+		Engine.Pause(true);
+		w.Restart();
+		Assert.Equal(77, PrefsManager.prefsContainer.premiumBalance);
+	}
+
+	[Fact]
+	public void J5_Texts_load_and_reach_the_text_meshes()
+	{
+		using var w = new World();
+		Assert.True(TextsData.initialized);
+		Assert.True(TextsData.instance.hints.Length > 0);
+		var label = new GameObject("label");
+		label.SetActive(false);
+		var mesh = label.AddComponent<TextMesh>();
+		label.AddComponent<TextController>().id = TextsData.textId.loading;
+		label.SetActive(true);
+		World.Step("wait 0.1");
+		Assert.Equal(TextsData.GetText("loading"), mesh.text);
+		Assert.False(string.IsNullOrEmpty(mesh.text));
+	}
+}
