@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW: a real HTTP GET on a background task, its address mapped through Engine.UrlMap; not the real library.
+// Stand-in for UnityEngine.WWW: a real HTTP GET (the first look at isDone waits for it, so runs are repeatable), its address mapped through Engine.UrlMap; not the real library.
 using System;
 using System.Net.Http;
 using System.Text;
@@ -13,13 +13,14 @@ namespace UnityEngine
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
+		readonly Task fetch;
 		byte[] data;
 		string failure;
 
 		public WWW(string url) {
 			this.url = url;
 			var address = Engine.MapUrl(url);
-			Task.Run(() => Fetch(address));
+			fetch = Task.Run(() => Fetch(address));
 		}
 
 		async Task Fetch(string address) {
@@ -36,7 +37,7 @@ namespace UnityEngine
 		}
 
 		public string url { get; private set; }
-		public bool isDone { get { return done; } }
+		public bool isDone { get { if (!done) fetch.Wait(TimeSpan.FromSeconds(10)); return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
 		public string error { get { return done ? failure : null; } }
 		public byte[] bytes { get { return done && data != null ? data : new byte[0]; } }
@@ -44,6 +45,6 @@ namespace UnityEngine
 
 		public void Dispose() { cancel.Cancel(); }
 
-		internal override bool keepWaiting { get { return !done; } }
+		internal override bool keepWaiting { get { return !isDone; } }
 	}
 }

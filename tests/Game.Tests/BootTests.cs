@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using UnityEngine;
@@ -51,13 +52,17 @@ public class BootTests
 		var intro = UnityEngine.Object.FindObjectOfType<IntroComixClick>();
 		for (int i = 0; i < 7; i++) World.Step("key Mouse0");
 		Assert.Equal("ComicState07", intro.animator.lastTrigger);
-		World.Step("key Mouse0", "wait 0.1");
+		Input.SetKey(KeyCode.Mouse0, true);
+		for (int i = 0; i < 10 && Engine.ActiveScene != "loader_scene"; i++) Engine.Frame(1f / 60f);
+		Input.SetKey(KeyCode.Mouse0, false);
 		Assert.Equal("NewMainMenu", Global.sceneToLoad);
 		Assert.Equal("loader_scene", Engine.ActiveScene);
 		var hint = UnityEngine.Object.FindObjectOfType<LoaderScene>().hint;
-		World.Step("wait 5");
+		Engine.Frame(1f / 60f);
+		Assert.Contains(hint.text, Enumerable.Range(0, TextsData.instance.hints.Length).Select(i => TextsData.GetText("hint_" + i)));
+		Assert.NotEmpty(hint.text);
+		World.Step("wait 2");
 		Assert.Equal("NewMainMenu", Engine.ActiveScene);
-		Assert.StartsWith("", hint.text);
 	}
 
 	[Fact]
