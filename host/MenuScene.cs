@@ -2,19 +2,23 @@ using System;
 using UnityEngine;
 using static SceneKit;
 
-/// <summary>The NewMainMenu scene: MenuController2 and its panes.</summary>
-public static class MenuScene
+/// <summary>
+/// The NewMainMenu scene: the interface camera, MenuController2 and the upper belt here; the panes
+/// in the partial files (MenuScene.Shop.cs: garage, upgrades, customize, shop, daily reward, ads;
+/// MenuScene.Map.cs: map, pins, stages, daily race, achievements, level, promo keys;
+/// MenuScene.Options.cs: options, key binding, navigation, rater, popups).
+/// </summary>
+public static partial class MenuScene
 {
 	public static void Build()
 	{
 		var cam = Obj("InterfaceCamera", null, typeof(Camera), typeof(TouchManager));
 		cam.tag = "MainCamera";
-		foreach (var t in new[] { typeof(MenuController2), typeof(MainMap), typeof(GaragePane), typeof(UpgradesController),
-			typeof(CustomizeController), typeof(ShopPaneController), typeof(AchievementsPane), typeof(DailyRewardPane),
-			typeof(DailyRaceController), typeof(StageInfo), typeof(BossStageInfo), typeof(OptionsPane), typeof(UpperBelt),
-			typeof(FreeCarPane), typeof(PromoKeyPopup), typeof(PromoKeyController), typeof(LevelUpPopup), typeof(NoCashPopup),
-			typeof(FirstScreen), typeof(TierSwipe), typeof(InputBindingWindow) })
-			Obj(t.Name, null, t);
+		Obj("MenuController2", null, typeof(MenuController2));
+		Obj("UpperBelt", null, typeof(UpperBelt));
+		BuildShopSide();
+		BuildMapSide();
+		BuildOptionsSide();
 		Finish();
 	}
 }

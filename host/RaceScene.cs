@@ -2,8 +2,11 @@ using System;
 using UnityEngine;
 using static SceneKit;
 
-/// <summary>The eight race scenes share one builder.</summary>
-public static class RaceScene
+/// <summary>
+/// The eight race scenes share one builder: the road, the player's side and the traffic here;
+/// police, boss, boosts, pause, cameras and tutorial set up in RaceScene.Extras.cs.
+/// </summary>
+public static partial class RaceScene
 {
 	public static void Build()
 	{
@@ -11,9 +14,9 @@ public static class RaceScene
 		cam.tag = "MainCamera";
 		Obj("InterfaceCamera", null, typeof(Camera), typeof(TouchManager));
 		foreach (var t in new[] { typeof(GameController), typeof(TrafficGenerator), typeof(GameInterface), typeof(ResultWindow2),
-			typeof(Boosts), typeof(GamePopupsController), typeof(ConditionsChecker), typeof(OverTake), typeof(PoliceCar),
-			typeof(BossRace), typeof(TutorialController), typeof(PauseWindow), typeof(WordProgress) })
+			typeof(ConditionsChecker), typeof(OverTake), typeof(WordProgress) })
 			Obj(t.Name, null, t);
+		BuildExtras();
 		Finish();
 	}
 }
