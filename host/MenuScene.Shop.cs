@@ -4,9 +4,82 @@ using static SceneKit;
 
 public static partial class MenuScene
 {
+	/// <summary>
+	/// The money side: garage (one model a CARS row, named as its column 42, with the upgrades and
+	/// customize panels held off inside the pane), the shop pane and the buy / no-cash popups
+	/// (held off until opened), the daily reward wheel and the first screen.
+	/// </summary>
 	static void BuildShopSide()
 	{
-		foreach (var t in new[] { typeof(GaragePane), typeof(UpgradesController), typeof(CustomizeController), typeof(ShopPaneController), typeof(DailyRewardPane), typeof(NoCashPopup), typeof(FirstScreen) })
-			Obj(t.Name, null, t);
+		var menu = Pending<MenuController2>();
+
+		var garage = Add<GaragePane>("GaragePane");
+		garage.pane = Obj("Pane", garage.transform);
+		garage.upgrades = Hidden("Upgrades", garage.pane.transform, typeof(UpgradesController));
+		garage.customize = Hidden("Customize", garage.pane.transform, typeof(CustomizeController));
+		var paint = garage.customize.GetComponent<CustomizeController>();
+		paint.colorBall = Parts(paint.transform, "ColorBall", 1, typeof(MeshRenderer))[0];
+		paint.decalColorBall = Parts(paint.transform, "DecalColorBall", 1, typeof(MeshRenderer))[0];
+		var models = Obj("Cars", garage.pane.transform).transform;
+		var rows = CarsData.instance.cars;
+		garage.cars = new GameObject[rows.Length];
+		for (int i = 0; i < rows.Length; i++)
+			garage.cars[i] = Obj(rows[i].name, models, typeof(GarageCar));
+		Sizes["GaragePane.pagination"] = rows.Length;
+		Sizes["GaragePane.paginationSprite"] = 4;
+		Sizes["GaragePane.carSkill"] = 4;
+		Sizes["UpgradesController.carSkill"] = 4;
+		Sizes["UpgradesController.speedSprites"] = 4;
+		Sizes["UpgradesController.nitroSprites"] = 4;
+		Sizes["UpgradesController.tankSprites"] = 4;
+		Sizes["UpgradesController.speedStar"] = 3;
+		Sizes["UpgradesController.nitroStar"] = 3;
+		Sizes["UpgradesController.tankStar"] = 3;
+		Sizes["CustomizeController.pagination"] = CarsData.instance.decals.Length + 1;
+		Sizes["GarageTutorial.tutorialArrow"] = 10;
+		Add<GarageTutorial>("GarageTutorial");
+		Add<GarageSkillsHints>("GarageSkillsHints");
+
+		menu.shop = Hidden("Shop", null, typeof(ShopPaneController));
+		Sizes["ShopPaneController.price"] = 8;
+		Sizes["ShopPaneController.doubleCashBtnGold"] = 2;
+		Sizes["ShopPaneController.doubleCashBtnDark"] = 2;
+		menu.popupBuy = Hidden("PopupBuy", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
+		menu.popupBuy2 = Hidden("PopupBuy2", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
+		menu.popupNoCash = Hidden("PopupNoCash", null, typeof(NoCashPopup)).GetComponent<NoCashPopup>();
+		Sizes["NoCashPopup.purchasePopup"] = 6;
+
+		Sizes["DailyRewardPane.dayCheck"] = 7;
+		Sizes["DailyRewardPane.dayText"] = 7;
+		Sizes["DailyRewardPane.dayOrange"] = 7;
+		Sizes["DailyRewardPane.dayGray"] = 7;
+		var daily = Add<DailyRewardPane>("DailyRewardPane");
+		var wheel = Add<WheelOfRewards>("WheelOfRewards", daily.transform);
+		wheel.dividerBlur = Parts(wheel.transform, "DividerBlur", 6, typeof(SpriteRenderer));
+		wheel.led = Parts(wheel.transform, "Led", 24, typeof(SpriteRenderer));
+		var show = Add<Reward_display>("RewardDisplay", daily.transform);
+		show.glowBrush = Parts(show.transform, "GlowBrush", 1, typeof(SpriteRenderer))[0];
+		show.glowBrush1 = Parts(show.transform, "GlowBrush1", 1, typeof(SpriteRenderer))[0];
+		show.glowBrush2 = Parts(show.transform, "GlowBrush2", 1, typeof(SpriteRenderer))[0];
+		show.glowBrushFlare = Parts(show.transform, "GlowBrushFlare", 1, typeof(SpriteRenderer))[0];
+		show.particleCoinRain = Parts(show.transform, "ParticleCoinRain", 1, typeof(ParticleSystem), typeof(MeshRenderer))[0];
+		show.particleStarBlink = Parts(show.transform, "ParticleStarBlink", 1, typeof(ParticleSystem))[0];
+		show.rewardText = Parts(show.transform, "RewardText", 1, typeof(TextMesh), typeof(MeshRenderer))[0];
+		Sizes["FirstScreen.avatarObj"] = 5;
+		Sizes["FirstScreen.selectCircle"] = 5;
+		Add<FirstScreen>("FirstScreen");
+	}
+
+	/// <summary>n child objects of parent holding these components (what GetComponent is asked for).</summary>
+	static GameObject[] Parts(Transform parent, string name, int n, params Type[] types)
+	{
+		var parts = new GameObject[n];
+		for (int i = 0; i < n; i++)
+		{
+			parts[i] = new GameObject(n == 1 ? name : name + i);
+			parts[i].transform.SetParent(parent, false);
+			foreach (var t in types) parts[i].AddComponent(t);
+		}
+		return parts;
 	}
 }

@@ -15,7 +15,8 @@ public static partial class MenuScene
 		var cam = Obj("InterfaceCamera", null, typeof(Camera), typeof(TouchManager));
 		cam.tag = "MainCamera";
 		Obj("MenuController2", null, typeof(MenuController2));
-		Obj("UpperBelt", null, typeof(UpperBelt));
+		var belt = Add<UpperBelt>("UpperBelt");
+		belt.shopButton = Obj("ShopButton", belt.transform, typeof(MeshRenderer));   // its shine sets a material value
 		BuildShopSide();
 		BuildMapSide();
 		BuildOptionsSide();

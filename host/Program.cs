@@ -108,9 +108,11 @@ public static class Steps
 		var dot = parts[0].LastIndexOf('.');
 		var target = Live(parts[0].Substring(0, dot));
 		var name = parts[0].Substring(dot + 1);
-		if (target == null) { Console.WriteLine("call: no live " + parts[0].Substring(0, dot)); return; }
+		// a static method needs no live object (a device stand-in: `call TouchScreenKeyboard.Type text`)
+		var type = target != null ? target.GetType() : GameType(parts[0].Substring(0, dot));
+		if (target == null && type.GetMethod(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) == null) { Console.WriteLine("call: no live " + parts[0].Substring(0, dot)); return; }
 		if (parts.Length == 1 && target is MonoBehaviour mb) { mb.Invoke(name, 0f); return; }
-		var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+		var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
 			.First(x => x.Name == name && x.GetParameters().Length == parts.Length - 1);
 		var values = m.GetParameters().Select((p, i) => Convert(parts[i + 1], p.ParameterType)).ToArray();
 		m.Invoke(m.IsStatic ? null : target, values);

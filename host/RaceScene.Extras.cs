@@ -2,12 +2,108 @@ using System;
 using UnityEngine;
 using static SceneKit;
 
+/// <summary>
+/// The race's extras: pre-race boosts and popups, the police (radar, car, helicopter, rocket, the
+/// catch scene), the boss race, the repair popups with their continue timers, the pause window,
+/// the camera button and the tutorial. Windows the code opens with SetActive(true) start hidden.
+/// </summary>
 public static partial class RaceScene
 {
+	/// <summary>Where the scene's speed radar stands on the road (x), ahead of the start at 10.</summary>
+	public const float RadarX = 600f;
+
 	static void BuildExtras()
 	{
-		foreach (var t in new[] { typeof(Boosts), typeof(GamePopupsController), typeof(PoliceCar), typeof(BossRace),
-			typeof(TutorialController), typeof(PauseWindow) })
-			Obj(t.Name, null, t);
+		var gc = Pending<GameController>();
+		var gi = Pending<GameInterface>();
+		var camTest = Pending<CamTest>();
+
+		// the boosts pane and its animations (circles with renderers, particles)
+		var boosts = Add<Boosts>("Boosts");
+		var anims = Add<Boost_Pane_Animations>("BoostAnimations", boosts.transform);
+		boosts.animations = anims;
+		anims.selectCircleB5 = Art("SelectCircleB5", anims.transform);
+		anims.sfera = Art("Sfera", anims.transform);
+		anims.randomBtn = Art("RandomButton", anims.transform);
+		for (int i = 0; i < 4; i++)
+		{
+			anims.selectCircle[i] = Art("SelectCircle" + i, anims.transform);
+			anims.boost[i] = Art("Boost" + i, anims.transform);
+			anims.particle[i] = Art("Particle" + i, anims.transform);
+			anims.winCircle[i] = Art("WinCircle" + i, anims.transform);
+		}
+		var popups = Add<GamePopupsController>("GamePopupsController");
+		var shopPane = new GameObject("ShopPane");   // the menu's shop pane never opens in a race
+		shopPane.SetActive(false);
+		popups.shopPaneController = shopPane.AddComponent<ShopPaneController>();
+
+		// police: the car trails the player, the helicopter flies over the player with its light
+		// (and the crosshair) below it, the rocket waits hidden
+		var police = Add<PoliceCar>("PoliceCar");
+		police.helicopter = Obj("Helicopter", null).transform;
+		police.helicopterLight = Obj("HelicopterLight", police.helicopter).transform;
+		police.viewfinder = Obj("Viewfinder", police.helicopterLight).transform;
+		Add<Rocket>("Rocket");
+		var radar = Obj("PoliceRadar", null, typeof(PoliceRadar), typeof(BoxCollider));
+		radar.transform.position = new Vector3(RadarX, 0, 0);
+		radar.GetComponent<BoxCollider>().size = new Vector3(1, 4, 20);
+		var caught = Add<PoliceCatch>("PoliceCatch");
+		caught.anim = Hidden("PoliceCatchAnim", caught.transform, typeof(Animation));
+		caught.animation = caught.anim.GetComponent<Animation>();
+		caught.animationCam = Obj("CatchCamera", caught.anim.transform, typeof(Camera), typeof(Animation)).GetComponent<Animation>();
+		caught.playerObj = Obj("PlayerHolder", caught.anim.transform);
+		caught.policeObj = Obj("PoliceHolder", caught.anim.transform);
+		caught.cams = new[] { camTest.GetComponent<Camera>() };
+		if (gc != null)
+		{
+			gc.policeCatch = caught;
+			gc.policeRadar = radar;
+			gc.policeCar = police.gameObject;
+			gc.police = police.gameObject;
+			gc.policeLight = Hidden("PoliceLight", null);
+			gc.repairPopup = RepairPopup("RepairPopup", gc, "FinishGame");
+			gc.continuePrice = Obj("ContinuePrice", gc.repairPopup.transform, typeof(MeshRenderer), typeof(TextMesh)).GetComponent<TextMesh>();
+			gc.bossRepairPopup = RepairPopup("BossRepairPopup", gc, "Resign", typeof(EndGameBoss));
+			gc.bossContinuePrice = Obj("BossContinuePrice", gc.bossRepairPopup.transform, typeof(MeshRenderer), typeof(TextMesh)).GetComponent<TextMesh>();
+		}
+
+		// HUD parts opened by the code: the pause window (with its objectives panel), the boss
+		// objectives (BossRace runs while they show), the shop, the camera button
+		if (gi != null)
+		{
+			gi.pauseWindow = Hidden("PauseWindow", null, typeof(PauseWindow));
+			Obj("PauseObjectives", gi.pauseWindow.transform, typeof(ConditionInterface));
+			gi.bossObjectives = Hidden("BossObjectives", null, typeof(BossRace));
+			gi.shop = Hidden("ResultShop", null);
+			var camButton = Obj("CameraButton", null, typeof(GameButton));
+			var button = camButton.GetComponent<GameButton>();
+			button.control = camTest;
+			button.methodName = "ChangeCam";
+			gi.cameraButton = camButton;
+			var device = Pending<GameInterfaceInputDeviceSupport>();
+			if (device != null) device.changeCamButton = button;
+		}
+
+		Obj("TutorialController", null, typeof(TutorialController));
+	}
+
+	/// <summary>A piece of pane art: drawn (a renderer) and able to sparkle (particles).</summary>
+	static GameObject Art(string name, Transform parent)
+	{
+		return Obj(name, parent, typeof(MeshRenderer), typeof(ParticleSystem));
+	}
+
+	/// <summary>The repair popup: a continue timer whose skip button ends the race (or resigns the boss race).</summary>
+	static GameObject RepairPopup(string name, GameController gc, string skipMethod, params Type[] more)
+	{
+		var types = new Type[more.Length + 1];
+		types[0] = typeof(ContinueTimer);
+		more.CopyTo(types, 1);
+		var popup = Hidden(name, null, types);
+		var skip = Obj("Skip", popup.transform, typeof(GameButton)).GetComponent<GameButton>();
+		skip.control = more.Length > 0 ? (MonoBehaviour)popup.GetComponent(more[0]) : gc;
+		skip.methodName = skipMethod;
+		popup.GetComponent<ContinueTimer>().skipButton = skip;
+		return popup;
 	}
 }

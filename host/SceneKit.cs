@@ -16,6 +16,8 @@ public static class SceneKit
 	/// <summary>"Type.field" → array length; other arrays get DefaultSize.</summary>
 	public static readonly Dictionary<string, int> Sizes = new Dictionary<string, int>();
 	public const int DefaultSize = 8;
+	/// <summary>"Type.field" that Finish leaves as the builder set it (the code fills it itself).</summary>
+	public static readonly HashSet<string> Leave = new HashSet<string>();
 
 	/// <summary>A new inactive object holding the components; active once Finish runs.</summary>
 	public static GameObject Obj(string name, Transform parent, params Type[] types)
@@ -33,6 +35,36 @@ public static class SceneKit
 		return Obj(name, parent, typeof(T)).GetComponent<T>();
 	}
 
+	static readonly HashSet<GameObject> hidden = new HashSet<GameObject>();
+
+	/// <summary>As Obj, but the scene holds it inactive: Finish fills it and leaves it off (a window or popup
+	/// the code opens with SetActive(true)).</summary>
+	public static GameObject Hidden(string name, Transform parent, params Type[] types)
+	{
+		var go = Obj(name, parent, types);
+		hidden.Add(go);
+		return go;
+	}
+
+	/// <summary>The component of that type on an object built for this scene so far (another partial builder's).</summary>
+	public static T Pending<T>() where T : Component
+	{
+		return FindPending(typeof(T)) as T;
+	}
+
+	/// <summary>A prefab (template for Instantiate or Resources.Load): build makes it with new GameObject and
+	/// AddComponent; its references are then filled as Finish does.</summary>
+	public static GameObject Prefab(Func<GameObject> build)
+	{
+		return Engine.MakePrefab(() =>
+		{
+			var go = build();
+			foreach (var c in go.GetComponentsInChildren<MonoBehaviour>(true))
+				Fill(c, 0);
+			return go;
+		});
+	}
+
 	/// <summary>Fills the references of every pending object, then activates them in order.</summary>
 	public static void Finish()
 	{
@@ -42,7 +74,7 @@ public static class SceneKit
 				Fill(c, 0);
 		pending.Clear();
 		foreach (var go in list)
-			if (go.transform.parent == null || go.transform.parent.gameObject.activeSelf || list.Contains(go.transform.parent.gameObject))
+			if (!hidden.Remove(go) && (go.transform.parent == null || go.transform.parent.gameObject.activeSelf || list.Contains(go.transform.parent.gameObject)))
 				go.SetActive(true);
 	}
 
@@ -56,7 +88,7 @@ public static class SceneKit
 		for (var type = c.GetType(); type != null && IsGameType(type) && type != typeof(MonoBehaviour); type = type.BaseType)
 			foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
-				if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || !f.IsPublic) continue;
+				if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || !f.IsPublic || Leave.Contains(type.Name + "." + f.Name)) continue;
 				var ft = f.FieldType;
 				var value = f.GetValue(c);
 				if (ft == typeof(string)) { if (value == null) f.SetValue(c, ""); continue; }

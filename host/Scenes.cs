@@ -19,6 +19,7 @@ public static class Scenes
 		Engine.SceneBuilders["loader_scene"] = () => { Add<LoaderScene>("LoaderScene"); Finish(); };
 		Engine.SceneBuilders["Intro"] = () => { Add<IntroComixClick>("Intro"); Finish(); };
 		Engine.SceneBuilders["NewMainMenu"] = MenuScene.Build;
+		Engine.Prefabs["NavigationVisualizer"] = MenuScene.NavigationVisualizer;
 		foreach (var race in Races) Engine.SceneBuilders[race] = RaceScene.Build;
 	}
 
@@ -32,6 +33,15 @@ public static class Scenes
 			typeof(DailyRewardData), typeof(DecalsData), typeof(CustomizeData), typeof(TiersData), typeof(LettersData), typeof(BoostsData),
 			typeof(StoreData), typeof(AchievementsData) })
 			Obj(t.Name, data, t);
+		// CarsData's inspector art: the 8 paints (and speculars, decal colours) CarInfo keeps flags
+		// for, and the 12 decals of DECAL_SKILLS.
+		var carsData = Pending<CarsData>();
+		carsData.colors = new[] { Color.white, Color.black, Color.red, Color.green, Color.blue, Color.yellow, Color.gray, new Color(1f, 0.5f, 0f, 1f) };
+		carsData.specularColors = (Color[])carsData.colors.Clone();
+		carsData.decalColors = (Color[])carsData.colors.Clone();
+		Sizes["CarsData.decals"] = 12;
+		// TiersData's inspector art: a title/star colour per tier (TrackPin colours its stars with it).
+		Pending<TiersData>().colors = new[] { Color.white, Color.green, Color.blue, Color.yellow, Color.red, Color.gray, Color.black };
 		Add<PrefsManager>("PrefsManager");
 		Add<AchievementsManager>("AchievementsManager");
 		Add<PlayerLevelController>("PlayerLevelController");
@@ -39,7 +49,8 @@ public static class Scenes
 		Add<SpritesContainer>("SpritesContainer");
 		Add<ButtonController>("ButtonController");
 		Add<ShopManager>("ShopManager");
-		Add<Rater>("Rater");
+		var rater = Add<Rater>("Rater");
+		rater.raterWindow = MenuScene.RaterWindow(rater.transform);
 		Add<InstantVideo>("InstantVideo", Obj("InstantVideoRoot", null).transform);
 		Finish();
 	}

@@ -9,6 +9,16 @@ public class GameInterface : MonoBehaviour {
 	public static GameInterface instance;
 
 	public GameObject[] controls;
+	/// <summary>
+	/// Shown for button steering only (options: steering 1 buttons, 0 tilt, 2 pad).
+	/// </summary>
+	public GameObject[] turnButtons;
+	/// <summary>
+	/// Shown with manual acceleration only (options: acceleration 1 manual, 0 auto).
+	/// </summary>
+	public GameBoolButton throttleButton;
+	public GameBoolButton[] brakeButtons;
+	public GameInterfaceInputDeviceSupport inputDevice;
 	public GameObject combo;
 	public GameObject downBelt;
 	public GameObject cameraButton;
@@ -74,6 +84,12 @@ public class GameInterface : MonoBehaviour {
 		for(int i = 0; i < controls.Length; i++) {
 			controls[i].SetActive(true);
 		}
+		for(int i = 0; i < turnButtons.Length; i++) {
+			turnButtons[i].SetActive(PrefsManager.prefsContainer.steering == 1);
+		}
+		throttleButton.gameObject.SetActive(PrefsManager.prefsContainer.acceleration == 1);
+		// keys or pad feed the same buttons: the pad's in pad steering, the keyboard's otherwise
+		inputDevice.RefreshKeys(PrefsManager.prefsContainer.steering == 2);
 	}
 
 	public void DisableInterface() {
@@ -205,7 +221,25 @@ public class GameInterface : MonoBehaviour {
 		GameController.instance.isPaused = false;
 	}
 
+	/// <summary>
+	/// The held buttons and the chosen steering drive the player's car.
+	/// </summary>
+	void DriveCar() {
+		PlayerCarControl car = GameController.instance != null ? GameController.instance.playerObj : null;
+		if(car == null) {
+			return;
+		}
+		car.isThrottleOn = throttleButton.IsPressed;
+		car.isBrakesOn = false;
+		for(int i = 0; i < brakeButtons.Length; i++) {
+			car.isBrakesOn |= brakeButtons[i].IsPressed;
+		}
+		car.tiltSteering = PrefsManager.prefsContainer.steering == 0;
+		car.padSteering = PrefsManager.prefsContainer.steering == 2;
+	}
+
 	void Update() {
+		DriveCar();
 		if(!counting) {
 			return;
 		}

@@ -528,9 +528,8 @@ public class PlayerCarControl : CarController
 	{
 		currentSpeed = gears[0].minVel;
 
-		autoAcceleration = PrefsManager.prefsContainer.acceleration == 1;
-
-		autoAcceleration = PrefsManager.prefsContainer.steering == 0;
+		// Options: acceleration 0 is automatic, 1 manual (OptionsPane).
+		autoAcceleration = PrefsManager.prefsContainer.acceleration == 0;
 
 		maxSpeed = gears[gears.Length - 1].maxVel;
 

@@ -23,7 +23,7 @@ namespace UnityEngine
 
 	/// <summary>
 	/// The host drives it between frames: SetKey (GetKeyDown/GetKeyUp hold for the next frame only),
-	/// SetAxis, SetMouse, SetTouches, SetAcceleration, SetJoystickNames, gyro.gravity.
+	/// SetAxis (unset axes follow the arrow keys), SetMouse, SetTouches, SetAcceleration, SetJoystickNames, gyro.gravity.
 	/// </summary>
 	public static class Input
 	{
@@ -38,7 +38,17 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
-		public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
+		public static float GetAxis(string axisName) {
+			float v;
+			axes.TryGetValue(axisName, out v);
+			return v != 0f ? v : KeyAxis(axisName);
+		}
+		// Unity's default input axes: Horizontal = left/right arrows or a/d, Vertical = down/up arrows or s/w.
+		static float KeyAxis(string axisName) {
+			if (axisName == "Horizontal") return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);
+			if (axisName == "Vertical") return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
+			return 0f;
+		}
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }

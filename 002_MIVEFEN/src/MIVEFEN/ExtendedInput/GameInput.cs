@@ -111,8 +111,9 @@ namespace MIVEFEN.ExtendedInput
         /// <param name="device">What device to set the key for</param>
         public static void SwapKeys(GameKey key1, GameKey key2, InputDeviceCode device)
         {
-            // Unlike SetKey, Any and None are not filtered, and the change is not saved.
+            // Unlike SetKey, Any and None are not filtered.
             inputKeys.SwapKeys(key1, key2, GetDeviceIndex(device));
+            Save();
         }
 
         private static int GetDeviceIndex(InputDeviceCode device)
