@@ -33,6 +33,12 @@ public static partial class RaceScene
 			anims.winCircle[i] = Art("WinCircle" + i, anims.transform);
 		}
 		var popups = Add<GamePopupsController>("GamePopupsController");
+		popups.popupBuy = Hidden("PopupBuy", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
+		popups.popupBuy2 = Hidden("PopupBuy2", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
+		popups.popupTwoButtons = Hidden("PopupTwoButtons", null, typeof(TwoButtonsPopupController)).GetComponent<TwoButtonsPopupController>();
+		popups.popupOneButton = Hidden("PopupOneButton", null, typeof(OneButtonPopupController)).GetComponent<OneButtonPopupController>();
+		popups.popupNoCash = Hidden("PopupNoCash", null, typeof(NoCashPopup)).GetComponent<NoCashPopup>();
+		popups.animationSkip = Hidden("AnimationSkip", null);
 		var shopPane = new GameObject("ShopPane");   // the menu's shop pane never opens in a race
 		shopPane.SetActive(false);
 		popups.shopPaneController = shopPane.AddComponent<ShopPaneController>();
@@ -75,7 +81,7 @@ public static partial class RaceScene
 			Obj("PauseObjectives", gi.pauseWindow.transform, typeof(ConditionInterface));
 			gi.bossObjectives = Hidden("BossObjectives", null, typeof(BossRace));
 			gi.shop = Hidden("ResultShop", null);
-			var camButton = Obj("CameraButton", null, typeof(GameButton));
+			var camButton = Obj("CameraButton", gi.transform, typeof(GameButton));
 			var button = camButton.GetComponent<GameButton>();
 			button.control = camTest;
 			button.methodName = "ChangeCam";

@@ -16,6 +16,17 @@ public class BootTests
 		World.Step("key Escape", "wait 10");
 	}
 
+	/// <summary>A first run with GAME_PARAMETERS saying comics, past the policy.</summary>
+	static World BootWithComics()
+	{
+		var w = new World(boot: false);
+		var table = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/GAME_PARAMETERS.txt"));
+		File.WriteAllText(Path.Combine(w.DataPath, "GAME_PARAMETERS.txt"), table.Replace("comics\tFalse", "comics\tTrue"));
+		Program.Boot(w.DataPath, 7);
+		PastPolicy();
+		return w;
+	}
+
 	[Fact]
 	public void J1_Start_loads_tables_texts_and_opens_the_main_menu()
 	{
@@ -33,22 +44,14 @@ public class BootTests
 	[Fact]
 	public void J1_First_run_with_comics_opens_the_intro()
 	{
-		using var w = new World(boot: false);
-		var table = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/GAME_PARAMETERS.txt"));
-		File.WriteAllText(Path.Combine(w.DataPath, "GAME_PARAMETERS.txt"), table.Replace("comics\tFalse", "comics\tTrue"));
-		Program.Boot(w.DataPath, 7);
-		PastPolicy();
+		using var w = BootWithComics();
 		Assert.Equal("Intro", Engine.ActiveScene);
 	}
 
 	[Fact]
 	public void J2_J6_Intro_taps_step_the_comic_then_load_the_menu_through_the_loading_screen()
 	{
-		using var w = new World(boot: false);
-		var table = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/GAME_PARAMETERS.txt"));
-		File.WriteAllText(Path.Combine(w.DataPath, "GAME_PARAMETERS.txt"), table.Replace("comics\tFalse", "comics\tTrue"));
-		Program.Boot(w.DataPath, 7);
-		PastPolicy();
+		using var w = BootWithComics();
 		var intro = UnityEngine.Object.FindObjectOfType<IntroComixClick>();
 		for (int i = 0; i < 7; i++) World.Step("key Mouse0");
 		Assert.Equal("ComicState07", intro.animator.lastTrigger);

@@ -1,0 +1,273 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J27-J33, J39: the race from its start to the results and back to the menu.</summary>
+public class RaceTests
+{
+	/// <summary>Boot, the policy, the first pin tapped twice, Race on its stage info, then the boosts pane's Race.</summary>
+	static void StartRace()
+	{
+		World.Step("key Escape", "wait 10", "call TrackPin.SelectTrack", "wait 1", "call TrackPin.SelectTrack", "wait 1",
+			"call StageInfo.Race", "wait 3", "call Boosts.Race");
+	}
+
+	/// <summary>A finger on that HUD button (null: none), as the touch screen reports it.</summary>
+	static void Touch(params Component[] buttons)
+	{
+		var cam = TouchManager.instance.interfaceCamera;
+		Input.SetTouches(buttons.Select((b, i) => new Touch { fingerId = i, position = cam.WorldToScreenPoint(b.transform.position), phase = TouchPhase.Stationary }).ToArray());
+	}
+
+	static GameInterface Hud { get { return GameInterface.instance; } }
+	static PlayerCarControl Car { get { return GameController.instance.playerObj; } }
+	static TurnButton Turn(TurnButton.TurnSide side) { return UnityEngine.Object.FindObjectsOfType<TurnButton>().First(b => b.turnSide == side); }
+
+	/// <summary>Steers with the turn buttons towards z for up to that many seconds.</summary>
+	static void SteerTo(float z, float seconds = 2f)
+	{
+		for (float t = 0; t < seconds; t += 1f / 60f)
+		{
+			float d = Car.transform.position.z - z;
+			if (Math.Abs(d) < 0.3f) break;
+			Touch(Turn(d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left));
+			Engine.Frame(1f / 60f);
+		}
+		Touch();
+		World.Step("wait 0.5");
+	}
+
+	/// <summary>Runs until the condition holds (or that many seconds pass); returns whether it held.</summary>
+	static bool RunUntil(Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds; t += 1f / 60f)
+		{
+			if (done()) return true;
+			Engine.Frame(1f / 60f);
+		}
+		return done();
+	}
+
+	/// <summary>Drives at the pickups ahead (stars, letters), steering with the buttons, until the condition holds.</summary>
+	static bool ChasePickups(Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done() && !GameController.instance.gameOver; t += 1f)
+		{
+			var next = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(m => m is Coin || m is Coin4)
+				.Where(m => m.transform.position.x > Car.transform.position.x + 5).OrderBy(m => m.transform.position.x).FirstOrDefault();
+			if (next != null) SteerTo(next.transform.position.z, 1); else World.Step("wait 1");
+		}
+		return done();
+	}
+
+	[Fact]
+	public void J27_Race_starts_from_the_stage_through_the_boosts_pane_and_launches_the_active_car()
+	{
+		using var w = new World();
+		World.Step("key Escape", "wait 10", "call TrackPin.SelectTrack", "wait 1", "call TrackPin.SelectTrack", "wait 1", "call StageInfo.Race", "wait 3");
+		Assert.Equal("Postapo_day_export", Engine.ActiveScene);   // stage 1 is on map 1
+		Assert.True(GameController.instance.isPaused);            // the boosts pane waits
+		Assert.Null(Car);
+		World.Step("call Boosts.Race");
+		var data = CarsData.instance.cars[Global.AvailableCarToCar(PrefsManager.prefsContainer.activeCarNr)];
+		Assert.StartsWith(data.name, Car.name);
+		Assert.Equal(data.tankCapacity, GameController.instance.startMaxTime);
+		Assert.True(GameController.instance.starting);
+		Assert.Equal(GameController.instance.startCar.transform, Car.transform.parent);
+		World.Step("wait 2.5");
+		Assert.False(GameController.instance.starting);          // launched: on its own wheels
+		Assert.Null(Car.transform.parent);
+		Assert.True(Car.currentSpeed >= GameParameters.instance.speedOnStart);
+		Assert.Equal(Global.wordSize, WordProgress.instance.word.Length);
+		Assert.True(RunUntil(() => GameController.instance.carsGenerated > 0, 5));
+	}
+
+	[Fact]
+	public void J28_Touch_buttons_steer_brake_and_fire_nitro_with_auto_acceleration()
+	{
+		using var w = new World();
+		StartRace();
+		World.Step("wait 3");
+		float speed = Car.currentSpeed;
+		World.Step("wait 1");
+		Assert.True(Car.currentSpeed > speed);                    // buttons_auto: it accelerates alone
+		Assert.False(Hud.throttleButton.gameObject.activeSelf);
+		Touch(Turn(TurnButton.TurnSide.right));
+		World.Step("wait 0.3");
+		Assert.True(Car.turnValue > 0);
+		Assert.True(Car.transform.position.z < -0.3f);           // right is towards lane 3
+		Touch(Hud.brakeButtons[0]);
+		World.Step("wait 0.5");
+		Assert.Equal(0f, Car.turnValue);                          // released: the wheel returns
+		speed = Car.currentSpeed;
+		World.Step("wait 1");
+		Assert.True(Car.currentSpeed < speed - 5);
+		Assert.True(Car.brakesUsed);
+		Touch(GameController.instance.nitroBtn);
+		World.Step("wait 0.5");
+		Touch();
+		Assert.True(GameController.instance.nitro);
+		Assert.True(GameController.instance.nitroTime < Car.nitroTime);
+		Assert.True(GameController.instance.nitroUsedTime > 0.4f);
+	}
+
+	[Fact]
+	public void J28_Tilt_steers_and_pad_keys_drive_as_chosen_in_the_options()
+	{
+		using var w = new World();
+		World.Step("key Escape", "wait 10", "call OptionsPane.Open", "call OptionsPane.SetSteering3");   // tilt, manual
+		StartRace();
+		World.Step("wait 3");
+		Assert.True(Hud.throttleButton.gameObject.activeSelf);
+		Assert.False(Hud.turnButtons[0].activeSelf);
+		float speed = Car.currentSpeed;
+		World.Step("wait 1");
+		Assert.True(Car.currentSpeed < speed);                    // manual: no throttle, it coasts
+		Input.gyro.gravity = new Vector3(0, 0.3f, 0);            // tilted left
+		Touch(Hud.throttleButton);
+		World.Step("wait 0.5");
+		Assert.True(Car.transform.position.z > 0.3f);            // to the left, up to the barrier
+		Assert.True(Car.isThrottleOn);
+
+		using var w2 = new World();
+		Input.SetJoystickNames("pad");
+		World.Step("key Escape", "wait 10", "call OptionsPane.Open", "call OptionsPane.SetSteering5");   // pad, manual
+		StartRace();
+		World.Step("wait 3");
+		Input.SetKey(KeyCode.JoystickButton9, true);             // throttle
+		Input.SetAxis("Horizontal", 1);
+		speed = Car.currentSpeed;
+		World.Step("wait 1");
+		Assert.True(Car.currentSpeed > speed);
+		Assert.True(Car.transform.position.z < -0.3f);
+		Input.SetKey(KeyCode.JoystickButton9, false);
+		Input.SetKey(KeyCode.JoystickButton8, true);             // brake
+		World.Step("wait 0.5");
+		Assert.True(Car.isBrakesOn);
+		Input.SetKey(KeyCode.JoystickButton8, false);
+		Input.SetAxis("Horizontal", 0);
+	}
+
+	[Fact]
+	public void J29_Traffic_spawns_ahead_in_lanes_drives_and_is_removed_behind()
+	{
+		using var w = new World();
+		StartRace();
+		World.Step("wait 6");
+		var gc = GameController.instance;
+		var cars = UnityEngine.Object.FindObjectsOfType<TrafficCar>().Where(c => c.isCar).ToArray();
+		Assert.NotEmpty(cars);
+		var centers = gc.tracks.Select(t => t.GetCenter()).ToArray();
+		var first = cars.OrderBy(c => c.transform.position.x).First();
+		Assert.Contains(centers, z => Math.Abs(z - first.transform.position.z) < 0.2f);
+		Assert.True(first.transform.position.x > Car.transform.position.x);
+		Assert.True(gc.carCount <= gc.trafficCarLimit);
+		float x = first.transform.position.x;
+		World.Step("wait 0.5");
+		Assert.True(first.transform.position.x > x);             // it drives on
+		// a car the player overtakes goes once 16 behind, and with it its place in the count
+		var seen = new System.Collections.Generic.Dictionary<TrafficCar, float>();
+		bool removedBehind = false;
+		int counted = gc.carCount;
+		for (float t = 0; t < 40 && !removedBehind && !gc.gameOver; t += 1f / 60f)
+		{
+			foreach (var c in UnityEngine.Object.FindObjectsOfType<TrafficCar>().Where(c => c.isCar)) seen[c] = c.carCollider.bounds.max.x;
+			counted = gc.carCount;
+			Engine.Frame(1f / 60f);
+			removedBehind = seen.Any(kv => kv.Key == null && Car.carCollider.bounds.min.x - kv.Value > 15.9f);
+		}
+		Assert.True(removedBehind, "x" + Car.transform.position.x);
+		Assert.True(gc.carCount < counted);
+	}
+
+	[Fact]
+	public void J30_J39_Crash_ends_the_run_into_the_repair_popup_and_the_results_pay_out_then_back_to_the_menu()
+	{
+		using var w = new World();
+		StartRace();
+		int money = PrefsManager.prefsContainer.moneyBalance;
+		Assert.True(RunUntil(() => GameController.instance.gameOver, 60));   // on the middle line traffic gets hit
+		var gc = GameController.instance;
+		Assert.Contains(gc.crashType, new[] { "traffic", "roadwork", "police_traffic", "police_roadwork" });
+		Assert.Equal(0f, Car.currentSpeed);
+		Assert.Equal(1, PlayerPrefs.GetInt("deadCount"));
+		Assert.NotNull(gc.carCamera.GetComponent<Shake>());
+		World.Step("wait 1.2");
+		Assert.True(gc.repairPopup.activeSelf);
+		Assert.True(gc.isPaused);
+		// declined: the results
+		World.Step("call GameController.FinishGame", "wait 1");
+		var result = ResultWindow2.instance;
+		Assert.NotNull(result);
+		int distance = (int)gc.distanceTravelled;
+		int expected = (int)Math.Round((Math.Round(gc.distanceTravelled * 0.1) + Math.Round(gc.cashOverTake) + OverTake.instance.overTaked * 10
+			+ Math.Round(gc.distanceOver100 * 0.05) + (gc.stars + gc.stars10 * 10) * 5 + Math.Round(gc.maxSpeedDistance * 0.1)) * gc.cashModifier);
+		Assert.Equal(money + expected, PrefsManager.prefsContainer.moneyBalance);
+		Assert.Equal(Global.NumbersDivider(expected), result.reward[0].text);
+		Assert.True(PrefsManager.prefsContainer.best[0] > 0);
+		Assert.Equal(distance, PrefsManager.prefsContainer.totalDistance);
+		Assert.Equal(1, PrefsManager.prefsContainer.gamesPlayed);
+		Assert.Equal(0, PrefsManager.prefsContainer.gamesFinished);   // a crash is no finish
+		World.Step("call ResultWindow2.GoToModeSelect", "wait 3");
+		Assert.Equal("NewMainMenu", Engine.ActiveScene);
+		Assert.Equal(money + expected, PrefsManager.prefsContainer.moneyBalance);
+	}
+
+	[Fact]
+	public void J31_Near_misses_score_build_combos_and_refill_nitro()
+	{
+		using var w = new World();
+		StartRace();
+		World.Step("wait 3");
+		Touch(GameController.instance.nitroBtn);                 // spend some nitro first
+		World.Step("wait 1.5");
+		Touch();
+		World.Step("wait 0.2");
+		Touch(GameController.instance.nitroBtn);
+		World.Step("wait 0.2");
+		Touch();
+		float nitro = GameController.instance.nitroTime;
+		// the middle line passes the cars of lanes 1 and 2 a hand's breadth away
+		Assert.True(RunUntil(() => OverTake.instance.overTaked > 0, 30));
+		var gc = GameController.instance;
+		Assert.False(gc.gameOver);
+		Assert.Equal(50 * gc.overTakeComboSum, gc.scoreOverTake);
+		Assert.Equal(5 * gc.overTakeComboSum, gc.cashOverTake);
+		Assert.True(OverTake.instance.overTakingTime > 0);        // the combo window is open
+		Assert.True(gc.nitroTime >= nitro + 0.5f);
+		Assert.Equal("1", Hud.bestComboText.text);
+	}
+
+	[Fact]
+	public void J32_Fuel_runs_out_into_the_repair_popup_and_distance_stats_add_up()
+	{
+		using var w = new World();
+		StartRace();
+		World.Step("wait 3");
+		var gc = GameController.instance;
+		float fuel = gc.gameTime;
+		World.Step("wait 2");
+		Assert.Equal(fuel - 2, gc.gameTime, 1);
+		Assert.Equal(Math.Round((Car.transform.position.x - gc.startPlayerCarPosition) / 2), gc.distanceTravelled);
+		// slow below traffic speed: no new traffic, fuel burns out
+		Touch(Hud.brakeButtons[0]);
+		Assert.True(RunUntil(() => gc.repairPopup.activeSelf, 70));
+		Touch();
+		Assert.True(gc.gameTime <= 0);
+		Assert.True(gc.gasFinished);
+		Assert.True(gc.repairIconTimeout[0].activeSelf);
+		Assert.False(gc.repairIconCrash[0].activeSelf);
+		Assert.Equal(gc.startMaxTime, gc.totalTime, 0);            // the whole tank was driven
+	}
+
+	[Fact]
+	public void J33_Stars_are_collected_by_steering_through_them()
+	{
+		using var w = new World();
+		StartRace();
+		World.Step("wait 3");
+		Assert.True(ChasePickups(() => GameController.instance.stars >= 2, 25));
+		Assert.Equal(GameController.instance.stars, GameController.instance.starsBasic);
+	}
+}
