@@ -45,7 +45,7 @@ public static class Program
 		Engine.LoadScene(Scenes.First);
 		for (float t = 0; t < 20f && !Global.loaderDone && !Engine.QuitRequested; t += 0.1f)
 			Engine.Run(0.1f);
-		Engine.Run(0.5f);
+		Engine.Run(Global.loaderDone ? 4f : 0.5f);	// the menu's panes finish their LateStart 3 s after the loader
 		if (!Global.loaderDone) Console.WriteLine("[host] the loader waits (first run: the privacy policy; `key Escape` closes it)");
 	}
 }

@@ -90,7 +90,10 @@ public static partial class RaceScene
 			if (device != null) device.changeCamButton = button;
 		}
 
-		Obj("TutorialController", null, typeof(TutorialController));
+		// The tutorial's obstacles: a road work to steer round, then the wall of four cars to brake for.
+		var tutorial = Obj("TutorialController", null, typeof(TutorialController)).GetComponent<TutorialController>();
+		tutorial.obstacle = new[] { Trap("TutorialWork", 6f), Car("TutorialCar", 40, 4.4f), Car("TutorialCar0", 40, 4.4f), Car("TutorialCar1", 40, 4.4f), Car("TutorialCar2", 40, 4.4f), Car("TutorialCar3", 40, 4.4f) };
+		tutorial.brakeRedQuad = Prefab(() => { var quad = new GameObject("BrakeRedQuad"); Child(quad.transform, "Text", typeof(TextMesh)); return quad; });
 	}
 
 	/// <summary>A piece of pane art: drawn (a renderer) and able to sparkle (particles).</summary>

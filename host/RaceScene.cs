@@ -47,9 +47,26 @@ public static partial class RaceScene
 			Obj(t.Name, null, t);
 		var result = Hidden("ResultWindow", null, typeof(ResultWindow2));
 		Pending<GameInterface>().resultWindow = result;
+		SummaryStars(result.transform);
 		PlayerCars();
 		BuildExtras();
 		Finish();
+	}
+
+	/// <summary>The results' stars: the huge stars and check marks drawn, the sparkles with their particles.</summary>
+	static void SummaryStars(Transform window)
+	{
+		var stars = Obj("SummaryStar", window, typeof(SummaryStar)).GetComponent<SummaryStar>();
+		stars.scaleClass = Obj("ScaleClass", stars.transform, typeof(ScaleClass)).GetComponent<ScaleClass>();
+		stars.starParticle1 = Obj("StarParticle1", stars.transform, typeof(ParticleSystem));
+		stars.starParticle2 = Obj("StarParticle2", stars.transform, typeof(ParticleSystem));
+		stars.starParticle3 = Obj("StarParticle3", stars.transform, typeof(ParticleSystem));
+		stars.gameStarHuge1 = Obj("GameStarHuge1", stars.transform, typeof(MeshRenderer));
+		stars.gameStarHuge2 = Obj("GameStarHuge2", stars.transform, typeof(MeshRenderer));
+		stars.gameStarHuge3 = Obj("GameStarHuge3", stars.transform, typeof(MeshRenderer));
+		stars.gameCheck = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+			stars.gameCheck[i] = Obj("GameCheck" + i, stars.transform, typeof(MeshRenderer));
 	}
 
 	/// <summary>A curve from (0,0) to (1,1).</summary>

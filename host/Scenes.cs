@@ -27,6 +27,8 @@ public static class Scenes
 	static void BuildFirst()
 	{
 		var policy = Add<PrivacyPolicy>("PrivacyPolicy");
+		policy.paragraphPrefab = Engine.MakePrefab(() => { var p = new GameObject("Paragraph"); p.AddComponent<RectTransform>(); p.AddComponent<UnityEngine.UI.Text>(); return p; });
+		policy.contentRect = Obj("Content", policy.transform).AddComponent<RectTransform>();
 		Add<Loader>("Loader").privacyBgr = policy.gameObject;
 		var data = Obj("Data", null).transform;
 		foreach (var t in new[] { typeof(CarsData), typeof(GameParameters), typeof(TextsData), typeof(TracksData), typeof(DailyRaceData),

@@ -97,7 +97,8 @@ public class BootTests
 			using var w = new World(urlMap: map);
 			World.Step("call PrivacyPolicy.Show", "wait 2");
 			var window = UnityEngine.Object.FindObjectOfType<PrivacyPolicy>();
-			Assert.Equal(3, window.sizes.Length);
+			Assert.Equal(3, window.contentRect.childCount);       // the three paragraphs shown
+			Assert.Equal(policy.Split("\r\n\r\n")[0], window.contentRect.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
 			Assert.Equal(0, PlayerPrefs.GetInt("smigielko"));
 			World.Step("key Escape", "wait 10");
 			Assert.True(window == null);

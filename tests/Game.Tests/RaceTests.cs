@@ -49,15 +49,37 @@ public class RaceTests
 		return done();
 	}
 
-	/// <summary>Drives at the pickups ahead (stars, letters), steering with the buttons, until the condition holds.</summary>
-	static bool ChasePickups(Func<bool> done, float seconds)
+	/// <summary>
+	/// Drives as a player after the wanted pickups, steering with the turn buttons, until the condition holds: keeps a lane
+	/// clear of traffic and road works ahead, takes the next pickup's lane when it is clear up to it, else waits beside it
+	/// at the line (so a coin just past a road work is reached as the work ends).
+	/// </summary>
+	static bool ChasePickups(Func<MonoBehaviour, bool> wanted, Func<bool> done, float seconds)
 	{
-		for (float t = 0; t < seconds && !done() && !GameController.instance.gameOver; t += 1f)
+		var gc = GameController.instance;
+		Func<int, float> mid = l => gc.tracks[l].GetCenter();
+		int lane = 1;
+		for (float t = 0; t < seconds && !done() && !gc.gameOver; t += 1f / 60f)
 		{
-			var next = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(m => m is Coin || m is Coin4)
-				.Where(m => m.transform.position.x > Car.transform.position.x + 5).OrderBy(m => m.transform.position.x).FirstOrDefault();
-			if (next != null) SteerTo(next.transform.position.z, 1); else World.Step("wait 1");
+			float x = Car.transform.position.x, look = 20 + Car.currentSpeed * 0.6f;
+			var blocks = UnityEngine.Object.FindObjectsOfType<BoxCollider>().Where(b => b.enabled && b.gameObject.activeInHierarchy
+				&& b.gameObject.layer == RaceScene.TrafficLayer && b.tag != "Player" && b.bounds.max.x > Car.carCollider.bounds.min.x - 0.3f).Select(b => b.bounds).ToArray();
+			Func<int, float, bool> clear = (l, to) => !blocks.Any(b => b.min.x < to && b.max.z > mid(l) - 2.2f && b.min.z < mid(l) + 2.2f);
+			var next = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(m => wanted(m) && m.transform.position.x > x + 2).OrderBy(m => m.transform.position.x).FirstOrDefault();
+			int want = next == null ? -1 : Enumerable.Range(0, 4).OrderBy(l => Math.Abs(mid(l) - next.transform.position.z)).First();
+			float target;
+			if (want >= 0 && clear(want, next.transform.position.x + 1)) target = mid(lane = want);
+			else
+			{
+				if (!clear(lane, x + look)) lane = Enumerable.Range(0, 4).Where(l => clear(l, x + look)).OrderBy(l => Math.Abs(l - lane)).DefaultIfEmpty(lane).First();
+				target = mid(lane);
+				if (want >= 0 && Math.Abs(want - lane) == 1) target = (mid(lane) + mid(want)) / 2 + Math.Sign(mid(lane) - mid(want));
+			}
+			float d = Car.transform.position.z - target;
+			if (Math.Abs(d) > 0.3f) Touch(Turn(d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left)); else Touch();
+			Engine.Frame(1f / 60f);
 		}
+		Touch();
 		return done();
 	}
 
@@ -267,7 +289,32 @@ public class RaceTests
 		using var w = new World();
 		StartRace();
 		World.Step("wait 3");
-		Assert.True(ChasePickups(() => GameController.instance.stars >= 2, 25));
+		Assert.True(ChasePickups(m => m is Coin c && c.tag == "Coin" && !c.collected, () => GameController.instance.stars >= 2, 25));
 		Assert.Equal(GameController.instance.stars, GameController.instance.starsBasic);
+	}
+
+	[Fact]
+	public void J33_Letters_advance_the_word_and_premium_coins_credit_gold()
+	{
+		using var w = new World(boot: false);
+		// stage 1 asks for a 3-letter word (req3) and its road works carry premium coins (coin2Chance, coin3Chance)
+		var rows = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources/text/STAGES.txt")).Split('\n');
+		var stage = rows[1].Split('\t');
+		stage[7] = "word"; stage[8] = "3"; stage[24] = "100"; stage[30] = "100";
+		rows[1] = string.Join("\t", stage);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(w.DataPath, "STAGES.txt"), string.Join("\n", rows));
+		Program.Boot(w.DataPath, 7);
+		StartRace();
+		var gc = GameController.instance;
+		int gold = PrefsManager.prefsContainer.premiumBalance;
+		Assert.True(ChasePickups(m => m is Coin c && c.tag == "Coin3" && !c.collected || m is FloatingLetter l && !l.collected,
+			() => gc.coin3Collected > 0 && gc.coin4Collected > 0, 30));
+		Assert.Equal(gold + gc.coin3Collected, PrefsManager.prefsContainer.premiumBalance);
+		World.Step("wait 1.5");
+		var word = WordProgress.instance.word;                    // the word's first letter lit, the rest still dim
+		Assert.Equal(3, word.Length);
+		Assert.True(word[0].GetComponent<Renderer>().material.GetFloat("_EffectAmount") < 0.2f);
+		Assert.Equal(50f, word[0].transform.localScale.x);
+		Assert.Equal(1f, word[1].GetComponent<Renderer>().material.GetFloat("_EffectAmount"));
 	}
 }
