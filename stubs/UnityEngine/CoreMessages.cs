@@ -99,7 +99,8 @@ namespace UnityEngine
 				var m = hasArg ? PickFor(mb.GetType(), name, arg) ?? Pick(mb.GetType(), name, 0) : Pick(mb.GetType(), name, 0);
 				if (m == null) continue;
 				received = true;
-				Call(mb, m, m.GetParameters().Length > 0 ? new[] { arg } : none);
+				// A receiver that is a coroutine runs as one, as the engine does.
+				if (Call(mb, m, m.GetParameters().Length > 0 ? new[] { arg } : none) is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Engine.Log("SendMessage " + name + " has no receiver! (" + go.name + ")");
