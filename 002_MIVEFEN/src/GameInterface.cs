@@ -229,7 +229,8 @@ public class GameInterface : MonoBehaviour {
 		if(car == null) {
 			return;
 		}
-		car.isThrottleOn = throttleButton.IsPressed;
+		// with auto acceleration the throttle is always on (PlayerCarControl reads brakes as the way off)
+		car.isThrottleOn = throttleButton.IsPressed || car.autoAcceleration;
 		car.isBrakesOn = false;
 		for(int i = 0; i < brakeButtons.Length; i++) {
 			car.isBrakesOn |= brakeButtons[i].IsPressed;

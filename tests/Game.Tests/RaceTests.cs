@@ -236,6 +236,92 @@ public class RaceTests
 		Assert.Equal(money + expected, PrefsManager.prefsContainer.moneyBalance);
 	}
 
+	/// <summary>Places an instance of the scene's own traffic prefab (a generator entry) that gap ahead of the player in its lane, at that speed.</summary>
+	static TrafficCar Place(GameObject prefab, float gap, float speed, bool backward = false)
+	{
+		var gc = GameController.instance;
+		int lane = gc.GetPlayerTrack();
+		var car = UnityEngine.Object.Instantiate(prefab).GetComponent<TrafficCar>();
+		car.trackIndex = lane;
+		car.backward = backward;
+		car.currentSpeed = car.maxSpeed = speed;
+		float half = car.carCollider.bounds.size.x / 2;
+		car.transform.position = new Vector3(Car.carCollider.bounds.max.x + gap + half, car.transform.position.y, gc.tracks[lane].GetCenter());
+		return car;
+	}
+
+	[Fact]
+	public void J30_A_same_way_car_is_bumped_below_60_even_steering_on_throttle_and_crashed_into_at_80()
+	{
+		using var w = new World();
+		World.Step("key Escape", "wait 10", "call OptionsPane.Open", "call OptionsPane.SetSteering1");   // buttons, manual throttle
+		StartRace();
+		World.Step("wait 3");
+		var gc = GameController.instance;
+		SteerTo(gc.tracks[1].GetCenter());
+		Touch(Hud.brakeButtons[0]);
+		Assert.True(RunUntil(() => Car.currentSpeed < 45, 5));
+		Touch(Hud.throttleButton, Turn(TurnButton.TurnSide.right));
+		var slow = Place(TrafficGenerator.instance.trafficCars[0], 1.5f, 10);
+		float speed = 0, turn = 0;
+		Assert.True(RunUntil(() => { if (!Car.removingTrafficCar) { speed = Car.currentSpeed; turn = Car.turnValue; } return Car.removingTrafficCar; }, 2));
+		Touch();
+		Assert.True(speed < 60 && turn > 0.25f);                  // under 60 even a throttled swerve only bumps
+		Assert.False(gc.gameOver);                                 // pushed along behind it, steering locked
+		Assert.Same(slow, Car.removingCar);
+		Assert.False(Car.canTurn);
+		World.Step("wait 2");
+		Assert.True(slow == null);                                 // the bumped car is gone
+		Assert.True(Car.canTurn);
+		Assert.False(gc.gameOver);
+		SteerTo(gc.tracks[1].GetCenter());
+		Touch(Hud.throttleButton, gc.nitroBtn);
+		Assert.True(RunUntil(() => Car.currentSpeed >= 85, 10));
+		Touch(Hud.throttleButton);
+		var fast = Place(TrafficGenerator.instance.trafficCars[0], 2, Car.currentSpeed - 20);
+		Assert.True(RunUntil(() => gc.gameOver, 2));
+		Touch();
+		Assert.Equal("traffic", gc.crashType);
+		Assert.Equal(0f, Car.currentSpeed);
+		World.Step("wait 0.1");
+		Assert.True(fast.transform.position.y > 0);                // thrown up by the hit
+	}
+
+	[Fact]
+	public void J30_Oil_slows_the_car_once_without_a_crash_and_an_oncoming_car_crashes_even_slow()
+	{
+		using var w = new World(boot: false);
+		// stage 1 played two-way: lanes 0 and 1 carry oncoming traffic
+		var rows = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources/text/STAGES.txt")).Split('\n');
+		var stage = rows[1].Split('\t');
+		stage[2] = "twoWay";
+		rows[1] = string.Join("\t", stage);
+		System.IO.File.WriteAllText(System.IO.Path.Combine(w.DataPath, "STAGES.txt"), string.Join("\n", rows));
+		Program.Boot(w.DataPath, 7);
+		StartRace();
+		World.Step("wait 3");
+		var gc = GameController.instance;
+		var tg = TrafficGenerator.instance;
+		SteerTo(gc.tracks[2].GetCenter());
+		var oil = Place(tg.trafficCars[tg.trafficCars.Length - 1], 2, 0);
+		float speed = Car.currentSpeed;
+		Assert.True(RunUntil(() => { if (oil.carCollider.enabled) speed = Car.currentSpeed; return !oil.carCollider.enabled; }, 2));
+		Assert.False(gc.gameOver);
+		float kept = 1 - (1 - Car.oilBrakingMain) * (Car.oilBraking != 0 ? Car.oilBraking : 1);
+		Assert.InRange(Car.currentSpeed, speed * kept - 1, speed * kept + 1);
+		Assert.True(Car.currentSpeed < speed * 0.8f);
+		Touch(Hud.brakeButtons[0]);
+		Assert.True(RunUntil(() => Car.currentSpeed < 50, 5));
+		Touch();
+		SteerTo(gc.tracks[1].GetCenter(), 1);
+		Assert.True(gc.tracks[1].backward);
+		Place(tg.trafficCars[0], 10, 30, backward: true);
+		speed = Car.currentSpeed;
+		Assert.True(RunUntil(() => { if (!gc.gameOver) speed = Car.currentSpeed; return gc.gameOver; }, 2));
+		Assert.True(speed < 60);                                   // slow enough to bump a same-way car
+		Assert.Equal("traffic", gc.crashType);
+	}
+
 	[Fact]
 	public void J31_Near_misses_score_build_combos_and_refill_nitro()
 	{
