@@ -21,8 +21,8 @@ public class CarInfo
 	public void Save()
 	{
 		string text = GetText();
-		// Stored in this car's own slot (its CARS row, found by name), not the browsed car's.
-		PrefsManager.prefsContainer.carsInfo[System.Array.FindIndex(CarsData.instance.cars, c => c.name == name)] = text;
+		// The active garage index is mapped to the car index before the text is stored.
+		PrefsManager.prefsContainer.carsInfo[Global.AvailableCarToCar(GaragePane.instance.activeCarNr)] = text;
 		PrefsManager.instance.SavePrefs();
 	}
 

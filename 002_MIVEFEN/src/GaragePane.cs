@@ -1286,7 +1286,7 @@ public class GaragePane : MonoBehaviour
         Debug.Log((string)("++GaragePanae_adCar==" +CarNr));
         UpperBelt.instance.UpdateBelt();
         carsInfo[Global.AvailableCarToCar(CarNr)].available = true;
-        carsInfo[Global.AvailableCarToCar(CarNr)].Save();
+        carsInfo[Global.AvailableCarToCar(CarNr)].Save(Global.AvailableCarToCar(CarNr));
         SetAvailable(available: true);
         SoundManager.instance.PlayBuyCarSound();
         PrefsManager.prefsContainer.highestCarBought = Global.AvailableCarToCar(CarNr);
