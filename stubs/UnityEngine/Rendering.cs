@@ -14,15 +14,10 @@ namespace UnityEngine {
 		public bool isReadable { get { return true; } }
 	}
 
-	/// <summary>Named shader values in dictionaries; color is "_Color", mainTexture is "_MainTex". Unset colors read white.</summary>
+	/// <summary>Named shader values, held and not drawn; color is "_Color", mainTexture is "_MainTex". Unset colors read white.</summary>
 	public class Material : Object {
-		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-		readonly Dictionary<string, Matrix4x4> matrices = new Dictionary<string, Matrix4x4>();
-		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
+		// One table for every kind of value; a texture's offset and scale sit under "<name>.offset" / "<name>.scale".
+		readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
 		// The renderer this is the per-renderer instance of (see Renderer.material).
 		internal Renderer owner;
@@ -31,59 +26,26 @@ namespace UnityEngine {
 
 		public Material(Material source) {
 			name = source.name;
-			foreach (var p in source.colors) colors[p.Key] = p.Value;
-			foreach (var p in source.floats) floats[p.Key] = p.Value;
-			foreach (var p in source.vectors) vectors[p.Key] = p.Value;
-			foreach (var p in source.matrices) matrices[p.Key] = p.Value;
-			foreach (var p in source.textures) textures[p.Key] = p.Value;
-			foreach (var p in source.offsets) offsets[p.Key] = p.Value;
-			foreach (var p in source.scales) scales[p.Key] = p.Value;
+			values = new Dictionary<string, object>(source.values);
+		}
+
+		T Get<T>(string key, T unset) {
+			object v;
+			return values.TryGetValue(key, out v) ? (T)v : unset;
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { SetTexture("_MainTex", value); } }
 
-		public void SetColor(string name, Color value) { colors[name] = value; }
-		public Color GetColor(string name) {
-			Color c;
-			return colors.TryGetValue(name, out c) ? c : Color.white;
-		}
-
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) {
-			float f;
-			return floats.TryGetValue(name, out f) ? f : 0f;
-		}
-
-		public void SetVector(string name, Vector4 value) { vectors[name] = value; }
-		public Vector4 GetVector(string name) {
-			Vector4 v;
-			return vectors.TryGetValue(name, out v) ? v : Vector4.zero;
-		}
-
-		public void SetMatrix(string name, Matrix4x4 value) { matrices[name] = value; }
-		public Matrix4x4 GetMatrix(string name) {
-			Matrix4x4 m;
-			return matrices.TryGetValue(name, out m) ? m : Matrix4x4.identity;
-		}
-
-		public void SetTexture(string name, Texture value) { textures[name] = value; }
-		public Texture GetTexture(string name) {
-			Texture t;
-			return textures.TryGetValue(name, out t) ? t : null;
-		}
-
-		public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
-		public Vector2 GetTextureOffset(string name) {
-			Vector2 v;
-			return offsets.TryGetValue(name, out v) ? v : Vector2.zero;
-		}
-
-		public void SetTextureScale(string name, Vector2 value) { scales[name] = value; }
-		public Vector2 GetTextureScale(string name) {
-			Vector2 v;
-			return scales.TryGetValue(name, out v) ? v : Vector2.one;
-		}
+		public void SetColor(string name, Color value) { values[name] = value; }
+		public Color GetColor(string name) { return Get(name, Color.white); }
+		public void SetFloat(string name, float value) { values[name] = value; }
+		public float GetFloat(string name) { return Get(name, 0f); }
+		public void SetVector(string name, Vector4 value) { values[name] = value; }
+		public void SetMatrix(string name, Matrix4x4 value) { values[name] = value; }
+		public void SetTexture(string name, Texture value) { values[name] = value; }
+		public void SetTextureOffset(string name, Vector2 value) { values[name + ".offset"] = value; }
+		public void SetTextureScale(string name, Vector2 value) { values[name + ".scale"] = value; }
 	}
 
 	public class Font : Object {
