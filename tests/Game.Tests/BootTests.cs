@@ -10,20 +10,13 @@ using Xunit;
 /// <summary>J1-J6: the boot to the main menu, the loading screen, the policy, saves, texts, intro.</summary>
 public class BootTests
 {
-	/// <summary>Accepts the policy on Back and lets the loader finish.</summary>
-	static void PastPolicy()
-	{
-		World.Step("key Escape", "wait 10");
-	}
-
 	/// <summary>A first run with GAME_PARAMETERS saying comics, past the policy.</summary>
 	static World BootWithComics()
 	{
 		var w = new World(boot: false);
-		var table = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/GAME_PARAMETERS.txt"));
-		File.WriteAllText(Path.Combine(w.DataPath, "GAME_PARAMETERS.txt"), table.Replace("comics\tFalse", "comics\tTrue"));
+		w.Table("GAME_PARAMETERS.txt", t => t.Replace("comics\tFalse", "comics\tTrue"));
 		Program.Boot(w.DataPath, 7);
-		PastPolicy();
+		World.PastPolicy();
 		return w;
 	}
 
@@ -32,7 +25,7 @@ public class BootTests
 	{
 		using var w = new World();
 		Assert.False(Global.loaderDone);        // waits for the policy on a first run
-		PastPolicy();
+		World.PastPolicy();
 		Assert.True(Global.loaderDone);
 		Assert.Equal("NewMainMenu", Engine.ActiveScene);
 		Assert.Equal(2000, GameParameters.instance.softStartAmount);
@@ -100,7 +93,7 @@ public class BootTests
 			Assert.Equal(3, window.contentRect.childCount);       // the three paragraphs shown
 			Assert.Equal(policy.Split("\r\n\r\n")[0], window.contentRect.GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
 			Assert.Equal(0, PlayerPrefs.GetInt("smigielko"));
-			World.Step("key Escape", "wait 10");
+			World.PastPolicy();
 			Assert.True(window == null);
 			Assert.Equal(1, PlayerPrefs.GetInt("smigielko"));
 			Assert.True(Global.loaderDone);
@@ -120,7 +113,7 @@ public class BootTests
 		World.Step("call PrivacyPolicy.Show", "wait 2");
 		var window = UnityEngine.Object.FindObjectOfType<PrivacyPolicy>();
 		Assert.Equal("No internet connection.", window.errorTextObject.text);
-		PastPolicy();
+		World.PastPolicy();
 		Assert.True(Global.loaderDone);
 	}
 
@@ -128,7 +121,7 @@ public class BootTests
 	public void J4_Progress_is_saved_after_the_quiet_time_and_comes_back_on_a_new_start()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		PrefsManager.prefsContainer.moneyBalance = 4321;
 		World.Step("call PrefsManager.SavePrefs", "wait 5");
 		Assert.DoesNotContain("4321", PlayerPrefs.GetString("PrefsV1"));
@@ -142,7 +135,7 @@ public class BootTests
 	public void J4_Quick_save_on_pause()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		PrefsManager.prefsContainer.premiumBalance = 77;
 		Engine.Pause(true);
 		w.Restart();

@@ -8,19 +8,13 @@ using Xunit;
 /// <summary>J15-J20: achievements, the map and its stages, boss and daily races, player level, promo keys.</summary>
 public class MapTests
 {
-	/// <summary>Past the policy, then the menu's LateStart opens the map.</summary>
-	static void ToMap()
-	{
-		World.Step("key Escape", "wait 10");
-	}
-
 	/// <summary>A game saved by earlier sessions: a first launch saves, edit changes that save, then the game starts on it.</summary>
 	static World Saved(Action<JsonObject> edit)
 	{
 		string path;
 		using (var first = new World())
 		{
-			ToMap();
+			World.PastPolicy();
 			path = first.DataPath;
 		}
 		var save = JsonNode.Parse(PlayerPrefs.GetString("PrefsV1")).AsObject();   // the device's saved prefs
@@ -52,7 +46,7 @@ public class MapTests
 	public void J15_Achievement_unlocks_reach_play_games_and_its_reward_is_claimed_once()
 	{
 		using var w = new World();
-		ToMap();
+		World.PastPolicy();
 		AchievementsManager.instance.SetSpeedAchiev(130);         // as the race reports the top speed
 		Assert.Contains("ACHIEVEMENT_ID_0", PlayGameServices.unlockedAchievements);
 		World.Step("call MenuController2.ShowLeaderboards");
@@ -77,7 +71,7 @@ public class MapTests
 	public void J15_Scores_are_kept_but_not_sent_while_signed_out()
 	{
 		using var w = new World();
-		ToMap();
+		World.PastPolicy();
 		AchievementsManager.instance.ReportScore((int)AchievementsManager.Leaderboard.distance, 900);
 		AchievementsManager.instance.ReportScore((int)AchievementsManager.Leaderboard.distance, 400);
 		Assert.Equal(900, PrefsManager.prefsContainer.leaderboard[3]);
@@ -88,7 +82,7 @@ public class MapTests
 	public void J16_A_selected_pin_opens_its_stage_and_Race_loads_the_loading_scene_for_its_map()
 	{
 		using var w = new World();
-		ToMap();
+		World.PastPolicy();
 		Assert.False(Pin(0).locked);
 		Assert.True(Pin(1).locked);
 		Assert.Equal(0, MainMap.instance.activePin);
@@ -175,7 +169,7 @@ public class MapTests
 	public void J18_Daily_race_picks_the_tier_race_and_starts_it_once_a_day()
 	{
 		using var w = new World();
-		ToMap();
+		World.PastPolicy();
 		Assert.Equal(TextsData.GetText("button_daily_goNow"), DailyRaceController.instance.dailyText.text);
 		World.Step("call DailyRaceController.TryStartDaily");
 		var nr = DailyRaceController.instance.loadTrackNr;
@@ -212,7 +206,7 @@ public class MapTests
 	public void J19_Exp_levels_the_player_up_and_the_popup_pays_the_levels_gold()
 	{
 		using var w = new World();
-		ToMap();
+		World.PastPolicy();
 		var levels = PlayerLevelController.instance;
 		levels.SaveCurrentLevel();                                 // as a race starts
 		levels.AddExp(levels.levelLock[3]);                        // as the result window pays exp: level 4
@@ -240,7 +234,7 @@ public class MapTests
 	public void J20_Three_promo_keys_give_the_free_car()
 	{
 		using var w = new World();
-		ToMap();
+		World.PastPolicy();
 		World.Step("call MenuController2.ShowFreeCar", "call PromoKeyPopup.GeneratePlayerKey");
 		var popup = PromoKeyPopup.instance;
 		Assert.Matches("^[0-9a-z]{5}$", popup.playerPublicKeyText.text);
@@ -261,7 +255,7 @@ public class MapTests
 	public void J20_Own_used_and_invalid_keys_are_refused()
 	{
 		using var w = new World();
-		ToMap();
+		World.PastPolicy();
 		World.Step("call MenuController2.ShowFreeCar", "call PromoKeyPopup.GeneratePlayerKey");
 		var popup = PromoKeyPopup.instance;
 		EnterKey(popup.playerPublicKeyText.text);

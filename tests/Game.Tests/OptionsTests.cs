@@ -11,11 +11,6 @@ using Xunit;
 /// <summary>J21-J26: options, key and pad binding, pad navigation, notifications, the rater, back and quit.</summary>
 public class OptionsTests
 {
-	static void PastPolicy()
-	{
-		World.Step("key Escape", "wait 10");
-	}
-
 	/// <summary>A new launch on the same saves, up to the main menu.</summary>
 	static void Relaunch(World w)
 	{
@@ -40,7 +35,7 @@ public class OptionsTests
 	public void J21_Steering_starts_from_the_default_is_saved_and_marked_on_the_next_start()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		Assert.Equal(1, PrefsManager.prefsContainer.steering);          // defaultSteering buttons_auto
 		Assert.Equal(0, PrefsManager.prefsContainer.acceleration);
 		var options = OpenOptions();
@@ -67,7 +62,7 @@ public class OptionsTests
 		Application.systemLanguage = SystemLanguage.German;
 		Scenes.Register();
 		Engine.LoadScene(Scenes.First);
-		PastPolicy();
+		World.PastPolicy();
 		Assert.Equal("LADEN", TextsData.GetText("loading"));
 		var options = OpenOptions();
 		Assert.True(options.LanguageLabel.activeSelf);
@@ -86,7 +81,7 @@ public class OptionsTests
 	public void J22_Pad_binding_swap_and_reset_are_saved_and_come_back()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		Tap(OpenOptions().pane, "Steering5");
 		World.Step("key Escape");
 		var options = OpenOptions();                                      // the pad scheme offers binding
@@ -116,7 +111,7 @@ public class OptionsTests
 	public void J22_Binding_waits_past_a_keyboard_key_and_Back_cancels_it()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		Tap(OpenOptions().pane, "Steering5");
 		World.Step("key Escape");
 		var options = OpenOptions();
@@ -138,7 +133,7 @@ public class OptionsTests
 	public void J23_Pad_selects_the_quit_popup_moves_right_and_accepts()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		Tap(OpenOptions().pane, "Steering5");
 		World.Step("key Escape");
 		Input.SetJoystickNames("Gamepad");
@@ -162,7 +157,7 @@ public class OptionsTests
 	public void J23_Menu_keys_do_not_navigate_outside_the_pad_scheme()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		World.Step("key Escape", "key RightArrow", "key Return");
 		Assert.Null(NavigationManager.CurrentItem);
 		Assert.True(MenuController2.instance.popupTwoButtons.gameObject.activeSelf);
@@ -172,7 +167,7 @@ public class OptionsTests
 	public void J24_Reminders_are_scheduled_at_session_start_and_for_the_daily_race()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		var now = DateTime.Now;
 		var back = NotificationsAndroid.scheduled.OrderBy(n => n.id).ToList();
 		Assert.Equal(new[] { 5, 6 }, back.Select(n => n.id));
@@ -194,7 +189,7 @@ public class OptionsTests
 	public void J25_Rater_shows_after_enough_sessions_and_wins_and_stops_once_rated()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		for (int i = 0; i < 3; i++) World.Step("call Rater.AddGameWin");
 		World.Step("call MenuController2.ShowGarage");
 		Assert.False(Rater.instance.raterWindow.activeSelf);              // first session: too early
@@ -221,7 +216,7 @@ public class OptionsTests
 	public void J25_J26_Back_on_the_rater_means_later_and_it_asks_again_two_sessions_on()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		Relaunch(w);
 		for (int i = 0; i < 3; i++) World.Step("call Rater.AddGameWin");
 		World.Step("call MenuController2.ShowGarage", "key Escape");
@@ -242,7 +237,7 @@ public class OptionsTests
 	public void J26_Back_closes_one_layer_per_press_and_the_quit_popup_quits()
 	{
 		using var w = new World();
-		PastPolicy();
+		World.PastPolicy();
 		Tap(OpenOptions().pane, "Steering5");
 		World.Step("key Escape");
 		var options = OpenOptions();

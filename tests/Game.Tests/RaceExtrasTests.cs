@@ -12,37 +12,13 @@ public class RaceExtrasTests
 	static World WithParameters(params string[] switchesOn)
 	{
 		var w = new World(boot: false);
-		var table = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/GAME_PARAMETERS.txt"));
-		foreach (var s in switchesOn) table = table.Replace(s + "\tFalse", s + "\tTrue");
-		File.WriteAllText(Path.Combine(w.DataPath, "GAME_PARAMETERS.txt"), table);
+		w.Table("GAME_PARAMETERS.txt", t => switchesOn.Aggregate(t, (table, s) => table.Replace(s + "\tFalse", s + "\tTrue")));
 		Program.Boot(w.DataPath, 7);
 		return w;
 	}
 
-	/// <summary>Boot, the policy, the first pin, its stage info's Race: the boosts pane waits.</summary>
-	static void ToBoosts()
-	{
-		World.Step("key Escape", "wait 10", "call TrackPin.SelectTrack", "wait 1", "call TrackPin.SelectTrack", "wait 1",
-			"call StageInfo.Race", "wait 3");
-	}
-
 	static GameController Gc { get { return GameController.instance; } }
 	static PlayerCarControl Car { get { return GameController.instance.playerObj; } }
-
-	/// <summary>A finger on that HUD button (none: all lifted).</summary>
-	static void Touch(params Component[] buttons)
-	{
-		var cam = TouchManager.instance.interfaceCamera;
-		Input.SetTouches(buttons.Select((b, i) => new Touch { fingerId = i, position = cam.WorldToScreenPoint(b.transform.position), phase = TouchPhase.Stationary }).ToArray());
-	}
-
-	/// <summary>Runs frames until the condition holds (or that many seconds pass); returns whether it held.</summary>
-	static bool RunUntil(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 1f / 60f)
-			Engine.Frame(1f / 60f);
-		return done();
-	}
 
 	/// <summary>Drives as a player would: steers into a free lane when a car or a road work is ahead in its own,
 	/// until the condition holds (or that many seconds pass).</summary>
@@ -60,10 +36,10 @@ public class RaceExtrasTests
 			if (!free(target))
 				target = Gc.tracks.Select(l => l.GetCenter()).Where(free).OrderBy(z => Math.Abs(z - target)).DefaultIfEmpty(target).First();
 			float d = Car.transform.position.z - target;
-			Touch(Math.Abs(d) < 0.3f ? new Component[0] : new Component[] { turns.First(b => b.turnSide == (d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left)) });
+			World.Touch(Math.Abs(d) < 0.3f ? new Component[0] : new Component[] { turns.First(b => b.turnSide == (d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left)) });
 			Engine.Frame(1f / 60f);
 		}
-		Touch();
+		World.Touch();
 		return done();
 	}
 
@@ -71,19 +47,19 @@ public class RaceExtrasTests
 	public void J34_Radar_starts_the_chase_the_helicopter_hits_and_the_police_catch_the_car()
 	{
 		using var w = new World();
-		ToBoosts();
+		World.ToBoosts();
 		World.Step("call Boosts.Race");
-		Assert.True(RunUntil(() => Gc.policeMode, 20), $"x{Car.transform.position.x} z{Car.transform.position.z} v{Car.currentSpeed} over{Gc.gameOver} {Gc.crashType}");          // the radar at x 600, passed at 130 > 80
+		Assert.True(World.RunUntil(() => Gc.policeMode, 20), $"x{Car.transform.position.x} z{Car.transform.position.z} v{Car.currentSpeed} over{Gc.gameOver} {Gc.crashType}");          // the radar at x 600, passed at 130 > 80
 		Assert.Equal(1, Gc.policeChase);
 		Assert.InRange(Car.transform.position.x, RaceScene.RadarX - 5, RaceScene.RadarX + 5);   // on the radar
 		Assert.True(PoliceCar.instance.trackActive);
 		Assert.True(DriveUntil(() => Car.empHit, 15), $"x{Car.transform.position.z} v{Car.currentSpeed} over{Gc.gameOver} {Gc.crashType} esc{PoliceCar.instance.escape} can{PoliceCar.instance.canEscape} pm{Gc.policeMode}");             // searched, followed, shot: the rocket stops the car
 		Assert.True(PoliceCar.instance.escape < 3);
 		Assert.False(PoliceCar.instance.canEscape);
-		Assert.True(RunUntil(() => Gc.busted, 10));              // slow: the escape value falls to the catch
+		Assert.True(World.RunUntil(() => Gc.busted, 10));              // slow: the escape value falls to the catch
 		Assert.True(Gc.gameOver && Gc.bustedResult);
 		Assert.True(Gc.policeCatch.anim.activeSelf);             // the catch scene plays, then the repair popup
-		Assert.True(RunUntil(() => Gc.repairPopup.activeSelf, 6));
+		Assert.True(World.RunUntil(() => Gc.repairPopup.activeSelf, 6));
 		Assert.True(Gc.repairIconBusted[0].activeSelf);
 		Assert.False(Gc.repairIconCrash[0].activeSelf);
 	}
@@ -92,9 +68,9 @@ public class RaceExtrasTests
 	public void J34_Leaving_the_crosshair_makes_the_helicopter_miss_and_search_again()
 	{
 		using var w = new World();
-		ToBoosts();
+		World.ToBoosts();
 		World.Step("call Boosts.Race");
-		Assert.True(RunUntil(() => Gc.policeMode, 20));
+		Assert.True(World.RunUntil(() => Gc.policeMode, 20));
 		Assert.True(DriveUntil(() => PoliceCar.instance.shooting, 10));    // the crosshair shrinks over the car
 		Assert.True(DriveUntil(() => !PoliceCar.instance.shooting, 4, Car.transform.position.z), $"over{Gc.gameOver} {Gc.crashType}");   // into another lane
 		Assert.True(Rocket.instance.gameObject.activeSelf, $"emp{Car.empHit} can{PoliceCar.instance.canEscape} z{Car.transform.position.z} light{PoliceCar.instance.helicopterLight.position} over{Gc.gameOver}");                // the rocket flies to where the light was
@@ -110,7 +86,7 @@ public class RaceExtrasTests
 	public void J35_Objectives_are_measured_starred_and_shown_in_the_pause_window()
 	{
 		using var w = new World();
-		ToBoosts();
+		World.ToBoosts();
 		World.Step("call Boosts.Race");
 		var checker = ConditionsChecker.instance;
 		Assert.Equal(TracksData.scoreReq.distance, TracksData.instance.stage[0].scoreToBeatReq[0]);
@@ -137,7 +113,7 @@ public class RaceExtrasTests
 		string path;
 		using (var first = new World())
 		{
-			World.Step("key Escape", "wait 10");
+			World.PastPolicy();
 			path = first.DataPath;
 		}
 		var save = JsonNode.Parse(PlayerPrefs.GetString("PrefsV1")).AsObject();   // tracks 1-5 won before
@@ -156,10 +132,10 @@ public class RaceExtrasTests
 		DriveUntil(() => Gc.gameOver, 20);
 		Assert.True(boss.currentBossValue > 0 && boss.currentBossValue <= boss.bossEndValue);
 		Assert.Equal(ConditionsChecker.instance.currentValue[0] > (int)boss.currentBossValue, boss.playerFirst);   // the places follow the values
-		Assert.True(RunUntil(() => Gc.bossRepairPopup.activeSelf, 80));   // crashed or out of fuel: the boss popup
+		Assert.True(World.RunUntil(() => Gc.bossRepairPopup.activeSelf, 80));   // crashed or out of fuel: the boss popup
 		Assert.False(Gc.repairPopup.activeSelf);
 		World.Step("call EndGameBoss.Resign");                    // the boss plays out its fuel, then the results
-		Assert.True(RunUntil(() => ResultWindow2.instance != null, 6));
+		Assert.True(World.RunUntil(() => ResultWindow2.instance != null, 6));
 		Assert.False(Gc.bossRepairPopup.activeSelf);
 	}
 
@@ -167,7 +143,7 @@ public class RaceExtrasTests
 	public void J37_Boosts_are_bought_with_gold_cash_or_a_video_and_the_race_reads_them()
 	{
 		using var w = new World();
-		ToBoosts();
+		World.ToBoosts();
 		int money = PrefsManager.prefsContainer.moneyBalance;
 		int gold = PrefsManager.prefsContainer.premiumBalance;
 		World.Step("call GamePopupsController.TryToBuyMagnet");   // 3 gold
@@ -194,7 +170,7 @@ public class RaceExtrasTests
 	public void J38_Pause_counts_back_in_and_a_crash_is_continued_by_video_then_declined_into_the_results()
 	{
 		using var w = new World();
-		ToBoosts();
+		World.ToBoosts();
 		World.Step("call Boosts.Race", "wait 3", "call GameInterface.Pause");
 		Assert.True(Gc.isPaused);
 		Assert.Equal(0f, Time.timeScale);
@@ -206,7 +182,7 @@ public class RaceExtrasTests
 		World.Step("wait 1.6");
 		Assert.False(Gc.isPaused);
 		Assert.True(Car.transform.position.x > x);
-		Assert.True(RunUntil(() => Gc.repairPopup.activeSelf, 60));   // the middle lane's traffic: a crash
+		Assert.True(World.RunUntil(() => Gc.repairPopup.activeSelf, 60));   // the middle lane's traffic: a crash
 		Assert.Equal("5", Gc.continuePrice.text);
 		var timer = Gc.repairPopup.GetComponent<ContinueTimer>();
 		Assert.True(timer.videoContinue.activeSelf);
@@ -218,7 +194,7 @@ public class RaceExtrasTests
 		World.Step("wait 2");
 		Assert.False(Gc.isPaused);
 		Assert.True(Car.currentSpeed > 0);
-		Assert.True(RunUntil(() => Gc.repairPopup.activeSelf, 90));
+		Assert.True(World.RunUntil(() => Gc.repairPopup.activeSelf, 90));
 		Assert.Equal("10", Gc.continuePrice.text);                 // the price grows per continue
 		Assert.False(timer.videoContinue.activeSelf);              // one video continue a run
 		int gold = PrefsManager.prefsContainer.premiumBalance;
@@ -226,7 +202,7 @@ public class RaceExtrasTests
 		Assert.Equal(2, Gc.continueCounter);
 		Assert.Equal(gold - 10, PrefsManager.prefsContainer.premiumBalance);
 		World.Step("wait 2");
-		Assert.True(RunUntil(() => Gc.repairPopup.activeSelf, 90));
+		Assert.True(World.RunUntil(() => Gc.repairPopup.activeSelf, 90));
 		Assert.Equal("15", Gc.continuePrice.text);
 		gold = PrefsManager.prefsContainer.premiumBalance;
 		World.Step("call GamePopupsController.TryToBuyContinue");   // too little gold: no continue
@@ -242,7 +218,7 @@ public class RaceExtrasTests
 	public void J40_Camera_key_and_button_switch_views_and_the_choice_is_saved()
 	{
 		using var w = new World();
-		ToBoosts();
+		World.ToBoosts();
 		World.Step("call Boosts.Race", "key C");                 // refused during the launch
 		Assert.Equal(1, CamTest.instance.camNum);
 		World.Step("wait 3", "key C", "wait 0.5");
@@ -264,10 +240,10 @@ public class RaceExtrasTests
 	public void J41_First_run_races_the_tutorial_through_its_steps()
 	{
 		using var w = WithParameters("tutorialGameplay");
-		World.Step("key Escape", "wait 10");
+		World.PastPolicy();
 		Assert.True(Global.tutorial);
 		Assert.Equal("beach", Engine.ActiveScene);
-		Assert.True(RunUntil(() => TutorialController.instance.choseSteeringPopup.activeSelf, 5));   // after the launch
+		Assert.True(World.RunUntil(() => TutorialController.instance.choseSteeringPopup.activeSelf, 5));   // after the launch
 		Assert.Equal(0f, Time.timeScale);
 		World.Step("call TutorialController.SetSteeringKeys", "call TutorialController.HideChooseSteeringPopup");
 		var tutorial = TutorialController.instance;
@@ -281,7 +257,8 @@ public class RaceExtrasTests
 	public void J41_Garage_tutorial_leads_through_its_steps_and_is_recorded_as_done()
 	{
 		using var w = WithParameters("tutorialGarage");
-		World.Step("key Escape", "wait 10", "call MenuController2.ShowGarage", "wait 1");
+		World.PastPolicy();
+		World.Step("call MenuController2.ShowGarage", "wait 1");
 		var tutorial = GarageTutorial.instance;
 		Assert.Equal(1, tutorial.step);                     // the skills hint
 		World.Step("call GaragePane.NextCar");              // not yet: the tutorial holds the car

@@ -6,18 +6,21 @@ using Xunit;
 /// <summary>J27-J33, J39: the race from its start to the results and back to the menu.</summary>
 public class RaceTests
 {
-	/// <summary>Boot, the policy, the first pin tapped twice, Race on its stage info, then the boosts pane's Race.</summary>
-	static void StartRace()
+	/// <summary>The STAGES table with the first stage's columns edited.</summary>
+	static string Stage1(string table, Action<string[]> edit)
 	{
-		World.Step("key Escape", "wait 10", "call TrackPin.SelectTrack", "wait 1", "call TrackPin.SelectTrack", "wait 1",
-			"call StageInfo.Race", "wait 3", "call Boosts.Race");
+		var rows = table.Split('\n');
+		var stage = rows[1].Split('\t');
+		edit(stage);
+		rows[1] = string.Join("\t", stage);
+		return string.Join("\n", rows);
 	}
 
-	/// <summary>A finger on that HUD button (null: none), as the touch screen reports it.</summary>
-	static void Touch(params Component[] buttons)
+	/// <summary>The boosts pane reached as a player does, then its Race.</summary>
+	static void StartRace()
 	{
-		var cam = TouchManager.instance.interfaceCamera;
-		Input.SetTouches(buttons.Select((b, i) => new Touch { fingerId = i, position = cam.WorldToScreenPoint(b.transform.position), phase = TouchPhase.Stationary }).ToArray());
+		World.ToBoosts();
+		World.Step("call Boosts.Race");
 	}
 
 	static GameInterface Hud { get { return GameInterface.instance; } }
@@ -31,22 +34,11 @@ public class RaceTests
 		{
 			float d = Car.transform.position.z - z;
 			if (Math.Abs(d) < 0.3f) break;
-			Touch(Turn(d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left));
+			World.Touch(Turn(d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left));
 			Engine.Frame(1f / 60f);
 		}
-		Touch();
+		World.Touch();
 		World.Step("wait 0.5");
-	}
-
-	/// <summary>Runs until the condition holds (or that many seconds pass); returns whether it held.</summary>
-	static bool RunUntil(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds; t += 1f / 60f)
-		{
-			if (done()) return true;
-			Engine.Frame(1f / 60f);
-		}
-		return done();
 	}
 
 	/// <summary>
@@ -76,10 +68,10 @@ public class RaceTests
 				if (want >= 0 && Math.Abs(want - lane) == 1) target = (mid(lane) + mid(want)) / 2 + Math.Sign(mid(lane) - mid(want));
 			}
 			float d = Car.transform.position.z - target;
-			if (Math.Abs(d) > 0.3f) Touch(Turn(d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left)); else Touch();
+			if (Math.Abs(d) > 0.3f) World.Touch(Turn(d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left)); else World.Touch();
 			Engine.Frame(1f / 60f);
 		}
-		Touch();
+		World.Touch();
 		return done();
 	}
 
@@ -87,7 +79,7 @@ public class RaceTests
 	public void J27_Race_starts_from_the_stage_through_the_boosts_pane_and_launches_the_active_car()
 	{
 		using var w = new World();
-		World.Step("key Escape", "wait 10", "call TrackPin.SelectTrack", "wait 1", "call TrackPin.SelectTrack", "wait 1", "call StageInfo.Race", "wait 3");
+		World.ToBoosts();
 		Assert.Equal("Postapo_day_export", Engine.ActiveScene);   // stage 1 is on map 1
 		Assert.True(GameController.instance.isPaused);            // the boosts pane waits
 		Assert.Null(Car);
@@ -102,7 +94,7 @@ public class RaceTests
 		Assert.Null(Car.transform.parent);
 		Assert.True(Car.currentSpeed >= GameParameters.instance.speedOnStart);
 		Assert.Equal(Global.wordSize, WordProgress.instance.word.Length);
-		Assert.True(RunUntil(() => GameController.instance.carsGenerated > 0, 5));
+		Assert.True(World.RunUntil(() => GameController.instance.carsGenerated > 0, 5));
 	}
 
 	[Fact]
@@ -115,20 +107,20 @@ public class RaceTests
 		World.Step("wait 1");
 		Assert.True(Car.currentSpeed > speed);                    // buttons_auto: it accelerates alone
 		Assert.False(Hud.throttleButton.gameObject.activeSelf);
-		Touch(Turn(TurnButton.TurnSide.right));
+		World.Touch(Turn(TurnButton.TurnSide.right));
 		World.Step("wait 0.3");
 		Assert.True(Car.turnValue > 0);
 		Assert.True(Car.transform.position.z < -0.3f);           // right is towards lane 3
-		Touch(Hud.brakeButtons[0]);
+		World.Touch(Hud.brakeButtons[0]);
 		World.Step("wait 0.5");
 		Assert.Equal(0f, Car.turnValue);                          // released: the wheel returns
 		speed = Car.currentSpeed;
 		World.Step("wait 1");
 		Assert.True(Car.currentSpeed < speed - 5);
 		Assert.True(Car.brakesUsed);
-		Touch(GameController.instance.nitroBtn);
+		World.Touch(GameController.instance.nitroBtn);
 		World.Step("wait 0.5");
-		Touch();
+		World.Touch();
 		Assert.True(GameController.instance.nitro);
 		Assert.True(GameController.instance.nitroTime < Car.nitroTime);
 		Assert.True(GameController.instance.nitroUsedTime > 0.4f);
@@ -147,7 +139,7 @@ public class RaceTests
 		World.Step("wait 1");
 		Assert.True(Car.currentSpeed < speed);                    // manual: no throttle, it coasts
 		Input.gyro.gravity = new Vector3(0, 0.3f, 0);            // tilted left
-		Touch(Hud.throttleButton);
+		World.Touch(Hud.throttleButton);
 		World.Step("wait 0.5");
 		Assert.True(Car.transform.position.z > 0.3f);            // to the left, up to the barrier
 		Assert.True(Car.isThrottleOn);
@@ -209,7 +201,7 @@ public class RaceTests
 		using var w = new World();
 		StartRace();
 		int money = PrefsManager.prefsContainer.moneyBalance;
-		Assert.True(RunUntil(() => GameController.instance.gameOver, 60));   // on the middle line traffic gets hit
+		Assert.True(World.RunUntil(() => GameController.instance.gameOver, 60));   // on the middle line traffic gets hit
 		var gc = GameController.instance;
 		Assert.Contains(gc.crashType, new[] { "traffic", "roadwork", "police_traffic", "police_roadwork" });
 		Assert.Equal(0f, Car.currentSpeed);
@@ -259,13 +251,13 @@ public class RaceTests
 		World.Step("wait 3");
 		var gc = GameController.instance;
 		SteerTo(gc.tracks[1].GetCenter());
-		Touch(Hud.brakeButtons[0]);
-		Assert.True(RunUntil(() => Car.currentSpeed < 45, 5));
-		Touch(Hud.throttleButton, Turn(TurnButton.TurnSide.right));
+		World.Touch(Hud.brakeButtons[0]);
+		Assert.True(World.RunUntil(() => Car.currentSpeed < 45, 5));
+		World.Touch(Hud.throttleButton, Turn(TurnButton.TurnSide.right));
 		var slow = Place(TrafficGenerator.instance.trafficCars[0], 1.5f, 10);
 		float speed = 0, turn = 0;
-		Assert.True(RunUntil(() => { if (!Car.removingTrafficCar) { speed = Car.currentSpeed; turn = Car.turnValue; } return Car.removingTrafficCar; }, 2));
-		Touch();
+		Assert.True(World.RunUntil(() => { if (!Car.removingTrafficCar) { speed = Car.currentSpeed; turn = Car.turnValue; } return Car.removingTrafficCar; }, 2));
+		World.Touch();
 		Assert.True(speed < 60 && turn > 0.25f);                  // under 60 even a throttled swerve only bumps
 		Assert.False(gc.gameOver);                                 // pushed along behind it, steering locked
 		Assert.Same(slow, Car.removingCar);
@@ -275,12 +267,12 @@ public class RaceTests
 		Assert.True(Car.canTurn);
 		Assert.False(gc.gameOver);
 		SteerTo(gc.tracks[1].GetCenter());
-		Touch(Hud.throttleButton, gc.nitroBtn);
-		Assert.True(RunUntil(() => Car.currentSpeed >= 85, 10));
-		Touch(Hud.throttleButton);
+		World.Touch(Hud.throttleButton, gc.nitroBtn);
+		Assert.True(World.RunUntil(() => Car.currentSpeed >= 85, 10));
+		World.Touch(Hud.throttleButton);
 		var fast = Place(TrafficGenerator.instance.trafficCars[0], 2, Car.currentSpeed - 20);
-		Assert.True(RunUntil(() => gc.gameOver, 2));
-		Touch();
+		Assert.True(World.RunUntil(() => gc.gameOver, 2));
+		World.Touch();
 		Assert.Equal("traffic", gc.crashType);
 		Assert.Equal(0f, Car.currentSpeed);
 		World.Step("wait 0.1");
@@ -292,11 +284,7 @@ public class RaceTests
 	{
 		using var w = new World(boot: false);
 		// stage 1 played two-way: lanes 0 and 1 carry oncoming traffic
-		var rows = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources/text/STAGES.txt")).Split('\n');
-		var stage = rows[1].Split('\t');
-		stage[2] = "twoWay";
-		rows[1] = string.Join("\t", stage);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(w.DataPath, "STAGES.txt"), string.Join("\n", rows));
+		w.Table("STAGES.txt", t => Stage1(t, stage => stage[2] = "twoWay"));
 		Program.Boot(w.DataPath, 7);
 		StartRace();
 		World.Step("wait 3");
@@ -305,19 +293,19 @@ public class RaceTests
 		SteerTo(gc.tracks[2].GetCenter());
 		var oil = Place(tg.trafficCars[tg.trafficCars.Length - 1], 2, 0);
 		float speed = Car.currentSpeed;
-		Assert.True(RunUntil(() => { if (oil.carCollider.enabled) speed = Car.currentSpeed; return !oil.carCollider.enabled; }, 2));
+		Assert.True(World.RunUntil(() => { if (oil.carCollider.enabled) speed = Car.currentSpeed; return !oil.carCollider.enabled; }, 2));
 		Assert.False(gc.gameOver);
 		float kept = 1 - (1 - Car.oilBrakingMain) * (Car.oilBraking != 0 ? Car.oilBraking : 1);
 		Assert.InRange(Car.currentSpeed, speed * kept - 1, speed * kept + 1);
 		Assert.True(Car.currentSpeed < speed * 0.8f);
-		Touch(Hud.brakeButtons[0]);
-		Assert.True(RunUntil(() => Car.currentSpeed < 50, 5));
-		Touch();
+		World.Touch(Hud.brakeButtons[0]);
+		Assert.True(World.RunUntil(() => Car.currentSpeed < 50, 5));
+		World.Touch();
 		SteerTo(gc.tracks[1].GetCenter(), 1);
 		Assert.True(gc.tracks[1].backward);
 		Place(tg.trafficCars[0], 10, 30, backward: true);
 		speed = Car.currentSpeed;
-		Assert.True(RunUntil(() => { if (!gc.gameOver) speed = Car.currentSpeed; return gc.gameOver; }, 2));
+		Assert.True(World.RunUntil(() => { if (!gc.gameOver) speed = Car.currentSpeed; return gc.gameOver; }, 2));
 		Assert.True(speed < 60);                                   // slow enough to bump a same-way car
 		Assert.Equal("traffic", gc.crashType);
 	}
@@ -328,16 +316,16 @@ public class RaceTests
 		using var w = new World();
 		StartRace();
 		World.Step("wait 3");
-		Touch(GameController.instance.nitroBtn);                 // spend some nitro first
+		World.Touch(GameController.instance.nitroBtn);                 // spend some nitro first
 		World.Step("wait 1.5");
-		Touch();
+		World.Touch();
 		World.Step("wait 0.2");
-		Touch(GameController.instance.nitroBtn);
+		World.Touch(GameController.instance.nitroBtn);
 		World.Step("wait 0.2");
-		Touch();
+		World.Touch();
 		float nitro = GameController.instance.nitroTime;
 		// the middle line passes the cars of lanes 1 and 2 a hand's breadth away
-		Assert.True(RunUntil(() => OverTake.instance.overTaked > 0, 30));
+		Assert.True(World.RunUntil(() => OverTake.instance.overTaked > 0, 30));
 		var gc = GameController.instance;
 		Assert.False(gc.gameOver);
 		Assert.Equal(50 * gc.overTakeComboSum, gc.scoreOverTake);
@@ -359,9 +347,9 @@ public class RaceTests
 		Assert.Equal(fuel - 2, gc.gameTime, 1);
 		Assert.Equal(Math.Round((Car.transform.position.x - gc.startPlayerCarPosition) / 2), gc.distanceTravelled);
 		// slow below traffic speed: no new traffic, fuel burns out
-		Touch(Hud.brakeButtons[0]);
-		Assert.True(RunUntil(() => gc.repairPopup.activeSelf, 70));
-		Touch();
+		World.Touch(Hud.brakeButtons[0]);
+		Assert.True(World.RunUntil(() => gc.repairPopup.activeSelf, 70));
+		World.Touch();
 		Assert.True(gc.gameTime <= 0);
 		Assert.True(gc.gasFinished);
 		Assert.True(gc.repairIconTimeout[0].activeSelf);
@@ -384,11 +372,7 @@ public class RaceTests
 	{
 		using var w = new World(boot: false);
 		// stage 1 asks for a 3-letter word (req3) and its road works carry premium coins (coin2Chance, coin3Chance)
-		var rows = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources/text/STAGES.txt")).Split('\n');
-		var stage = rows[1].Split('\t');
-		stage[7] = "word"; stage[8] = "3"; stage[24] = "100"; stage[30] = "100";
-		rows[1] = string.Join("\t", stage);
-		System.IO.File.WriteAllText(System.IO.Path.Combine(w.DataPath, "STAGES.txt"), string.Join("\n", rows));
+		w.Table("STAGES.txt", t => Stage1(t, stage => { stage[7] = "word"; stage[8] = "3"; stage[24] = "100"; stage[30] = "100"; }));
 		Program.Boot(w.DataPath, 7);
 		StartRace();
 		var gc = GameController.instance;

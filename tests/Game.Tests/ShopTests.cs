@@ -17,21 +17,14 @@ public class ShopTests
 	static World Menu(World w = null)
 	{
 		w = w ?? new World();
-		World.Step("key Escape", "wait 10");
+		World.PastPolicy();
 		return w;
-	}
-
-	/// <summary>A table the game reads from persistentDataPath before its shipped one.</summary>
-	static void Table(World w, string name, Func<string, string> edit)
-	{
-		var text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/" + name));
-		File.WriteAllText(Path.Combine(w.DataPath, name), edit(text));
 	}
 
 	/// <summary>Every wheel slot of every day gives this reward.</summary>
 	static void Wheel(World w, string type, int value)
 	{
-		Table(w, "DAILY_REWARD.txt", t => string.Join("\n", t.Split('\n').Select((l, i) => i == 0 ? l : l.Split('\t')[0]
+		w.Table("DAILY_REWARD.txt", t => string.Join("\n", t.Split('\n').Select((l, i) => i == 0 ? l : l.Split('\t')[0]
 			+ string.Concat(Enumerable.Range(0, 6).Select(s => "\t" + type + "\t" + value + "\t17")) + "\t5\t10")));
 	}
 
@@ -53,7 +46,7 @@ public class ShopTests
 	public void J7_First_launch_credits_the_start_money_once_and_keeps_the_chosen_avatar()
 	{
 		using var w = new World(boot: false);
-		Table(w, "GAME_PARAMETERS.txt", t => t.Replace("chooseAvatar\tFalse", "chooseAvatar\tTrue"));
+		w.Table("GAME_PARAMETERS.txt", t => t.Replace("chooseAvatar\tFalse", "chooseAvatar\tTrue"));
 		Program.Boot(w.DataPath, 7);
 		Menu(w);
 		Assert.Equal(2000, Cash);

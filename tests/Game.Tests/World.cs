@@ -40,6 +40,41 @@ public sealed class World : IDisposable
 
 	public static object Show(string path) { return Steps.Show(path); }
 
+	/// <summary>Back on the first run's privacy policy, then the loader brings up the main menu.</summary>
+	public static void PastPolicy()
+	{
+		Step("key Escape", "wait 10");
+	}
+
+	/// <summary>Past the policy, the first pin tapped twice, Race on its stage info: the boosts pane waits.</summary>
+	public static void ToBoosts()
+	{
+		Step("key Escape", "wait 10", "call TrackPin.SelectTrack", "wait 1", "call TrackPin.SelectTrack", "wait 1",
+			"call StageInfo.Race", "wait 3");
+	}
+
+	/// <summary>A finger on each of those HUD buttons (none: all lifted), as the touch screen reports it.</summary>
+	public static void Touch(params Component[] buttons)
+	{
+		var cam = TouchManager.instance.interfaceCamera;
+		Input.SetTouches(buttons.Select((b, i) => new Touch { fingerId = i, position = cam.WorldToScreenPoint(b.transform.position), phase = TouchPhase.Stationary }).ToArray());
+	}
+
+	/// <summary>Runs frames until the condition holds (or that many seconds pass); returns whether it held.</summary>
+	public static bool RunUntil(Func<bool> done, float seconds)
+	{
+		for (float t = 0; t < seconds && !done(); t += 1f / 60f)
+			Engine.Frame(1f / 60f);
+		return done();
+	}
+
+	/// <summary>Writes an edited copy of a shipped table into the save folder, which the game reads before its own.</summary>
+	public void Table(string name, Func<string, string> edit)
+	{
+		var text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/" + name));
+		File.WriteAllText(Path.Combine(DataPath, name), edit(text));
+	}
+
 	public void Dispose()
 	{
 		Engine.Shutdown();
