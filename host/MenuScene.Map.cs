@@ -120,9 +120,7 @@ public static partial class MenuScene
 
 	static object Part(Component owner, string name, Type fieldType, Type[] types)
 	{
-		var go = new GameObject(name);
-		go.transform.SetParent(owner.transform, false);
-		foreach (var t in types) go.AddComponent(t);
+		var go = Child(owner.transform, name, types);
 		if (fieldType == typeof(GameObject)) return go;
 		if (fieldType == typeof(Transform)) return go.transform;
 		return go.GetComponent(fieldType);

@@ -75,11 +75,7 @@ public static partial class MenuScene
 	{
 		var parts = new GameObject[n];
 		for (int i = 0; i < n; i++)
-		{
-			parts[i] = new GameObject(n == 1 ? name : name + i);
-			parts[i].transform.SetParent(parent, false);
-			foreach (var t in types) parts[i].AddComponent(t);
-		}
+			parts[i] = Child(parent, n == 1 ? name : name + i, types);
 		return parts;
 	}
 }

@@ -106,17 +106,18 @@ public static class Steps
 	{
 		var parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		var dot = parts[0].LastIndexOf('.');
-		var target = Live(parts[0].Substring(0, dot));
+		var typeName = parts[0].Substring(0, dot);
 		var name = parts[0].Substring(dot + 1);
+		var target = Live(typeName);
 		// a static method needs no live object (a device stand-in: `call TouchScreenKeyboard.Type text`)
-		var type = target != null ? target.GetType() : GameType(parts[0].Substring(0, dot));
+		var type = target != null ? target.GetType() : GameType(typeName);
 		// Payments and rewards come only through the SDKs' answers: no step pays or credits by hand.
 		if (type == typeof(AdPayCallback) || type == typeof(AdVedioCallBack) || type.Namespace == "AndroidDevice" || (type == typeof(ShopManager) && name.StartsWith("Credit")))
 		{
 			Console.WriteLine("call: " + parts[0] + " is answered by the SDK, not by a tap");
 			return;
 		}
-		if (target == null && type.GetMethod(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) == null) { Console.WriteLine("call: no live " + parts[0].Substring(0, dot)); return; }
+		if (target == null && type.GetMethod(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) == null) { Console.WriteLine("call: no live " + typeName); return; }
 		if (parts.Length == 1 && target is MonoBehaviour mb) { mb.Invoke(name, 0f); return; }
 		var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
 			.First(x => x.Name == name && x.GetParameters().Length == parts.Length - 1);

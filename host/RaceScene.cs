@@ -160,9 +160,7 @@ public static partial class RaceScene
 			car.secondTexture = new Texture[0];
 			car.coinSpotF = new Transform[0];
 			car.coinSpotB = new Transform[0];
-			var body = new GameObject("Body");
-			body.transform.SetParent(go.transform, false);
-			car.bodyMat = body.AddComponent<MeshRenderer>();
+			car.bodyMat = Child(go.transform, "Body", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
 			car.carBodys = new Renderer[] { car.bodyMat };
 			return go;
 		});
@@ -211,8 +209,7 @@ public static partial class RaceScene
 
 	static Transform Spot(GameObject owner, string name, float x)
 	{
-		var t = new GameObject(name).transform;
-		t.SetParent(owner.transform, false);
+		var t = Child(owner.transform, name).transform;
 		t.position = new Vector3(parked.x + x, 0, 0);
 		return t;
 	}
@@ -270,14 +267,6 @@ public static partial class RaceScene
 			car.explosive = Prefab(() => new GameObject("Explosion"));
 			return go;
 		});
-	}
-
-	static GameObject Child(Transform parent, string name, params Type[] types)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		foreach (var t in types) go.AddComponent(t);
-		return go;
 	}
 
 	/// <summary>

@@ -30,6 +30,15 @@ public static class SceneKit
 		return go;
 	}
 
+	/// <summary>A child object of parent holding the components, made at once (inside a prefab, or art the code reaches).</summary>
+	public static GameObject Child(Transform parent, string name, params Type[] types)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		foreach (var t in types) go.AddComponent(t);
+		return go;
+	}
+
 	public static T Add<T>(string name, Transform parent = null) where T : Component
 	{
 		return Obj(name, parent, typeof(T)).GetComponent<T>();
@@ -86,9 +95,9 @@ public static class SceneKit
 	static void Fill(Component c, int depth)
 	{
 		for (var type = c.GetType(); type != null && IsGameType(type) && type != typeof(MonoBehaviour); type = type.BaseType)
-			foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
 			{
-				if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || !f.IsPublic || Leave.Contains(type.Name + "." + f.Name)) continue;
+				if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || Leave.Contains(type.Name + "." + f.Name)) continue;
 				var ft = f.FieldType;
 				var value = f.GetValue(c);
 				if (ft == typeof(string)) { if (value == null) f.SetValue(c, ""); continue; }
