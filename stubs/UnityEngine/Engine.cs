@@ -209,19 +209,26 @@ namespace UnityEngine
 				Messages.Call(mb, "Awake");
 				if (mb.destroyed || !mb.gameObject.activeInHierarchy) return;
 			}
-			if (mb.enabledField && !mb.onEnableSent) {
-				mb.onEnableSent = true;
-				Messages.Call(mb, "OnEnable");
-			}
+			SendOnEnable(mb);
+		}
+
+		// OnEnable / OnDisable once per change of the enabled-and-active state.
+		static void SendOnEnable(MonoBehaviour mb) {
+			if (!mb.enabledField || mb.onEnableSent) return;
+			mb.onEnableSent = true;
+			Messages.Call(mb, "OnEnable");
+		}
+
+		static void SendOnDisable(MonoBehaviour mb) {
+			if (!mb.onEnableSent) return;
+			mb.onEnableSent = false;
+			Messages.Call(mb, "OnDisable");
 		}
 
 		static void Deactivate(MonoBehaviour mb) {
 			if (mb.gameObject.activeInHierarchy) return;
 			Coroutine.StopOwner(mb);
-			if (mb.onEnableSent) {
-				mb.onEnableSent = false;
-				Messages.Call(mb, "OnDisable");
-			}
+			SendOnDisable(mb);
 		}
 
 		/// <summary>The object's activeInHierarchy flipped: walk it and its active children.</summary>
@@ -237,13 +244,7 @@ namespace UnityEngine
 
 		internal static void EnabledChanged(MonoBehaviour mb) {
 			if (mb.destroyed || mb.gameObject == null || !mb.awoken || !mb.gameObject.activeInHierarchy) return;
-			if (mb.enabledField && !mb.onEnableSent) {
-				mb.onEnableSent = true;
-				Messages.Call(mb, "OnEnable");
-			} else if (!mb.enabledField && mb.onEnableSent) {
-				mb.onEnableSent = false;
-				Messages.Call(mb, "OnDisable");
-			}
+			if (mb.enabledField) SendOnEnable(mb); else SendOnDisable(mb);
 		}
 
 		/// <summary>Live scene objects of a type (GameObjects or components) on active objects.</summary>
@@ -289,10 +290,7 @@ namespace UnityEngine
 			Collect(root, tree);
 			foreach (var go in tree)
 				foreach (var c in go.components.ToArray())
-					if (c is MonoBehaviour mb && mb.onEnableSent) {
-						mb.onEnableSent = false;
-						Messages.Call(mb, "OnDisable");
-					}
+					if (c is MonoBehaviour mb) SendOnDisable(mb);
 			foreach (var go in tree)
 				foreach (var c in go.components.ToArray())
 					if (c is MonoBehaviour mb) Unhook(mb);
@@ -310,10 +308,7 @@ namespace UnityEngine
 
 		static void DestroyComponent(Component c) {
 			if (c is MonoBehaviour mb) {
-				if (mb.onEnableSent) {
-					mb.onEnableSent = false;
-					Messages.Call(mb, "OnDisable");
-				}
+				SendOnDisable(mb);
 				Unhook(mb);
 			}
 			c.destroyed = true;
