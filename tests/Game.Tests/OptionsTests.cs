@@ -31,6 +31,22 @@ public class OptionsTests
 		return OptionsPane.instance;
 	}
 
+	/// <summary>Past the policy, the pad scheme chosen in the options, back on the map.</summary>
+	static void ChoosePadSteering()
+	{
+		World.PastPolicy();
+		Tap(OpenOptions().pane, "Steering5");
+		World.Step("key Escape");
+	}
+
+	/// <summary>The options opened and their Rebind tapped: the binding window is up.</summary>
+	static OptionsPane OpenBinding()
+	{
+		var options = OpenOptions();
+		Tap(options.inputBindingGroup, "Rebind");
+		return options;
+	}
+
 	[Fact]
 	public void J21_Steering_starts_from_the_default_is_saved_and_marked_on_the_next_start()
 	{
@@ -81,11 +97,8 @@ public class OptionsTests
 	public void J22_Pad_binding_swap_and_reset_are_saved_and_come_back()
 	{
 		using var w = new World();
-		World.PastPolicy();
-		Tap(OpenOptions().pane, "Steering5");
-		World.Step("key Escape");
-		var options = OpenOptions();                                      // the pad scheme offers binding
-		Tap(options.inputBindingGroup, "Rebind");
+		ChoosePadSteering();
+		var options = OpenBinding();                                      // the pad scheme offers binding
 		var window = options.inputBindingWindow;
 		Assert.True(window.IsActive());
 		Tap(window.gameObject, "Brake");
@@ -99,9 +112,7 @@ public class OptionsTests
 		Assert.Equal(KeyCode.JoystickButton2, GameInput.GetKey(GameKey.Brake, InputDeviceCode.GamePad));
 		Assert.Equal(KeyCode.JoystickButton3, GameInput.GetKey(GameKey.ChangeCam, InputDeviceCode.GamePad));
 		Assert.Contains("\"keyCodes\"", PlayerPrefs.GetString("InputPrefs"));
-		options = OpenOptions();
-		Tap(options.inputBindingGroup, "Rebind");
-		Tap(options.inputBindingWindow.gameObject, "Reset");
+		Tap(OpenBinding().inputBindingWindow.gameObject, "Reset");
 		Relaunch(w);
 		Assert.Equal(KeyCode.JoystickButton8, GameInput.GetKey(GameKey.Brake, InputDeviceCode.GamePad));
 		Assert.Equal(KeyCode.JoystickButton2, GameInput.GetKey(GameKey.ChangeCam, InputDeviceCode.GamePad));
@@ -111,11 +122,8 @@ public class OptionsTests
 	public void J22_Binding_waits_past_a_keyboard_key_and_Back_cancels_it()
 	{
 		using var w = new World();
-		World.PastPolicy();
-		Tap(OpenOptions().pane, "Steering5");
-		World.Step("key Escape");
-		var options = OpenOptions();
-		Tap(options.inputBindingGroup, "Rebind");
+		ChoosePadSteering();
+		var options = OpenBinding();
 		var window = options.inputBindingWindow;
 		Tap(window.gameObject, "Nitro");
 		World.Step("key X");                                               // not a pad key
@@ -133,9 +141,7 @@ public class OptionsTests
 	public void J23_Pad_selects_the_quit_popup_moves_right_and_accepts()
 	{
 		using var w = new World();
-		World.PastPolicy();
-		Tap(OpenOptions().pane, "Steering5");
-		World.Step("key Escape");
+		ChoosePadSteering();
 		Input.SetJoystickNames("Gamepad");
 		World.Step("wait 1.5");
 		Assert.NotNull(NavigationManager.CurrentItem);                    // auto-selected on the map
@@ -237,11 +243,8 @@ public class OptionsTests
 	public void J26_Back_closes_one_layer_per_press_and_the_quit_popup_quits()
 	{
 		using var w = new World();
-		World.PastPolicy();
-		Tap(OpenOptions().pane, "Steering5");
-		World.Step("key Escape");
-		var options = OpenOptions();
-		Tap(options.inputBindingGroup, "Rebind");
+		ChoosePadSteering();
+		var options = OpenBinding();
 		World.Step("key Escape");
 		Assert.False(options.inputBindingWindow.IsActive());
 		Assert.True(options.pane.activeSelf);
