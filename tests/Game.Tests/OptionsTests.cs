@@ -74,10 +74,7 @@ public class OptionsTests
 		File.WriteAllText(Path.Combine(lang, "language_config.txt"), "language\tfont\tsize\nEnglish\tRoboto\t1\nGerman\tRoboto\t1");
 		var english = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/lang/English.txt"));
 		File.WriteAllText(Path.Combine(lang, "German.txt"), english.Replace("loading\tLOADING", "loading\tLADEN").Replace("options_langLocal\tLOCAL", "options_langLocal\tDEUTSCH"));
-		Engine.Reset(w.DataPath, 7);                                      // a German device
-		Application.systemLanguage = SystemLanguage.German;
-		Scenes.Register();
-		Engine.LoadScene(Scenes.First);
+		Program.Boot(w.DataPath, 7, "", "German");                         // a German device
 		World.PastPolicy();
 		Assert.Equal("LADEN", TextsData.GetText("loading"));
 		var options = OpenOptions();
