@@ -55,8 +55,11 @@ public static partial class MenuScene
 		menu.levelUp = Hidden("LevelUpPopup", null, typeof(LevelUpPopup));
 		Give(menu.levelUp.GetComponent<LevelUpPopup>(), new[] { typeof(ParticleSystem) }, "particleStar");
 		var boss = Pending<BossStageInfo>();
-		Give(boss, new Type[0], "HaveCarPopup", "NoCarPopup", "CompletedPopup");
-		Off(boss.HaveCarPopup, boss.NoCarPopup, boss.CompletedPopup);   // OnEnable shows one
+		boss.HaveCarPopup = Hidden("HaveCarPopup", boss.transform);   // OnEnable shows one
+		boss.NoCarPopup = Hidden("NoCarPopup", boss.transform);
+		boss.CompletedPopup = Hidden("CompletedPopup", boss.transform);
+		Tap<Button>("Race", boss.HaveCarPopup.transform, boss, "Race");
+		Tap<Button>("Garage", boss.NoCarPopup.transform, boss, "GoToGarage");
 		Add<DailyRaceController>("DailyRaceController");
 
 		// achievements: the pane holds one box per achievement, in the manager's id order
@@ -65,7 +68,10 @@ public static partial class MenuScene
 		achiev.swipe = Add<SwipeVertical>("AchievementsSwipe", achiev.pane.transform);
 		achiev.achievementBox = new AchievementBox[Achievements];
 		for (int i = 0; i < Achievements; i++)
-			achiev.achievementBox[i] = Add<AchievementBox>("AchievementBox" + i, achiev.swipe.transform);
+		{
+			var box = achiev.achievementBox[i] = Add<AchievementBox>("AchievementBox" + i, achiev.swipe.transform);
+			box.rewardButton = Tap<Button>("RewardButton", box.transform, box, "ClaimReward").gameObject;
+		}
 
 		// free car and promo keys
 		Add<FreeCarPane>("FreeCarPane");

@@ -56,11 +56,8 @@ public static partial class MenuScene
 	/// <summary>A Button calling method on control when tapped or accepted with the pad.</summary>
 	static Button Tap(string name, Transform parent, MonoBehaviour control, string method, Vector3 position)
 	{
-		var go = Obj(name, parent, typeof(Button));
-		go.transform.localPosition = position;
-		var b = go.GetComponent<Button>();
-		b.control = control;
-		b.methodName = method;
+		var b = Tap<Button>(name, parent, control, method);
+		b.transform.localPosition = position;
 		return b;
 	}
 

@@ -17,6 +17,17 @@ public static partial class MenuScene
 		garage.pane = Obj("Pane", garage.transform);
 		garage.upgrades = Hidden("Upgrades", garage.pane.transform, typeof(UpgradesController));
 		garage.customize = Hidden("Customize", garage.pane.transform, typeof(CustomizeController));
+		// the buttons the pane shows and hides: the arrows on the car changer, buy, select, upgrade
+		garage.changeCar = Obj("ChangeCar", garage.pane.transform);
+		garage.lArrow = Tap<Button>("LeftArrow", garage.changeCar.transform, garage, "PreviousCar").gameObject;
+		garage.rArrow = Tap<Button>("RightArrow", garage.changeCar.transform, garage, "NextCar").gameObject;
+		garage.buyBtn = Tap<Button>("Buy", garage.pane.transform, garage, "TryBuyCar").gameObject;
+		garage.buyPremiumBtn = Tap<Button>("BuyPremium", garage.pane.transform, garage, "TryBuyCarPremium").gameObject;
+		garage.selectBtn = Tap<Button>("Select", garage.pane.transform, garage, "SelectCar").gameObject;
+		garage.upgradeBtn = Tap<Button>("Upgrade", garage.pane.transform, garage, "OpenUpgrades").gameObject;
+		var upgrades = garage.upgrades.GetComponent<UpgradesController>();
+		foreach (var part in new[] { "Speed", "Nitro", "Tank" })
+			Tap<Button>("Upgrade" + part, upgrades.transform, upgrades, "TryUpgrade" + part);
 		var paint = garage.customize.GetComponent<CustomizeController>();
 		paint.colorBall = Parts(paint.transform, "ColorBall", 1, typeof(MeshRenderer))[0];
 		paint.decalColorBall = Parts(paint.transform, "DecalColorBall", 1, typeof(MeshRenderer))[0];
@@ -45,7 +56,11 @@ public static partial class MenuScene
 		Sizes["ShopPaneController.doubleCashBtnGold"] = 2;
 		Sizes["ShopPaneController.doubleCashBtnDark"] = 2;
 		menu.popupBuy = Hidden("PopupBuy", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
+		Tap<Button>("Confirm", menu.popupBuy.transform, menu, "BuyPopupConfirm");
+		Tap<Button>("Back", menu.popupBuy.transform, menu, "BuyPopupBack");
 		menu.popupBuy2 = Hidden("PopupBuy2", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
+		Tap<Button>("Confirm", menu.popupBuy2.transform, menu, "BuyPopup2Confirm");
+		Tap<Button>("Back", menu.popupBuy2.transform, menu, "BuyPopup2Back");
 		menu.popupNoCash = Hidden("PopupNoCash", null, typeof(NoCashPopup)).GetComponent<NoCashPopup>();
 		Sizes["NoCashPopup.purchasePopup"] = 6;
 
@@ -54,6 +69,10 @@ public static partial class MenuScene
 		Sizes["DailyRewardPane.dayOrange"] = 7;
 		Sizes["DailyRewardPane.dayGray"] = 7;
 		var daily = Add<DailyRewardPane>("DailyRewardPane");
+		daily.pane = Obj("Pane", daily.transform);   // hidden by DailyRewardPane.Start
+		daily.freeSpinBtn = Tap<Button>("FreeSpin", daily.pane.transform, daily, "Spin").gameObject;
+		daily.buyBtn = Tap<Button>("BuySpin", daily.pane.transform, daily, "TryBuySpin").gameObject;
+		daily.btnContinue = Tap<Button>("Continue", daily.pane.transform, daily, "Close").gameObject;
 		var wheel = Add<WheelOfRewards>("WheelOfRewards", daily.transform);
 		wheel.dividerBlur = Parts(wheel.transform, "DividerBlur", 6, typeof(SpriteRenderer));
 		wheel.led = Parts(wheel.transform, "Led", 24, typeof(SpriteRenderer));

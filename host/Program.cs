@@ -163,7 +163,15 @@ public static class Steps
 		Engine.Frame(1f / 60f);
 	}
 
-	/// <summary>Type[which].Method [args]: as the scene's Button with that methodName does on a tap.</summary>
+	/// <summary>What only the game's own code or an SDK's answer reaches (a popup's confirm button, a paid or
+	/// watched answer): never a tap.</summary>
+	static readonly string[] NotTapped = { "ShopManager.", "AdPayCallback.", "AdVedioCallBack.", "GaragePane.AdCar", "DailyRewardPane.GetRewardParticleMat",
+		"ShopPaneController.LateBuy", "GamePopupsController.Buy", "InstantVideo.VideoCallBack", "GameController.VideoWatched", "ResultWindow2.ShowDoubleCash",
+		"ResultWindow2.ShowfiveCash", "ResultWindow2.DailyCompleted" };
+
+	/// <summary>Type[which].Method [args]: a tap. Where the scene holds a button for that method (a Button,
+	/// GameButton or RaterButton: control and methodName), the tap goes to it with its own checks, and
+	/// only while it is shown; else a public method of the live component.</summary>
 	public static void Call(string arg)
 	{
 		var parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -174,20 +182,34 @@ public static class Steps
 		var type = GameType(typeName);
 		// the device's keyboard: `call TouchScreenKeyboard.Type text` types the text (none: an empty one)
 		if (type == typeof(TouchScreenKeyboard)) { TouchScreenKeyboard.Type(string.Join(" ", parts.Skip(1))); return; }
-		var target = Live(typeName);
-		// Payments and rewards come only through the SDKs' answers: no step pays or credits by hand.
-		if (type == typeof(AdPayCallback) || type == typeof(AdVedioCallBack) || type.Namespace == "AndroidDevice" || (type == typeof(ShopManager) && name.StartsWith("Credit")))
+		var which = typeName.EndsWith("]") ? Live(typeName) ?? throw new ArgumentException("no live " + typeName) : null;
+		var buttons = Engine.AllComponents().Where(c => Taps(c, type, name, which)).ToList();
+		if (buttons.Count > 0)
 		{
-			Console.WriteLine("call: " + parts[0] + " is answered by the SDK, not by a tap");
+			var button = buttons.FirstOrDefault(c => c.gameObject.activeInHierarchy);
+			if (button == null) { Console.WriteLine("call: the " + name + " button is hidden: nothing happens"); return; }
+			// a Touchable or Multitouchable fires on the finger's release, a RaterButton on OnMouseDown
+			(button.GetType().GetMethod("OnTouchUp", Type.EmptyTypes) ?? button.GetType().GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)).Invoke(button, null);
+			Engine.Run(0.5f);	// the press animation, then the click; the buttons' lock is over
 			return;
 		}
-		if (target == null && type.GetMethod(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic) == null) { Console.WriteLine("call: no live " + typeName); return; }
-		if (parts.Length == 1 && target is MonoBehaviour mb) { mb.Invoke(name, 0f); return; }
-		var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-			.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == parts.Length - 1);
-		if (m == null) throw new ArgumentException(type.Name + " has no " + name + " taking " + (parts.Length - 1) + " argument(s)");
-		var values = m.GetParameters().Select((p, i) => Convert(parts[i + 1], p.ParameterType)).ToArray();
-		m.Invoke(m.IsStatic ? null : target, values);
+		if (type.Namespace == "AndroidDevice" || NotTapped.Any(n => (type.Name + "." + name).StartsWith(n)))
+		{
+			Console.WriteLine("call: " + type.Name + "." + name + " is reached by the game's own code or an SDK's answer, not by a tap");
+			return;
+		}
+		var target = which ?? Live(typeName) ?? throw new ArgumentException("no live " + typeName);
+		var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == parts.Length - 1);
+		if (m == null) throw new ArgumentException(type.Name + " has no button or public method " + name + " taking " + (parts.Length - 1) + " argument(s)");
+		if (parts.Length == 1) { ((MonoBehaviour)target).Invoke(name, 0f); return; }
+		m.Invoke(target, m.GetParameters().Select((p, i) => Convert(parts[i + 1], p.ParameterType)).ToArray());
+	}
+
+	/// <summary>Whether c is a button (control and methodName) calling that method on a component of that type (or on which).</summary>
+	static bool Taps(Component c, Type type, string method, Component which)
+	{
+		var control = c.GetType().GetField("control")?.GetValue(c) as MonoBehaviour;
+		return control != null && type.IsInstanceOfType(control) && (which == null || control == which) && c.GetType().GetField("methodName")?.GetValue(c) as string == method;
 	}
 
 	static object Convert(string s, Type t)

@@ -33,8 +33,17 @@ public static partial class RaceScene
 			anims.winCircle[i] = Art("WinCircle" + i, anims.transform);
 		}
 		var popups = Add<GamePopupsController>("GamePopupsController");
+		// the pane's buttons: a buy button a boost (hidden once bought), and Race
+		boosts.coinMagnetBuy = new[] { Tap<GameButton>("BuyMagnet", boosts.transform, popups, "TryToBuyMagnet").gameObject };
+		boosts.cashMultiplierBuy = new[] { Tap<GameButton>("BuyCashMultiplier", boosts.transform, popups, "TryToBuyCashMultiplier").gameObject };
+		boosts.turboBuy = new[] { Tap<GameButton>("BuyTurbo", boosts.transform, popups, "TryToBuyTurbo").gameObject };
+		boosts.fasterNitroRefillBuy = new[] { Tap<GameButton>("BuyFasterNitroRefill", boosts.transform, popups, "TryToBuyFasterNitroRefill").gameObject };
+		boosts.randomBuy = new[] { Tap<GameButton>("BuyRandom", boosts.transform, popups, "TryToBuyRandom").gameObject };
+		Tap<GameButton>("Race", boosts.transform, boosts, "Race");
 		popups.popupBuy = Hidden("PopupBuy", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
+		Tap<GameButton>("Confirm", popups.popupBuy.transform, popups, "BuyPopupConfirm");
 		popups.popupBuy2 = Hidden("PopupBuy2", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
+		Tap<GameButton>("Confirm", popups.popupBuy2.transform, popups, "BuyPopup2Confirm");
 		popups.popupTwoButtons = Hidden("PopupTwoButtons", null, typeof(TwoButtonsPopupController)).GetComponent<TwoButtonsPopupController>();
 		popups.popupOneButton = Hidden("PopupOneButton", null, typeof(OneButtonPopupController)).GetComponent<OneButtonPopupController>();
 		popups.popupNoCash = Hidden("PopupNoCash", null, typeof(NoCashPopup)).GetComponent<NoCashPopup>();
@@ -79,6 +88,7 @@ public static partial class RaceScene
 		{
 			gi.pauseWindow = Hidden("PauseWindow", null, typeof(PauseWindow));
 			Obj("PauseObjectives", gi.pauseWindow.transform, typeof(ConditionInterface));
+			Tap<GameButton>("button", Obj("down_belt", gi.pauseWindow.transform).transform, gi, "Pause");   // resume
 			gi.bossObjectives = Hidden("BossObjectives", null, typeof(BossRace));
 			gi.shop = Hidden("ResultShop", null);
 			var camButton = Obj("CameraButton", gi.transform, typeof(GameButton));
@@ -112,7 +122,10 @@ public static partial class RaceScene
 		var skip = Obj("Skip", popup.transform, typeof(GameButton)).GetComponent<GameButton>();
 		skip.control = more.Length > 0 ? (MonoBehaviour)popup.GetComponent(more[0]) : gc;
 		skip.methodName = skipMethod;
-		popup.GetComponent<ContinueTimer>().skipButton = skip;
+		var timer = popup.GetComponent<ContinueTimer>();
+		timer.skipButton = skip;
+		timer.videoContinue = Tap<GameButton>("VideoContinue", popup.transform, gc, "TryShowVideo").gameObject;
+		timer.premiumContinue = Tap<GameButton>("PremiumContinue", popup.transform, Pending<GamePopupsController>(), "TryToBuyContinue").gameObject;
 		return popup;
 	}
 }

@@ -39,6 +39,16 @@ public static class SceneKit
 		return go;
 	}
 
+	/// <summary>A button (Button or GameButton) under parent calling method on control when tapped; the call
+	/// step taps it, and a hidden one does nothing.</summary>
+	public static T Tap<T>(string name, Transform parent, MonoBehaviour control, string method) where T : Component
+	{
+		var b = Obj(name, parent, typeof(T)).GetComponent<T>();
+		typeof(T).GetField("control").SetValue(b, control);
+		typeof(T).GetField("methodName").SetValue(b, method);
+		return b;
+	}
+
 	public static T Add<T>(string name, Transform parent = null) where T : Component
 	{
 		return Obj(name, parent, typeof(T)).GetComponent<T>();

@@ -257,6 +257,13 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Every component on the scene's objects, active or not (the host finds a hidden button with it).</summary>
+		public static IEnumerable<Component> AllComponents() {
+			foreach (var go in objects.ToArray())
+				foreach (var c in go.components.ToArray())
+					if (!c.destroyed) yield return c;
+		}
+
 		// ---- destroy
 		internal static void QueueDestroy(Object obj, float t) {
 			if (t > 0f) timedDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));

@@ -345,7 +345,8 @@ public class RaceTests
 		float fuel = gc.gameTime;
 		World.Step("wait 2");
 		Assert.Equal(fuel - 2, gc.gameTime, 1);
-		Assert.Equal(Math.Round((Car.transform.position.x - gc.startPlayerCarPosition) / 2), gc.distanceTravelled);
+		var distance = Math.Round((Car.transform.position.x - gc.startPlayerCarPosition) / 2);   // the car moves on after the count
+		Assert.InRange(gc.distanceTravelled, distance - 1, distance);
 		// slow below traffic speed: no new traffic, fuel burns out
 		World.Touch(Hud.brakeButtons[0]);
 		Assert.True(World.RunUntil(() => gc.repairPopup.activeSelf, 70));
