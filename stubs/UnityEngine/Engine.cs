@@ -67,7 +67,6 @@ namespace UnityEngine
 
 		/// <summary>OnApplicationPause(paused) to every script, as when the app goes to or comes from the background.</summary>
 		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused, true); }
-		public static void Focus(bool focused) { Broadcast("OnApplicationFocus", focused, true); }
 
 		static void Broadcast(string message, object arg, bool hasArg) {
 			foreach (var mb in behaviours.ToArray())

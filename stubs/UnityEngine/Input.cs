@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -51,7 +50,6 @@ namespace UnityEngine
 		}
 		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 		public static Vector3 mousePosition { get; private set; }

@@ -48,8 +48,6 @@ namespace UnityEngine
 		public bool isKinematic;
 		public bool useGravity = true;
 		public Vector3 velocity;
-
-		public void AddForce(Vector3 force) { }
 	}
 
 	public struct RaycastHit
@@ -80,7 +78,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public ContactPoint[] contacts { get; internal set; }
@@ -100,22 +97,12 @@ namespace UnityEngine
 		public static int NameToLayer(string layerName) {
 			return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(builtIn, layerName);
 		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < builtIn.Length ? builtIn[layer] : ""; }
-		public static int GetMask(params string[] layerNames) {
-			int m = 0;
-			foreach (var n in layerNames) {
-				int l = NameToLayer(n);
-				if (l >= 0) m |= 1 << l;
-			}
-			return m;
-		}
 	}
 
 	public static class Physics
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		/// <summary>The nearest enabled collider on the asked layers that the ray enters within maxDistance (not one it starts inside).</summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
