@@ -11,8 +11,6 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public bool loop;
-		public bool mute;
-		public bool playOnAwake = true;
 		public float volume = 1f;
 		public float pitch = 1f;
 		public float time;

@@ -23,12 +23,7 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-	}
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }	}
 
 	public class Behaviour : Component
 	{
@@ -55,14 +50,11 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-		public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return Coroutine.StartByName(this, methodName, false, null); }
 		public Coroutine StartCoroutine(string methodName, object value) { return Coroutine.StartByName(this, methodName, true, value); }
 		public void StopCoroutine(string methodName) { Coroutine.StopByName(this, methodName); }
-		public void StopCoroutine(IEnumerator routine) { Coroutine.Stop(this, c => c.routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutine.Stop(this, c => c == routine); }
 		public void StopAllCoroutines() { Coroutine.Stop(this, c => true); }
 

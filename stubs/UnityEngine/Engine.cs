@@ -344,12 +344,6 @@ namespace UnityEngine
 				if (i.mb == (object)mb && (name == null || i.method.Name == name)) i.cancelled = true;
 		}
 
-		internal static bool IsInvoking(MonoBehaviour mb, string name) {
-			foreach (var i in invokes)
-				if (!i.cancelled && i.mb == (object)mb && (name == null || i.method.Name == name)) return true;
-			return false;
-		}
-
 		static void RunInvokes() {
 			var due = invokes.FindAll(i => !i.cancelled && i.due <= Time.time);
 			due.Sort((a, b) => a.due.CompareTo(b.due));

@@ -13,9 +13,7 @@ namespace UnityEngine {
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
@@ -25,8 +23,6 @@ namespace UnityEngine {
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
-		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Max(params float[] values) {
@@ -55,20 +51,9 @@ namespace UnityEngine {
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static float InverseLerp(float a, float b, float value) {
-			if (a == b) return 0f;
-			return Clamp01((value - a) / (b - a));
-		}
 		public static float MoveTowards(float current, float target, float maxDelta) {
 			if (Math.Abs(target - current) <= maxDelta) return target;
 			return current + Sign(target - current) * maxDelta;
-		}
-		public static float Repeat(float t, float length) {
-			return Clamp(t - Floor(t / length) * length, 0f, length);
-		}
-		public static float PingPong(float t, float length) {
-			t = Repeat(t, length * 2f);
-			return length - Math.Abs(t - length);
 		}
 		public static bool Approximately(float a, float b) {
 			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);

@@ -37,13 +37,6 @@ namespace UnityEngine {
 		}
 
 		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-		public static Matrix4x4 identity {
-			get {
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = 1f; m.m11 = 1f; m.m22 = 1f; m.m33 = 1f;
-				return m;
-			}
-		}
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) {
 			Vector3 cx = q * new Vector3(s.x, 0f, 0f);
@@ -57,25 +50,6 @@ namespace UnityEngine {
 			return m;
 		}
 		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-		public Vector3 MultiplyPoint3x4(Vector3 p) {
-			return new Vector3(
-				m00 * p.x + m01 * p.y + m02 * p.z + m03,
-				m10 * p.x + m11 * p.y + m12 * p.z + m13,
-				m20 * p.x + m21 * p.y + m22 * p.z + m23);
-		}
-		public Vector3 MultiplyPoint(Vector3 p) {
-			Vector3 r = MultiplyPoint3x4(p);
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			if (w != 0f && w != 1f) r = r / w;
-			return r;
-		}
-		public Vector3 MultiplyVector(Vector3 v) {
-			return new Vector3(
-				m00 * v.x + m01 * v.y + m02 * v.z,
-				m10 * v.x + m11 * v.y + m12 * v.z,
-				m20 * v.x + m21 * v.y + m22 * v.z);
-		}
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b) {
 			Matrix4x4 r = new Matrix4x4();

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine Screen, Resolution, SystemInfo, QualitySettings and GUILayout; not the real library.
-// A 1280x720 landscape device; settings are only held.
+// A 1280x720 landscape device; screen settings are only held, the quality level is not kept.
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -36,7 +36,6 @@ namespace UnityEngine {
 		static string deviceId;
 
 		public static string deviceModel { get { return "Host Device"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static int systemMemorySize { get { return 2048; } }
 		public static bool supportsAccelerometer { get { return true; } }
 		public static bool supportsGyroscope { get { return true; } }
@@ -55,15 +54,7 @@ namespace UnityEngine {
 	}
 
 	public static class QualitySettings {
-		static int level = 5;
-
-		public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
-
-		public static int GetQualityLevel() { return level; }
-
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) {
-			level = Mathf.Clamp(index, 0, names.Length - 1);
-		}
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
 	}
 
 	public sealed class GUILayoutOption {

@@ -74,59 +74,10 @@ namespace UnityEngine {
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		public static float Angle(Quaternion a, Quaternion b) {
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 1f - 1e-6f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
-			Vector3 f = forward.normalized;
-			if (f.sqrMagnitude == 0f) return identity;
-			Vector3 r = Vector3.Cross(upwards, f).normalized;
-			if (r.sqrMagnitude == 0f) r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f).normalized;
-			Vector3 u = Vector3.Cross(f, r);
-			// columns r, u, f form the rotation matrix
-			float m00 = r.x, m01 = u.x, m02 = f.x;
-			float m10 = r.y, m11 = u.y, m12 = f.y;
-			float m20 = r.z, m21 = u.z, m22 = f.z;
-			return FromMatrix(m00, m01, m02, m10, m11, m12, m20, m21, m22);
-		}
-
-		internal static Quaternion FromMatrix(float m00, float m01, float m02, float m10, float m11, float m12, float m20, float m21, float m22) {
-			float trace = m00 + m11 + m22;
-			Quaternion q;
-			if (trace > 0f) {
-				float s = (float)Math.Sqrt(trace + 1f) * 2f;
-				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-			} else if (m00 > m11 && m00 > m22) {
-				float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
-				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-			} else if (m11 > m22) {
-				float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
-				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-			} else {
-				float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
-				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-			}
-			return Normalize(q);
-		}
-
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 		static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t) {
 			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
-			t = Mathf.Clamp01(t);
-			float d = Dot(a, b);
-			if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-			if (d > 0.9995f) return LerpUnclamped(a, b, t);
-			float theta = (float)Math.Acos(d);
-			float sn = (float)Math.Sin(theta);
-			float wa = (float)Math.Sin((1f - t) * theta) / sn;
-			float wb = (float)Math.Sin(t * theta) / sn;
-			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) {

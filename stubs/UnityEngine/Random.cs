@@ -15,24 +15,5 @@ namespace UnityEngine {
 		public static int Range(int min, int max) {
 			if (max <= min) return min;
 			return rng.Next(min, max);
-		}
-
-		public static Vector2 insideUnitCircle {
-			get {
-				while (true) {
-					Vector2 p = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (p.sqrMagnitude <= 1f) return p;
-				}
-			}
-		}
-
-		public static Vector3 insideUnitSphere {
-			get {
-				while (true) {
-					Vector3 p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					if (p.sqrMagnitude <= 1f) return p;
-				}
-			}
-		}
-	}
+		}	}
 }

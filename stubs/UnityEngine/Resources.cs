@@ -14,7 +14,6 @@ namespace UnityEngine
 		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { data = bytes; }
 
-		public byte[] bytes { get { return data; } }
 		public string text {
 			get {
 				int bom = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;

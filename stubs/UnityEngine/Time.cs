@@ -12,7 +12,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt) {

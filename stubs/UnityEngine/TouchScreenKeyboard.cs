@@ -30,15 +30,5 @@ namespace UnityEngine {
 			open.done = true;
 			open.active = false;
 			return true;
-		}
-
-		/// <summary>Not in Unity: cancels the open keyboard. False when none is open.</summary>
-		public static bool Cancel() {
-			if (open == null || !open.active) return false;
-			open.done = true;
-			open.wasCanceled = true;
-			open.active = false;
-			return true;
-		}
-	}
+		}	}
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		Vector3 localPos;
 		Quaternion localRot = Quaternion.identity;
@@ -71,8 +71,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		// ---- local values
 		public Vector3 localPosition { get { return localPos; } set { localPos = value; } }

@@ -31,7 +31,6 @@ namespace UnityEngine.UI {
 	public class Text : Behaviour {
 		public string text = "";
 		public Color color = Color.white;
-		public int fontSize = 14;
 		public Font font;
 	}
 

@@ -49,9 +49,6 @@ namespace UnityEngine {
 		}
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-		public static Vector3 Cross(Vector3 a, Vector3 b) {
-			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-		}
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) {
 			t = Mathf.Clamp01(t);
@@ -62,12 +59,6 @@ namespace UnityEngine {
 			float m = d.magnitude;
 			if (m <= maxDistanceDelta || m == 0f) return target;
 			return current + d / m * maxDistanceDelta;
-		}
-		public static float Angle(Vector3 from, Vector3 to) {
-			float denom = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (denom < 1e-15f) return 0f;
-			float d = Mathf.Clamp(Dot(from, to) / denom, -1f, 1f);
-			return (float)Math.Acos(d) * Mathf.Rad2Deg;
 		}
 		public static Vector3 Min(Vector3 a, Vector3 b) {
 			return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
