@@ -69,20 +69,19 @@ namespace AndroidDevice
 		}
 
 		// What the game asked for, for tests to read.
-		public static List<string> calls = new List<string>();
 		public static List<string> videosShown = new List<string>();
 		public static List<string> fullAdsShown = new List<string>();
-		public static List<string> toasts = new List<string>();
 		public static Icon shownIcon;
 		public static string handleName;
 
 		internal static object Call(string method, object[] args)
 		{
-			calls.Add(method + "(" + string.Join(", ", Array.ConvertAll(args, a => a is AndroidJavaObject ? ((AndroidJavaObject)a).className : a)) + ")");
 			switch (method) {
 			case "init":
 			case "shareFb":
 			case "showExitDialog":
+			case "toast":
+			case "showAlertDialog":
 				return null;
 			case "setHandleName":
 				handleName = (string)args[1];
@@ -95,10 +94,6 @@ namespace AndroidDevice
 			case "showFullAd":
 				// Full-screen ads close at once; they grant nothing, so no answer is sent.
 				fullAdsShown.Add((string)args[1]);
-				return null;
-			case "toast":
-			case "showAlertDialog":
-				toasts.Add((string)args[0]);
 				return null;
 			case "showVideoIcon":
 				shownIcon = new Icon {
@@ -122,15 +117,6 @@ namespace AndroidDevice
 			if (shownIcon == null)
 				return false;
 			return px >= shownIcon.x && px <= shownIcon.x + shownIcon.w && py >= shownIcon.y && py <= shownIcon.y + shownIcon.h;
-		}
-
-		public static void Clear()
-		{
-			calls.Clear();
-			videosShown.Clear();
-			fullAdsShown.Clear();
-			toasts.Clear();
-			shownIcon = null;
 		}
 	}
 

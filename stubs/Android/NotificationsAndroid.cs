@@ -20,11 +20,9 @@ public static class NotificationsAndroid
 	}
 
 	public static List<Scheduled> scheduled = new List<Scheduled>();
-	public static bool initialized;
 
 	public static void Init()
 	{
-		initialized = true;
 	}
 
 	/// <summary>

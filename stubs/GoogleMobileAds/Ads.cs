@@ -1,56 +1,32 @@
 // Stand-in for the Google Mobile Ads Unity plugin's BannerView, InterstitialAd and
 // RewardBasedVideoAd (GoogleMobileAds.Api); not the real library. Loading succeeds at once,
-// showing completes at once (a rewarded video always rewards). Every request and show is counted
-// in AdLog for tests.
+// showing completes at once (a rewarded video always rewards).
 using System;
-using System.Collections.Generic;
 
 namespace GoogleMobileAds.Api
 {
-	/// <summary>
-	/// What the ad stand-ins were asked to do, in order ("load:unitId", "show:unitId", ...).
-	/// </summary>
-	public static class AdLog
-	{
-		public static List<string> calls = new List<string>();
-	}
-
 	public class BannerView
 	{
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdClosed;
 
-		public string AdUnitId { get; private set; }
-		public AdSize Size { get; private set; }
-		public AdPosition Position { get; private set; }
-		public bool Visible { get; private set; }
-
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
-			AdUnitId = adUnitId;
-			Size = adSize;
-			Position = position;
-			Visible = true;
 		}
 
 		public void LoadAd(AdRequest request)
 		{
-			AdLog.calls.Add("banner load:" + AdUnitId);
 			if (OnAdLoaded != null)
 				OnAdLoaded(this, EventArgs.Empty);
 		}
 
 		public void Show()
 		{
-			AdLog.calls.Add("banner show:" + AdUnitId);
-			Visible = true;
 		}
 
 		public void Hide()
 		{
-			AdLog.calls.Add("banner hide:" + AdUnitId);
-			Visible = false;
 		}
 	}
 
@@ -60,17 +36,14 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdClosed;
 
-		public string AdUnitId { get; private set; }
 		private bool loaded;
 
 		public InterstitialAd(string adUnitId)
 		{
-			AdUnitId = adUnitId;
 		}
 
 		public void LoadAd(AdRequest request)
 		{
-			AdLog.calls.Add("interstitial load:" + AdUnitId);
 			loaded = true;
 			if (OnAdLoaded != null)
 				OnAdLoaded(this, EventArgs.Empty);
@@ -88,7 +61,6 @@ namespace GoogleMobileAds.Api
 		{
 			if (!loaded)
 				return;
-			AdLog.calls.Add("interstitial show:" + AdUnitId);
 			loaded = false;
 			if (OnAdClosed != null)
 				OnAdClosed(this, EventArgs.Empty);
@@ -120,7 +92,6 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
-			AdLog.calls.Add("rewarded load:" + adUnitId);
 			loadedUnitId = adUnitId;
 			if (OnAdLoaded != null)
 				OnAdLoaded(this, EventArgs.Empty);
@@ -138,7 +109,6 @@ namespace GoogleMobileAds.Api
 		{
 			if (loadedUnitId == null)
 				return;
-			AdLog.calls.Add("rewarded show:" + loadedUnitId);
 			loadedUnitId = null;
 			if (OnAdRewarded != null)
 				OnAdRewarded(this, new Reward());

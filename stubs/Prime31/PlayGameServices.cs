@@ -1,6 +1,6 @@
 // Stand-in for the Prime31 Play Game Services plugin (PlayGameServices, GPGManager, GPGSnapshot,
-// GPGSnapshotConflictPolicy, DateTimeExtensions); not the real library. Never signed in: every
-// call is only recorded in the public static lists below, nothing is sent anywhere.
+// GPGSnapshotConflictPolicy, DateTimeExtensions); not the real library. Never signed in: nothing is
+// sent anywhere; unlocks, scores and leaderboards shown are recorded below, snapshots are dropped.
 using System;
 using System.Collections.Generic;
 
@@ -31,15 +31,6 @@ namespace Prime31
 
 	public static class PlayGameServices
 	{
-		public class SavedSnapshot
-		{
-			public string name;
-			public bool createIfMissing;
-			public byte[] data;
-			public string description;
-			public GPGSnapshotConflictPolicy conflictPolicy;
-		}
-
 		public class SubmittedScore
 		{
 			public string leaderboardId;
@@ -50,9 +41,6 @@ namespace Prime31
 		// What the game sent, for tests to read.
 		public static List<string> unlockedAchievements = new List<string>();
 		public static List<SubmittedScore> submittedScores = new List<SubmittedScore>();
-		public static List<SavedSnapshot> savedSnapshots = new List<SavedSnapshot>();
-		public static List<string> loadedSnapshots = new List<string>();
-		public static List<string> deletedSnapshots = new List<string>();
 		public static int leaderboardsShown;
 
 		public static bool isSignedIn()
@@ -77,30 +65,14 @@ namespace Prime31
 
 		public static void saveSnapshot(string snapshotName, bool createIfMissing, byte[] data, string description, GPGSnapshotConflictPolicy conflictPolicy)
 		{
-			savedSnapshots.Add(new SavedSnapshot { name = snapshotName, createIfMissing = createIfMissing, data = data, description = description, conflictPolicy = conflictPolicy });
 		}
 
 		public static void loadSnapshot(string snapshotName)
 		{
-			loadedSnapshots.Add(snapshotName);
 		}
 
 		public static void deleteSnapshot(string snapshotName)
 		{
-			deletedSnapshots.Add(snapshotName);
-		}
-
-		/// <summary>
-		/// Empties the recorded lists (for tests).
-		/// </summary>
-		public static void ClearRecords()
-		{
-			unlockedAchievements.Clear();
-			submittedScores.Clear();
-			savedSnapshots.Clear();
-			loadedSnapshots.Clear();
-			deletedSnapshots.Clear();
-			leaderboardsShown = 0;
 		}
 	}
 
