@@ -10,16 +10,6 @@ using Xunit;
 /// <summary>J1-J6: the boot to the main menu, the loading screen, the policy, saves, texts, intro.</summary>
 public class BootTests
 {
-	/// <summary>A first run with GAME_PARAMETERS saying comics, past the policy.</summary>
-	static World BootWithComics()
-	{
-		var w = new World(boot: false);
-		w.Table("GAME_PARAMETERS.txt", t => t.Replace("comics\tFalse", "comics\tTrue"));
-		Program.Boot(w.DataPath, 7);
-		World.PastPolicy();
-		return w;
-	}
-
 	[Fact]
 	public void J1_Start_loads_tables_texts_and_opens_the_main_menu()
 	{
@@ -35,16 +25,11 @@ public class BootTests
 	}
 
 	[Fact]
-	public void J1_First_run_with_comics_opens_the_intro()
+	public void J1_J2_J6_First_run_with_comics_opens_the_intro_whose_taps_step_the_comic_then_load_the_menu_through_the_loading_screen()
 	{
-		using var w = BootWithComics();
+		using var w = World.WithParameters("comics");
+		World.PastPolicy();
 		Assert.Equal("Intro", Engine.ActiveScene);
-	}
-
-	[Fact]
-	public void J2_J6_Intro_taps_step_the_comic_then_load_the_menu_through_the_loading_screen()
-	{
-		using var w = BootWithComics();
 		var intro = UnityEngine.Object.FindObjectOfType<IntroComixClick>();
 		for (int i = 0; i < 7; i++) World.Step("key Mouse0");
 		Assert.Equal("ComicState07", intro.animator.lastTrigger);

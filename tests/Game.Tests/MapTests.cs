@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Prime31;
 using Xunit;
@@ -8,38 +7,6 @@ using Xunit;
 /// <summary>J15-J20: achievements, the map and its stages, boss and daily races, player level, promo keys.</summary>
 public class MapTests
 {
-	/// <summary>A game saved by earlier sessions: a first launch saves, edit changes that save, then the game starts on it.</summary>
-	static World Saved(Action<JsonObject> edit)
-	{
-		string path;
-		using (var first = new World())
-		{
-			World.PastPolicy();
-			path = first.DataPath;
-		}
-		var save = JsonNode.Parse(PlayerPrefs.GetString("PrefsV1")).AsObject();   // the device's saved prefs
-		save["dailyReward"] = DateTime.Now.ToString();             // today's daily reward taken: the menu opens the map
-		edit(save);
-		PlayerPrefs.SetString("PrefsV1", save.ToJsonString());
-		var w = new World(dataPath: path);
-		World.Step("wait 5");
-		return w;
-	}
-
-	/// <summary>One star won on each of these tracks, which were opened.</summary>
-	static Action<JsonObject> Stars(int firstTrack, int lastTrack, Action<JsonObject> more = null)
-	{
-		return save =>
-		{
-			for (int i = firstTrack; i <= lastTrack; i++)
-			{
-				save["star"][i * 3] = 1;
-				save["trackUnlocked"][i] = 1;
-			}
-			more?.Invoke(save);
-		};
-	}
-
 	static TrackPin Pin(int nr) { return MainMap.instance.track[nr]; }
 
 	[Fact]
@@ -103,7 +70,7 @@ public class MapTests
 	public void J16_A_star_won_on_the_gate_track_unlocks_the_next_tier()
 	{
 		// tracks 1-14 starred earlier; the race on track 15 (the gate) was won before this launch
-		using var w = Saved(Stars(0, 13, save =>
+		using var w = World.Saved(World.Stars(0, 13, save =>
 		{
 			save["trackUnlocked"][14] = 1;
 			save["bestScore"][14 * 3] = 100000;
@@ -126,7 +93,7 @@ public class MapTests
 	[Fact]
 	public void J16_Without_a_star_on_the_gate_track_the_tier_stays_locked()
 	{
-		using var w = Saved(Stars(0, 13));
+		using var w = World.Saved(World.Stars(0, 13));
 		Assert.Equal(14, Global.stars[0]);
 		Assert.False(Global.tier2Unlocked);
 		Assert.True(Pin(15).locked);
@@ -139,7 +106,7 @@ public class MapTests
 	[Fact]
 	public void J17_Boss_stage_with_the_right_car_races_as_a_boss()
 	{
-		using var w = Saved(Stars(0, 4, save => save["trackUnlocked"][5] = 1));
+		using var w = World.Saved(World.Stars(0, 4, save => save["trackUnlocked"][5] = 1));
 		Assert.True(Pin(5).isBossRace);
 		Assert.Equal(5, MainMap.instance.activePin);
 		Pin(5).SelectTrack();
@@ -154,7 +121,7 @@ public class MapTests
 	[Fact]
 	public void J17_Boss_stage_without_its_car_sends_to_the_garage()
 	{
-		using var w = Saved(Stars(0, 9, save => save["trackUnlocked"][10] = 1));
+		using var w = World.Saved(World.Stars(0, 9, save => save["trackUnlocked"][10] = 1));
 		Pin(10).SelectTrack();
 		var boss = UnityEngine.Object.FindObjectOfType<BossStageInfo>();
 		Assert.True(boss.NoCarPopup.activeSelf);
@@ -192,7 +159,7 @@ public class MapTests
 	[Fact]
 	public void J18_A_completed_daily_race_waits_for_the_next_day()
 	{
-		using var w = Saved(save =>
+		using var w = World.Saved(save =>
 		{
 			save["lastDaily"] = DateTime.Now.ToString();
 			save["dailyCompleted"] = 1;

@@ -1,22 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
 /// <summary>J34-J38, J40, J41: police, objectives, boss race, boosts, pause and continue, cameras, tutorials.</summary>
 public class RaceExtrasTests
 {
-	/// <summary>A fresh game whose GAME_PARAMETERS table (read from the save folder first) has these switches on.</summary>
-	static World WithParameters(params string[] switchesOn)
-	{
-		var w = new World(boot: false);
-		w.Table("GAME_PARAMETERS.txt", t => switchesOn.Aggregate(t, (table, s) => table.Replace(s + "\tFalse", s + "\tTrue")));
-		Program.Boot(w.DataPath, 7);
-		return w;
-	}
-
 	static GameController Gc { get { return GameController.instance; } }
 	static PlayerCarControl Car { get { return GameController.instance.playerObj; } }
 
@@ -24,9 +14,8 @@ public class RaceExtrasTests
 	/// until the condition holds (or that many seconds pass).</summary>
 	static bool DriveUntil(Func<bool> done, float seconds, float leave = float.NaN)
 	{
-		var turns = UnityEngine.Object.FindObjectsOfType<TurnButton>();
 		var obstacles = new[] { "TrafficCar", "RoadTrap", "Oil" };
-		for (float t = 0; t < seconds && !done(); t += 1f / 60f)
+		return World.Steer(() =>
 		{
 			var x = Car.transform.position.x;
 			var blocking = GameObject.FindObjectsOfType<Collider>().Where(c => obstacles.Contains(c.gameObject.tag)
@@ -35,12 +24,8 @@ public class RaceExtrasTests
 			float target = Car.transform.position.z;
 			if (!free(target))
 				target = Gc.tracks.Select(l => l.GetCenter()).Where(free).OrderBy(z => Math.Abs(z - target)).DefaultIfEmpty(target).First();
-			float d = Car.transform.position.z - target;
-			World.Touch(Math.Abs(d) < 0.3f ? new Component[0] : new Component[] { turns.First(b => b.turnSide == (d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left)) });
-			Engine.Frame(1f / 60f);
-		}
-		World.Touch();
-		return done();
+			return target;
+		}, done, seconds);
 	}
 
 	[Fact]
@@ -110,19 +95,7 @@ public class RaceExtrasTests
 	[Fact]
 	public void J36_Boss_race_grows_the_boss_value_and_resigning_ends_in_the_results()
 	{
-		string path;
-		using (var first = new World())
-		{
-			World.PastPolicy();
-			path = first.DataPath;
-		}
-		var save = JsonNode.Parse(PlayerPrefs.GetString("PrefsV1")).AsObject();   // tracks 1-5 won before
-		save["dailyReward"] = DateTime.Now.ToString();
-		for (int i = 0; i <= 4; i++) { save["star"][i * 3] = 1; save["trackUnlocked"][i] = 1; }
-		save["trackUnlocked"][5] = 1;
-		PlayerPrefs.SetString("PrefsV1", save.ToJsonString());
-		using var w = new World(dataPath: path);
-		World.Step("wait 5");
+		using var w = World.Saved(World.Stars(0, 4, save => save["trackUnlocked"][5] = 1));   // tracks 1-5 won before
 		MainMap.instance.track[5].SelectTrack();
 		World.Step("call BossStageInfo.Race", "wait 3", "call Boosts.Race");
 		Assert.True(Global.isBoss);
@@ -239,7 +212,7 @@ public class RaceExtrasTests
 	[Fact]
 	public void J41_First_run_races_the_tutorial_through_its_steps()
 	{
-		using var w = WithParameters("tutorialGameplay");
+		using var w = World.WithParameters("tutorialGameplay");
 		World.PastPolicy();
 		Assert.True(Global.tutorial);
 		Assert.Equal("beach", Engine.ActiveScene);
@@ -256,7 +229,7 @@ public class RaceExtrasTests
 	[Fact]
 	public void J41_Garage_tutorial_leads_through_its_steps_and_is_recorded_as_done()
 	{
-		using var w = WithParameters("tutorialGarage");
+		using var w = World.WithParameters("tutorialGarage");
 		World.PastPolicy();
 		World.Step("call MenuController2.ShowGarage", "wait 1");
 		var tutorial = GarageTutorial.instance;

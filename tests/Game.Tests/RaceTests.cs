@@ -30,14 +30,7 @@ public class RaceTests
 	/// <summary>Steers with the turn buttons towards z for up to that many seconds.</summary>
 	static void SteerTo(float z, float seconds = 2f)
 	{
-		for (float t = 0; t < seconds; t += 1f / 60f)
-		{
-			float d = Car.transform.position.z - z;
-			if (Math.Abs(d) < 0.3f) break;
-			World.Touch(Turn(d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left));
-			Engine.Frame(1f / 60f);
-		}
-		World.Touch();
+		World.Steer(() => z, () => Math.Abs(Car.transform.position.z - z) < 0.3f, seconds);
 		World.Step("wait 0.5");
 	}
 
@@ -51,7 +44,7 @@ public class RaceTests
 		var gc = GameController.instance;
 		Func<int, float> mid = l => gc.tracks[l].GetCenter();
 		int lane = 1;
-		for (float t = 0; t < seconds && !done() && !gc.gameOver; t += 1f / 60f)
+		World.Steer(() =>
 		{
 			float x = Car.transform.position.x, look = 20 + Car.currentSpeed * 0.6f;
 			var blocks = UnityEngine.Object.FindObjectsOfType<BoxCollider>().Where(b => b.enabled && b.gameObject.activeInHierarchy
@@ -67,11 +60,8 @@ public class RaceTests
 				target = mid(lane);
 				if (want >= 0 && Math.Abs(want - lane) == 1) target = (mid(lane) + mid(want)) / 2 + Math.Sign(mid(lane) - mid(want));
 			}
-			float d = Car.transform.position.z - target;
-			if (Math.Abs(d) > 0.3f) World.Touch(Turn(d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left)); else World.Touch();
-			Engine.Frame(1f / 60f);
-		}
-		World.Touch();
+			return target;
+		}, () => done() || gc.gameOver, seconds);
 		return done();
 	}
 

@@ -45,10 +45,7 @@ public class ShopTests
 	[Fact]
 	public void J7_First_launch_credits_the_start_money_once_and_keeps_the_chosen_avatar()
 	{
-		using var w = new World(boot: false);
-		w.Table("GAME_PARAMETERS.txt", t => t.Replace("chooseAvatar\tFalse", "chooseAvatar\tTrue"));
-		Program.Boot(w.DataPath, 7);
-		Menu(w);
+		using var w = Menu(World.WithParameters("chooseAvatar"));
 		Assert.Equal(2000, Cash);
 		Assert.Equal(20, Gold);
 		Assert.True(Active("FirstScreen.pane.activeSelf"));

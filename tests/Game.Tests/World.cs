@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,47 @@ public sealed class World : IDisposable
 		DataPath = dataPath ?? Directory.CreateTempSubdirectory("game").FullName;
 		RestoreStatics();
 		if (boot) Program.Boot(DataPath, 7, urlMap);
+	}
+
+	/// <summary>A fresh game whose GAME_PARAMETERS table (read from the save folder first) has these switches on.</summary>
+	public static World WithParameters(params string[] switchesOn)
+	{
+		var w = new World(boot: false);
+		w.Table("GAME_PARAMETERS.txt", t => switchesOn.Aggregate(t, (table, s) => table.Replace(s + "\tFalse", s + "\tTrue")));
+		Program.Boot(w.DataPath, 7);
+		return w;
+	}
+
+	/// <summary>A game saved by earlier sessions: a first launch saves, edit changes that save, then the game starts on it.</summary>
+	public static World Saved(Action<JsonObject> edit)
+	{
+		string path;
+		using (var first = new World())
+		{
+			PastPolicy();
+			path = first.DataPath;
+		}
+		var save = JsonNode.Parse(PlayerPrefs.GetString("PrefsV1")).AsObject();   // the device's saved prefs
+		save["dailyReward"] = DateTime.Now.ToString();             // today's daily reward taken: the menu opens the map
+		edit(save);
+		PlayerPrefs.SetString("PrefsV1", save.ToJsonString());
+		var w = new World(dataPath: path);
+		Step("wait 5");
+		return w;
+	}
+
+	/// <summary>One star won on each of these tracks, which were opened.</summary>
+	public static Action<JsonObject> Stars(int firstTrack, int lastTrack, Action<JsonObject> more = null)
+	{
+		return save =>
+		{
+			for (int i = firstTrack; i <= lastTrack; i++)
+			{
+				save["star"][i * 3] = 1;
+				save["trackUnlocked"][i] = 1;
+			}
+			more?.Invoke(save);
+		};
 	}
 
 	/// <summary>Starts the host again on the same saves, as a new launch of the app.</summary>
@@ -58,6 +100,21 @@ public sealed class World : IDisposable
 	{
 		var cam = TouchManager.instance.interfaceCamera;
 		Input.SetTouches(buttons.Select((b, i) => new Touch { fingerId = i, position = cam.WorldToScreenPoint(b.transform.position), phase = TouchPhase.Stationary }).ToArray());
+	}
+
+	/// <summary>Steers the race's car with its turn buttons towards the lane z that target gives each frame, until the
+	/// condition holds (or that many seconds pass); returns whether it held.</summary>
+	public static bool Steer(Func<float> target, Func<bool> done, float seconds)
+	{
+		var turns = UnityEngine.Object.FindObjectsOfType<TurnButton>();
+		for (float t = 0; t < seconds && !done(); t += 1f / 60f)
+		{
+			float d = GameController.instance.playerObj.transform.position.z - target();
+			Touch(Math.Abs(d) < 0.3f ? new Component[0] : new Component[] { turns.First(b => b.turnSide == (d > 0 ? TurnButton.TurnSide.right : TurnButton.TurnSide.left)) });
+			Engine.Frame(1f / 60f);
+		}
+		Touch();
+		return done();
 	}
 
 	/// <summary>Runs frames until the condition holds (or that many seconds pass); returns whether it held.</summary>
