@@ -18,8 +18,9 @@ public class BootTests
 		World.PastPolicy();
 		Assert.True(Global.loaderDone);
 		Assert.Equal("NewMainMenu", Engine.ActiveScene);
-		Assert.Equal(2000, GameParameters.instance.softStartAmount);
-		Assert.Equal("buttons_auto\r", GameParameters.instance.defaultSteering);
+		Assert.Equal(2000, PrefsManager.prefsContainer.moneyBalance);       // the table's start money, credited
+		Assert.Equal(1, PrefsManager.prefsContainer.steering);             // its default steering, buttons_auto:
+		Assert.Equal(0, PrefsManager.prefsContainer.acceleration);         // buttons, with auto acceleration
 		Assert.True(TracksData.instance.initialized);
 		Assert.NotNull(MenuController2.instance);
 	}

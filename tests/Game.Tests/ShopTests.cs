@@ -246,6 +246,8 @@ public class ShopTests
 	{
 		using var w = Menu();
 		World.Step("call MenuController2.ShowGarage", "wait 1");
+		int browsed = Global.AvailableCarToCar(GaragePane.instance.activeCarNr);
+		var browsedSave = PrefsManager.prefsContainer.carsInfo[browsed];
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.Equal("AdCar" + (i + 1), AdSdk.shownIcon.imgName);
@@ -254,8 +256,8 @@ public class ShopTests
 			Input.SetTouches();
 			World.Step("wait 1");
 		}
-		Assert.True(Car(1).available);
-		Assert.True(Car(0).available);
+		Assert.True(Car(1).available);                              // saved into the ad car's own slot
+		Assert.Equal(browsedSave, PrefsManager.prefsContainer.carsInfo[browsed]);   // the browsed car's slot untouched
 		Assert.Equal("AdCar4", AdSdk.shownIcon.imgName);
 	}
 }
