@@ -67,7 +67,6 @@ namespace UnityEngine
 
 		/// <summary>OnApplicationPause(paused) to every script, as when the app goes to or comes from the background.</summary>
 		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused, true); }
-		public static void Focus(bool focused) { Broadcast("OnApplicationFocus", focused, true); }
 
 		static void Broadcast(string message, object arg, bool hasArg) {
 			foreach (var mb in behaviours.ToArray())
@@ -350,12 +349,6 @@ namespace UnityEngine
 				Log("[engine] CancelInvoke: " + mb.GetType().Name + " has no method '" + name + "'");
 			foreach (var i in invokes)
 				if (i.mb == (object)mb && (name == null || i.method.Name == name)) i.cancelled = true;
-		}
-
-		internal static bool IsInvoking(MonoBehaviour mb, string name) {
-			foreach (var i in invokes)
-				if (!i.cancelled && i.mb == (object)mb && (name == null || i.method.Name == name)) return true;
-			return false;
 		}
 
 		static void RunInvokes() {

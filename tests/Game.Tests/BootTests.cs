@@ -10,16 +10,6 @@ using Xunit;
 /// <summary>J1-J6: the boot to the main menu, the loading screen, the policy, saves, texts, intro.</summary>
 public class BootTests
 {
-	/// <summary>A first run with GAME_PARAMETERS saying comics, past the policy.</summary>
-	static World BootWithComics()
-	{
-		var w = new World(boot: false);
-		w.Table("GAME_PARAMETERS.txt", t => t.Replace("comics\tFalse", "comics\tTrue"));
-		Program.Boot(w.DataPath, 7);
-		World.PastPolicy();
-		return w;
-	}
-
 	[Fact]
 	public void J1_Start_loads_tables_texts_and_opens_the_main_menu()
 	{
@@ -28,23 +18,19 @@ public class BootTests
 		World.PastPolicy();
 		Assert.True(Global.loaderDone);
 		Assert.Equal("NewMainMenu", Engine.ActiveScene);
-		Assert.Equal(2000, GameParameters.instance.softStartAmount);
-		Assert.Equal("buttons_auto\r", GameParameters.instance.defaultSteering);
+		Assert.Equal(2000, PrefsManager.prefsContainer.moneyBalance);       // the table's start money, credited
+		Assert.Equal(1, PrefsManager.prefsContainer.steering);             // its default steering, buttons_auto:
+		Assert.Equal(0, PrefsManager.prefsContainer.acceleration);         // buttons, with auto acceleration
 		Assert.True(TracksData.instance.initialized);
 		Assert.NotNull(MenuController2.instance);
 	}
 
 	[Fact]
-	public void J1_First_run_with_comics_opens_the_intro()
+	public void J1_J2_J6_First_run_with_comics_opens_the_intro_whose_taps_step_the_comic_then_load_the_menu_through_the_loading_screen()
 	{
-		using var w = BootWithComics();
+		using var w = World.WithParameters("comics");
+		World.PastPolicy();
 		Assert.Equal("Intro", Engine.ActiveScene);
-	}
-
-	[Fact]
-	public void J2_J6_Intro_taps_step_the_comic_then_load_the_menu_through_the_loading_screen()
-	{
-		using var w = BootWithComics();
 		var intro = UnityEngine.Object.FindObjectOfType<IntroComixClick>();
 		for (int i = 0; i < 7; i++) World.Step("key Mouse0");
 		Assert.Equal("ComicState07", intro.animator.lastTrigger);

@@ -45,10 +45,7 @@ public class ShopTests
 	[Fact]
 	public void J7_First_launch_credits_the_start_money_once_and_keeps_the_chosen_avatar()
 	{
-		using var w = new World(boot: false);
-		w.Table("GAME_PARAMETERS.txt", t => t.Replace("chooseAvatar\tFalse", "chooseAvatar\tTrue"));
-		Program.Boot(w.DataPath, 7);
-		Menu(w);
+		using var w = Menu(World.WithParameters("chooseAvatar"));
 		Assert.Equal(2000, Cash);
 		Assert.Equal(20, Gold);
 		Assert.True(Active("FirstScreen.pane.activeSelf"));
@@ -249,6 +246,8 @@ public class ShopTests
 	{
 		using var w = Menu();
 		World.Step("call MenuController2.ShowGarage", "wait 1");
+		int browsed = Global.AvailableCarToCar(GaragePane.instance.activeCarNr);
+		var browsedSave = PrefsManager.prefsContainer.carsInfo[browsed];
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.Equal("AdCar" + (i + 1), AdSdk.shownIcon.imgName);
@@ -257,8 +256,8 @@ public class ShopTests
 			Input.SetTouches();
 			World.Step("wait 1");
 		}
-		Assert.True(Car(1).available);
-		Assert.True(Car(0).available);
+		Assert.True(Car(1).available);                              // saved into the ad car's own slot
+		Assert.Equal(browsedSave, PrefsManager.prefsContainer.carsInfo[browsed]);   // the browsed car's slot untouched
 		Assert.Equal("AdCar4", AdSdk.shownIcon.imgName);
 	}
 }
