@@ -251,10 +251,7 @@ public class ShopTests
 		for (int i = 0; i < 3; i++)
 		{
 			Assert.Equal("AdCar" + (i + 1), AdSdk.shownIcon.imgName);
-			Input.SetTouches(new Touch { position = new Vector2(200, 100), phase = TouchPhase.Began });
-			Engine.Frame(1f / 60f);
-			Input.SetTouches();
-			World.Step("wait 1");
+			World.Step("touch 250 90", "wait 1");                    // the video icon
 		}
 		Assert.True(Car(1).available);                              // saved into the ad car's own slot
 		Assert.Equal(browsedSave, PrefsManager.prefsContainer.carsInfo[browsed]);   // the browsed car's slot untouched
