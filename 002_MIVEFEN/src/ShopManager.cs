@@ -34,11 +34,17 @@ public class ShopManager : MonoBehaviour {
 	public void CreditBalance(decimal amount){
 		PrefsManager.prefsContainer.moneyBalance += Convert.ToInt32(amount);
 		PrefsManager.instance.SavePrefs();
+		if (UpperBelt.instance != null){
+			UpperBelt.instance.UpdateBelt();
+		}
 	}
 
 	public void CreditPremiumBalance(decimal amount){
 		PrefsManager.prefsContainer.premiumBalance += Convert.ToInt32(amount);
 		PrefsManager.instance.SavePrefs();
+		if (UpperBelt.instance != null){
+			UpperBelt.instance.UpdateBelt();
+		}
 	}
 
 	/// <summary>

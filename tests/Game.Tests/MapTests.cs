@@ -59,6 +59,7 @@ public class MapTests
 		var gold = PrefsManager.prefsContainer.premiumBalance;
 		box.ClaimReward();
 		Assert.Equal(gold + AchievementsData.instance.prize[0], PrefsManager.prefsContainer.premiumBalance);
+		Assert.Equal(Global.NumbersDivider(PrefsManager.prefsContainer.premiumBalance), UpperBelt.instance.premium.text);
 		Assert.False(box.rewardButton.activeSelf);
 		Assert.False(AchievementsManager.instance.newAchiev);
 		w.Restart();
@@ -217,6 +218,7 @@ public class MapTests
 		Assert.Equal((levels.premiumCoins[1] + levels.premiumCoins[2] + levels.premiumCoins[3]).ToString(), popup.rewardText.text);
 		World.Step("call LevelUpPopup.Collect");
 		Assert.Equal(gold + levels.premiumCoins[1] + levels.premiumCoins[2] + levels.premiumCoins[3], PrefsManager.prefsContainer.premiumBalance);
+		Assert.Equal(Global.NumbersDivider(PrefsManager.prefsContainer.premiumBalance), UpperBelt.instance.premium.text);
 		Assert.False(MenuController2.instance.levelUp.activeSelf);
 		w.Restart();                                               // the belt shows the saved level, cash and gold
 		Assert.Equal("4", UpperBelt.instance.levelNr.text);

@@ -12,6 +12,7 @@ public class ShopTests
 	static decimal Gold => PrefsManager.prefsContainer.premiumBalance;
 	static CarInfo Car(int n) => CarInfo.Load(CarsData.instance.cars[n]);
 	static bool Active(string path) => (bool)World.Show(path);
+	static string Belt => UpperBelt.instance.money.text + " / " + UpperBelt.instance.premium.text;
 
 	/// <summary>A fresh game past the policy, with the menu's LateStart done.</summary>
 	static World Menu(World w = null)
@@ -51,6 +52,7 @@ public class ShopTests
 		Menu(w);
 		Assert.Equal(2000, Cash);
 		Assert.Equal(20, Gold);
+		Assert.Equal("2 000 / 20", Belt);                           // the belt shows the credit
 		Assert.True(Active("FirstScreen.pane.activeSelf"));
 		World.Step("call FirstScreen.SelectBtn");                 // nothing picked yet: stays
 		Assert.True(Active("FirstScreen.pane.activeSelf"));
@@ -78,6 +80,7 @@ public class ShopTests
 		Assert.True(Active("DailyRewardPane.pane.activeSelf"));
 		Spins(1);
 		Assert.Equal(26, Gold);
+		Assert.Equal("2 000 / 26", Belt);
 		Assert.Equal(new[] { "18" }, AdSdk.videosShown);
 		Assert.Equal(1, PrefsManager.prefsContainer.dailyDay);
 		Assert.True(DateTime.TryParse(PrefsManager.prefsContainer.dailyReward, out var day) && day.Date == DateTime.Now.Date);
@@ -231,6 +234,7 @@ public class ShopTests
 		World.Step("call MenuController2.ShowGarage", "wait 1", "call GaragePane.NextCar", "call GaragePane.TryBuyCar",
 			"call MenuController2.TwoButtonPopupRight", "wait 1");
 		Assert.Equal(3000, Cash);                                    // the no-cash popup's video
+		Assert.Equal("3 000 / 20", Belt);
 		Assert.False(Active("MenuController2.popupTwoButtons.gameObject.activeSelf"));
 		bool gold = InstantVideo.instance.isPremium;
 		World.Step("call InstantVideo.PlayVideo", "wait 1");
