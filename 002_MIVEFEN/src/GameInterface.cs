@@ -1,4 +1,5 @@
 using UnityEngine;
+using MIVEFEN.ExtendedInput;
 
 /// <summary>
 /// The race HUD: controls, objectives, boost icons, floating texts, the countdown after a pause
@@ -239,8 +240,25 @@ public class GameInterface : MonoBehaviour {
 		car.padSteering = PrefsManager.prefsContainer.steering == 2;
 	}
 
+	/// <summary>
+	/// The pause key (Escape, the pad's Start) does what the pause button does in a running race,
+	/// and resumes from the pause window; over a popup the same key is Back.
+	/// </summary>
+	void PauseKey() {
+		GamePopupsController popups = GamePopupsController.instance;
+		if(popups.popupNoCash.gameObject.activeSelf || popups.popupOneButton.gameObject.activeSelf || popups.popupTwoButtons.gameObject.activeSelf || popups.shopPaneController.gameObject.activeSelf) {
+			return;
+		}
+		if(pauseWindow.activeSelf || (!GameController.instance.isPaused && !GameController.instance.gameOver)) {
+			Pause();
+		}
+	}
+
 	void Update() {
 		DriveCar();
+		if(GameInput.IsKeyDown(GameKey.Pause)) {
+			PauseKey();
+		}
 		if(!counting) {
 			return;
 		}

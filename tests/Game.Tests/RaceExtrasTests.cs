@@ -171,12 +171,12 @@ public class RaceExtrasTests
 	{
 		using var w = new World();
 		World.ToBoosts();
-		World.Step("call Boosts.Race", "wait 3", "call GameInterface.Pause");
+		World.Step("call Boosts.Race", "wait 3", "key Escape");   // the pause key
 		Assert.True(Gc.isPaused);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(GameInterface.instance.pauseWindow.activeSelf);
 		float x = Car.transform.position.x;
-		World.Step("wait 1", "call GameInterface.Pause");         // resume: 3, 2, 1
+		World.Step("wait 1", "key JoystickButton7");              // the pad's Start resumes: 3, 2, 1
 		Assert.False(GameInterface.instance.pauseWindow.activeSelf);
 		Assert.True(Gc.isPaused);
 		World.Step("wait 1.6");
