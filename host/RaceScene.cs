@@ -96,6 +96,7 @@ public static partial class RaceScene
 		gc.startCar = Obj("StartCar", null);
 		gc.startCar.transform.rotation = Quaternion.Euler(0, 90, 0);
 		gc.coin = Pickup("Coin", "Coin", typeof(Coin));
+		gc.coin.GetComponent<Coin>().magnetAvailable = true;   // the star the magnet pulls (its box is off then)
 		gc.canister = Pickup("canister", "Fuel", typeof(Coin));
 		gc.coin4 = Pickup("Coin4", "Coin4", typeof(FloatingLetter));
 		gc.coin4Gear = Pickup("Coin4Gear", "Coin4", typeof(Coin4));

@@ -164,6 +164,8 @@ public class RaceExtrasTests
 		Assert.Equal(3, GameInterface.instance.boostsUsed);
 		var car = CarsData.instance.cars[Global.AvailableCarToCar(PrefsManager.prefsContainer.activeCarNr)];
 		Assert.Equal(car.cashModifier + (Gc.cashMultiplier ? BoostsData.instance.cashMultiplierValue - 1 : 0), Gc.cashModifier, 4);
+		Assert.True(World.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Coin>().Any(c => c.follow), 20));   // a star in reach is pulled
+		Assert.False(Gc.coinMissed);
 	}
 
 	[Fact]
