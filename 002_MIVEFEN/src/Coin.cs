@@ -40,7 +40,8 @@ public class Coin : MonoBehaviour
 		// The pickup range grows with speed, for example 2.5 + 190/190 = 3.5 units at speed 190.
 		if (distance < 2.5f + GameController.instance.playerObj.currentSpeed/190 && magnetAvailable)
 		{
-			CoinCollected ();
+			// The magnet turns the box off, so the car counts the star here as a collision would.
+			GameController.instance.playerObj.CollectCoin (gameObject);
 		}
 
 		if (GameController.instance.coinMagnetBoost && Vector3.Distance(tr.position, GameController.instance.playerObj.transform.position) < BoostsData.instance.magnetRadius && !follow)

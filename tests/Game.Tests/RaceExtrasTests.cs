@@ -165,6 +165,7 @@ public class RaceExtrasTests
 		var car = CarsData.instance.cars[Global.AvailableCarToCar(PrefsManager.prefsContainer.activeCarNr)];
 		Assert.Equal(car.cashModifier + (Gc.cashMultiplier ? BoostsData.instance.cashMultiplierValue - 1 : 0), Gc.cashModifier, 4);
 		Assert.True(World.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Coin>().Any(c => c.follow), 20));   // a star in reach is pulled
+		Assert.True(World.RunUntil(() => Gc.stars > 0, 2));                                                  // and counted
 		Assert.False(Gc.coinMissed);
 	}
 
