@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using static SceneKit;
+using Id = TextsData.textId;
 
 /// <summary>
 /// The map side of NewMainMenu: MainMap (pane, TierSwipe holding the 105 pins made from a pin prefab,
@@ -54,6 +55,8 @@ public static partial class MenuScene
 		menu.bossStageInfo = Hidden("BossStageInfo", null, typeof(BossStageInfo));
 		menu.levelUp = Hidden("LevelUpPopup", null, typeof(LevelUpPopup));
 		Give(menu.levelUp.GetComponent<LevelUpPopup>(), new[] { typeof(ParticleSystem) }, "particleStar");
+		Captions(menu.stageInfo.transform, Id.conditions_title, Id.button_go_race);
+		Captions(menu.levelUp.transform, Id.levelUp_desc, Id.levelUp_reward);
 		var boss = Pending<BossStageInfo>();
 		Give(boss, new Type[0], "HaveCarPopup", "NoCarPopup", "CompletedPopup");
 		Off(boss.HaveCarPopup, boss.NoCarPopup, boss.CompletedPopup);   // OnEnable shows one
@@ -62,13 +65,14 @@ public static partial class MenuScene
 		// achievements: the pane holds one box per achievement, in the manager's id order
 		var achiev = Add<AchievementsPane>("AchievementsPane");
 		achiev.pane = Obj("AchievementsPaneContent", achiev.transform);
+		Captions(achiev.pane.transform, Id.button_achievements);
 		achiev.swipe = Add<SwipeVertical>("AchievementsSwipe", achiev.pane.transform);
 		achiev.achievementBox = new AchievementBox[Achievements];
 		for (int i = 0; i < Achievements; i++)
 			achiev.achievementBox[i] = Add<AchievementBox>("AchievementBox" + i, achiev.swipe.transform);
 
 		// free car and promo keys
-		Add<FreeCarPane>("FreeCarPane");
+		Captions(Add<FreeCarPane>("FreeCarPane").transform, Id.freeCar_howTo_title, Id.freeCar_howTo_desc);
 		Add<PromoKeyController>("PromoKeyController");
 		var keys = Add<PromoKeyPopup>("PromoKeyPopup");
 		GiveN(keys, "keyLock", 3);

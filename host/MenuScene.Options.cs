@@ -4,6 +4,7 @@ using MIVEFEN.ExtendedInput;
 using MIVEFEN.ExtendedInput.Navigation;
 using MIVEFEN.Rater.Example;
 using static SceneKit;
+using Id = TextsData.textId;
 
 /// <summary>
 /// The options side of NewMainMenu: OptionsPane (its pane with the six steering buttons, the
@@ -22,14 +23,17 @@ public static partial class MenuScene
 
 		var options = Add<OptionsPane>("OptionsPane");
 		var pane = options.pane = Obj("Pane", options.transform);   // hidden by OptionsPane.Start
+		Captions(pane.transform, Id.options_steering, Id.options_sensitivity, Id.options_sound, Id.options_music);
 		Sizes["OptionsPane.selectBtn"] = 6;
 		Sizes["OptionsPane.selectedBtn"] = 6;
 		Sizes["OptionsPane.steeringSprite"] = 5;
 		for (int i = 0; i < 6; i++)
 			Tap("Steering" + (i + 1), pane.transform, options, "SetSteering" + (i + 1), new Vector3(-250 + 100 * i, 100, 0));
 		options.LanguageLabel = Obj("LanguageLabel", pane.transform);
+		Captions(options.LanguageLabel.transform, Id.options_changeLanguage);
 		Tap("Language", options.LanguageLabel.transform, options, "ChangeLang", new Vector3(-100, -50, 0));
 		options.inputBindingGroup = Obj("InputBindingGroup", pane.transform);
+		Captions(options.inputBindingGroup.transform, Id.options_keyBinding);
 		Tap("Rebind", options.inputBindingGroup.transform, options, "RebindAction", new Vector3(100, -50, 0));
 
 		var window = options.inputBindingWindow = Hidden("InputBindingWindow", pane.transform, typeof(InputBindingWindow)).GetComponent<InputBindingWindow>();
@@ -39,6 +43,7 @@ public static partial class MenuScene
 		window.camChangeBind = BindItem(window, GameKey.ChangeCam, 3);
 		window.pauseBind = BindItem(window, GameKey.Pause, 4);
 		Tap("Reset", window.transform, window, "ResetBindingsButtonAction", new Vector3(0, -200, 0));
+		Captions(window.transform, Id.bindingTitle, Id.binding_reset);
 		window.bindingKeyOverlay = Hidden("BindingKeyOverlay", window.transform);
 		Tap("Cancel", window.bindingKeyOverlay.transform, window, "CancelInputAction", new Vector3(0, -100, 0)).priority = PopupPriority;
 		window.invalidGroup = Hidden("InvalidKey", window.transform);

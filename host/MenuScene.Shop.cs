@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using static SceneKit;
+using Id = TextsData.textId;
 
 public static partial class MenuScene
 {
@@ -17,6 +18,9 @@ public static partial class MenuScene
 		garage.pane = Obj("Pane", garage.transform);
 		garage.upgrades = Hidden("Upgrades", garage.pane.transform, typeof(UpgradesController));
 		garage.customize = Hidden("Customize", garage.pane.transform, typeof(CustomizeController));
+		Captions(garage.pane.transform, Id.garage_special_abilities, Id.garage_speed_bar, Id.garage_nitro_bar, Id.garage_gas_bar);
+		Captions(garage.upgrades.transform, Id.upgrade_speed, Id.upgrade_nitro, Id.upgrade_gas);
+		Captions(garage.customize.transform, Id.customize_color, Id.customize_decal_color);
 		var paint = garage.customize.GetComponent<CustomizeController>();
 		paint.colorBall = Parts(paint.transform, "ColorBall", 1, typeof(MeshRenderer))[0];
 		paint.decalColorBall = Parts(paint.transform, "DecalColorBall", 1, typeof(MeshRenderer))[0];
@@ -41,6 +45,7 @@ public static partial class MenuScene
 		Add<GarageSkillsHints>("GarageSkillsHints");
 
 		menu.shop = Hidden("Shop", null, typeof(ShopPaneController));
+		Captions(menu.shop.transform, Id.shop_gold, Id.shop_cash);
 		Sizes["ShopPaneController.price"] = 8;
 		Sizes["ShopPaneController.doubleCashBtnGold"] = 2;
 		Sizes["ShopPaneController.doubleCashBtnDark"] = 2;
@@ -54,6 +59,7 @@ public static partial class MenuScene
 		Sizes["DailyRewardPane.dayOrange"] = 7;
 		Sizes["DailyRewardPane.dayGray"] = 7;
 		var daily = Add<DailyRewardPane>("DailyRewardPane");
+		Captions(daily.transform, Id.daily_reward_title);
 		var wheel = Add<WheelOfRewards>("WheelOfRewards", daily.transform);
 		wheel.dividerBlur = Parts(wheel.transform, "DividerBlur", 6, typeof(SpriteRenderer));
 		wheel.led = Parts(wheel.transform, "Led", 24, typeof(SpriteRenderer));

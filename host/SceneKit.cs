@@ -39,6 +39,14 @@ public static class SceneKit
 		return go;
 	}
 
+	/// <summary>The static captions under parent, one a text id: text meshes that TextController texts and
+	/// FontController fonts in the current language, again on a language change.</summary>
+	public static void Captions(Transform parent, params TextsData.textId[] ids)
+	{
+		foreach (var id in ids)
+			Child(parent, id.ToString(), typeof(MeshRenderer), typeof(TextMesh), typeof(FontController), typeof(TextController)).GetComponent<TextController>().id = id;
+	}
+
 	public static T Add<T>(string name, Transform parent = null) where T : Component
 	{
 		return Obj(name, parent, typeof(T)).GetComponent<T>();

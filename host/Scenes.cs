@@ -16,7 +16,7 @@ public static class Scenes
 	public static void Register()
 	{
 		Engine.SceneBuilders[First] = BuildFirst;
-		Engine.SceneBuilders["loader_scene"] = () => { Add<LoaderScene>("LoaderScene"); Finish(); };
+		Engine.SceneBuilders["loader_scene"] = () => { Captions(Add<LoaderScene>("LoaderScene").transform, TextsData.textId.loading); Finish(); };
 		Engine.SceneBuilders["Intro"] = () => { Add<IntroComixClick>("Intro"); Finish(); };
 		Engine.SceneBuilders["NewMainMenu"] = MenuScene.Build;
 		Engine.Prefabs["NavigationVisualizer"] = MenuScene.NavigationVisualizer;
@@ -44,6 +44,8 @@ public static class Scenes
 		Sizes["CarsData.decals"] = 12;
 		// TiersData's inspector art: a title/star colour per tier (TrackPin colours its stars with it).
 		Pending<TiersData>().colors = new[] { Color.white, Color.green, Color.blue, Color.yellow, Color.red, Color.gray, Color.black };
+		// TextsData's inspector fonts: the language config's Roboto, and one more a config in GAME_DATA can name.
+		Pending<TextsData>().fonts = new[] { new Font { name = "Roboto" }, new Font { name = "NotoSans" } };
 		Add<PrefsManager>("PrefsManager");
 		Add<AchievementsManager>("AchievementsManager");
 		Add<PlayerLevelController>("PlayerLevelController");

@@ -143,18 +143,28 @@ public class BootTests
 	}
 
 	[Fact]
-	public void J5_Texts_load_and_reach_the_text_meshes()
+	public void J5_Texts_reach_the_captions_and_a_language_change_retexts_and_refonts_them()
 	{
-		using var w = new World();
-		Assert.True(TextsData.initialized);
+		using var w = World.German(t => t.Replace("\t", "\tDE "), "NotoSans");   // each German text is the English one marked
+		World.PastPolicy();
 		Assert.True(TextsData.instance.hints.Length > 0);
-		var label = new GameObject("label");
-		label.SetActive(false);
-		var mesh = label.AddComponent<TextMesh>();
-		label.AddComponent<TextController>().id = TextsData.textId.loading;
-		label.SetActive(true);
-		World.Step("wait 0.1");
-		Assert.Equal(TextsData.GetText("loading"), mesh.text);
-		Assert.False(string.IsNullOrEmpty(mesh.text));
+		var captions = UnityEngine.Object.FindObjectsOfType<TextController>();
+		Assert.NotEmpty(captions);
+		Assert.All(captions, c => Assert.Equal((TextsData.GetText(c.id.ToString()), "NotoSans"), Caption(c)));
+		Assert.StartsWith("DE ", Caption(captions[0]).Item1);
+		World.Step("call MenuController2.ShowOptions", "call OptionsPane.ChangeLang", "key Escape");   // the Language button: English
+		Assert.All(captions, c => Assert.Equal((TextsData.GetText(c.id.ToString()), "Roboto"), Caption(c)));
+		Assert.DoesNotContain("DE ", Caption(captions[0]).Item1);
+		World.Step("call TrackPin.SelectTrack");
+		MenuController2.instance.stageInfo.GetComponent<StageInfo>().Race();   // its Race button
+		Engine.Frame(1f / 60f);
+		Assert.Equal("loader_scene", Engine.ActiveScene);
+		Assert.Equal(("LOADING", "Roboto"), Caption(UnityEngine.Object.FindObjectOfType<TextController>()));
+	}
+
+	static (string, string) Caption(TextController c)
+	{
+		var mesh = c.GetComponent<TextMesh>();
+		return (mesh.text, mesh.font.name);
 	}
 }

@@ -69,15 +69,7 @@ public class OptionsTests
 	[Fact]
 	public void J21_Language_switches_between_the_device_language_and_English()
 	{
-		using var w = new World(boot: false);
-		var lang = Directory.CreateDirectory(Path.Combine(w.DataPath, "lang")).FullName;
-		File.WriteAllText(Path.Combine(lang, "language_config.txt"), "language\tfont\tsize\nEnglish\tRoboto\t1\nGerman\tRoboto\t1");
-		var english = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/lang/English.txt"));
-		File.WriteAllText(Path.Combine(lang, "German.txt"), english.Replace("loading\tLOADING", "loading\tLADEN").Replace("options_langLocal\tLOCAL", "options_langLocal\tDEUTSCH"));
-		Engine.Reset(w.DataPath, 7);                                      // a German device
-		Application.systemLanguage = SystemLanguage.German;
-		Scenes.Register();
-		Engine.LoadScene(Scenes.First);
+		using var w = World.German(t => t.Replace("loading\tLOADING", "loading\tLADEN").Replace("options_langLocal\tLOCAL", "options_langLocal\tDEUTSCH"));
 		World.PastPolicy();
 		Assert.Equal("LADEN", TextsData.GetText("loading"));
 		var options = OpenOptions();

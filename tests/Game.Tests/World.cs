@@ -75,6 +75,20 @@ public sealed class World : IDisposable
 		File.WriteAllText(Path.Combine(DataPath, name), edit(text));
 	}
 
+	/// <summary>A first start on a German device whose save folder holds a German table (the English one edited) in that font.</summary>
+	public static World German(Func<string, string> edit, string font = "Roboto")
+	{
+		var w = new World(boot: false);
+		var lang = Directory.CreateDirectory(Path.Combine(w.DataPath, "lang")).FullName;
+		File.WriteAllText(Path.Combine(lang, "language_config.txt"), "language\tfont\tsize\nEnglish\tRoboto\t1\nGerman\t" + font + "\t1");
+		File.WriteAllText(Path.Combine(lang, "German.txt"), edit(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/text/lang/English.txt"))));
+		Engine.Reset(w.DataPath, 7);
+		Application.systemLanguage = SystemLanguage.German;
+		Scenes.Register();
+		Engine.LoadScene(Scenes.First);
+		return w;
+	}
+
 	public void Dispose()
 	{
 		Engine.Shutdown();
