@@ -137,6 +137,9 @@ public class RaceExtrasTests
 		Assert.Equal(3, GameInterface.instance.boostsUsed);
 		var car = CarsData.instance.cars[Global.AvailableCarToCar(PrefsManager.prefsContainer.activeCarNr)];
 		Assert.Equal(car.cashModifier + (Gc.cashMultiplier ? BoostsData.instance.cashMultiplierValue - 1 : 0), Gc.cashModifier, 4);
+		Assert.True(World.RunUntil(() => UnityEngine.Object.FindObjectsOfType<Coin>().Any(c => c.follow), 20));   // a star in reach is pulled
+		Assert.True(World.RunUntil(() => Gc.stars > 0, 2));                                                  // and counted
+		Assert.False(Gc.coinMissed);
 	}
 
 	[Fact]
@@ -144,12 +147,12 @@ public class RaceExtrasTests
 	{
 		using var w = new World();
 		World.ToBoosts();
-		World.Step("call Boosts.Race", "wait 3", "call GameInterface.Pause");
+		World.Step("call Boosts.Race", "wait 3", "key Escape");   // the pause key
 		Assert.True(Gc.isPaused);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.True(GameInterface.instance.pauseWindow.activeSelf);
 		float x = Car.transform.position.x;
-		World.Step("wait 1", "call GameInterface.Pause");         // resume: 3, 2, 1
+		World.Step("wait 1", "key JoystickButton7");              // the pad's Start resumes: 3, 2, 1
 		Assert.False(GameInterface.instance.pauseWindow.activeSelf);
 		Assert.True(Gc.isPaused);
 		World.Step("wait 1.6");
