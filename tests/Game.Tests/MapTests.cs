@@ -24,7 +24,7 @@ public class MapTests
 		Assert.Equal(1, box.status);
 		Assert.True(box.rewardButton.activeSelf);
 		var gold = PrefsManager.prefsContainer.premiumBalance;
-		box.ClaimReward();
+		World.Step("call AchievementBox[AchievementBox0].ClaimReward", "call AchievementBox[AchievementBox0].ClaimReward");   // the second: hidden
 		Assert.Equal(gold + AchievementsData.instance.prize[0], PrefsManager.prefsContainer.premiumBalance);
 		Assert.Equal(Global.NumbersDivider(PrefsManager.prefsContainer.premiumBalance), UpperBelt.instance.premium.text);
 		Assert.False(box.rewardButton.activeSelf);
