@@ -77,7 +77,7 @@ public static partial class MenuScene
 		daily.pane = Obj("Pane", daily.transform);   // hidden by DailyRewardPane.Start
 		daily.freeSpinBtn = Tap<Button>("FreeSpin", daily.pane.transform, daily, "Spin").gameObject;
 		daily.buyBtn = Tap<Button>("BuySpin", daily.pane.transform, daily, "TryBuySpin").gameObject;
-		daily.btnContinue = Tap<Button>("Continue", daily.pane.transform, daily, "Close").gameObject;
+		daily.btnContinue = Tap<Button>("Continue", daily.pane.transform, menu, "Back").gameObject;   // Back closes the wheel once it may
 		Captions(daily.transform, Id.daily_reward_title);
 		var wheel = Add<WheelOfRewards>("WheelOfRewards", daily.transform);
 		wheel.dividerBlur = Parts(wheel.transform, "DividerBlur", 6, typeof(SpriteRenderer));

@@ -110,7 +110,9 @@ public static class Steps
 			Touch(new Vector2(Num(a, 0), Num(a, 1)), a.Length > 2 ? Num(a, 2) : 0.1f, a.Length > 4 ? new Vector2(Num(a, 3), Num(a, 4)) : new Vector2(Num(a, 0), Num(a, 1)));
 			break;
 		case "tilt":
-			Input.SetAcceleration(new Vector3(Num(a, 0), Num(a, 1), a.Length > 2 ? Num(a, 2) : 0f));
+			// the device's gravity, as the accelerometer and the gyro report it
+			Input.gyro.gravity = new Vector3(Num(a, 0), Num(a, 1), a.Length > 2 ? Num(a, 2) : 0f);
+			Input.SetAcceleration(Input.gyro.gravity);
 			Engine.Frame(1f / 60f);
 			break;
 		case "pad":

@@ -211,7 +211,7 @@ public class MapTests
 		EnterKey("000av");
 		Assert.Equal(1, PrefsManager.prefsContainer.usedKeys);
 		Assert.Equal(TextsData.GetText("popupTitle_promoKey_correctKey"), popup.errorTitle.text);
-		World.Step("call MenuController2.Back");                   // closes the message
+		World.Step("key Escape");                                  // closes the message
 		EnterKey("0013a");
 		EnterKey("00av0");
 		Assert.Equal(3, PrefsManager.prefsContainer.usedKeys);

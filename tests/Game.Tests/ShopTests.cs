@@ -240,7 +240,7 @@ public class ShopTests
 		Assert.Equal(new[] { "20", "18" }, AdSdk.videosShown);
 		Adunion4Unity.Instance.SetAdFree();
 		AdSdk.fullAdsShown.Clear();
-		World.Step("call MenuController2.Back", "call MenuController2.Back", "wait 1");
+		World.Step("key Escape", "wait 1", "key Escape", "wait 1");
 		Assert.True(Active("MainMap.pane.activeSelf"));
 		Assert.Empty(AdSdk.fullAdsShown);
 	}
