@@ -93,10 +93,8 @@ public static partial class MenuScene
 		string[] answers = { "Later", "Low", "High" };
 		for (int i = 0; i < answers.Length; i++)
 		{
-			var b = Obj(answers[i], window.transform, typeof(RaterButton)).GetComponent<RaterButton>();
+			var b = Tap<RaterButton>(answers[i], window.transform, popup, answers[i]);
 			b.transform.localPosition = new Vector3(-150 + 150 * i, -100, 0);
-			b.control = popup;
-			b.methodName = answers[i];
 			b.priority = PopupPriority;
 		}
 		return window;

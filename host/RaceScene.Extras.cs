@@ -91,11 +91,8 @@ public static partial class RaceScene
 			Tap<GameButton>("button", Obj("down_belt", gi.pauseWindow.transform).transform, gi, "Pause");   // resume
 			gi.bossObjectives = Hidden("BossObjectives", null, typeof(BossRace));
 			gi.shop = Hidden("ResultShop", null);
-			var camButton = Obj("CameraButton", gi.transform, typeof(GameButton));
-			var button = camButton.GetComponent<GameButton>();
-			button.control = camTest;
-			button.methodName = "ChangeCam";
-			gi.cameraButton = camButton;
+			var button = Tap<GameButton>("CameraButton", gi.transform, camTest, "ChangeCam");
+			gi.cameraButton = button.gameObject;
 			var device = Pending<GameInterfaceInputDeviceSupport>();
 			if (device != null) device.changeCamButton = button;
 		}
@@ -119,11 +116,8 @@ public static partial class RaceScene
 		types[0] = typeof(ContinueTimer);
 		more.CopyTo(types, 1);
 		var popup = Hidden(name, null, types);
-		var skip = Obj("Skip", popup.transform, typeof(GameButton)).GetComponent<GameButton>();
-		skip.control = more.Length > 0 ? (MonoBehaviour)popup.GetComponent(more[0]) : gc;
-		skip.methodName = skipMethod;
 		var timer = popup.GetComponent<ContinueTimer>();
-		timer.skipButton = skip;
+		timer.skipButton = Tap<GameButton>("Skip", popup.transform, more.Length > 0 ? (MonoBehaviour)popup.GetComponent(more[0]) : gc, skipMethod);
 		timer.videoContinue = Tap<GameButton>("VideoContinue", popup.transform, gc, "TryShowVideo").gameObject;
 		timer.premiumContinue = Tap<GameButton>("PremiumContinue", popup.transform, Pending<GamePopupsController>(), "TryToBuyContinue").gameObject;
 		return popup;

@@ -39,7 +39,7 @@ public static class SceneKit
 		return go;
 	}
 
-	/// <summary>A button (Button or GameButton) under parent calling method on control when tapped; the call
+	/// <summary>A button (Button, GameButton or RaterButton) under parent calling method on control when tapped; the call
 	/// step taps it, and a hidden one does nothing.</summary>
 	public static T Tap<T>(string name, Transform parent, MonoBehaviour control, string method) where T : Component
 	{
