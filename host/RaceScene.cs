@@ -46,6 +46,7 @@ public static partial class RaceScene
 		foreach (var t in new[] { typeof(ConditionsChecker), typeof(OverTake) })
 			Obj(t.Name, null, t);
 		var result = Hidden("ResultWindow", null, typeof(ResultWindow2));
+		result.GetComponent<ResultWindow2>().doubledText = Obj("doubledText", result.transform, typeof(MeshRenderer), typeof(TextMesh));
 		Pending<GameInterface>().resultWindow = result;
 		SummaryStars(result.transform);
 		PlayerCars();
@@ -318,7 +319,7 @@ public static partial class RaceScene
 	/// <summary>A touch button on the HUD's layer with a box to be hit, at (x, y) before the interface camera.</summary>
 	static T Button<T>(string name, GameInterface gi, float x, float y) where T : Component
 	{
-		var go = Obj(name, gi.transform, typeof(BoxCollider), typeof(T));
+		var go = Hidden(name, gi.transform, typeof(BoxCollider), typeof(T));
 		go.layer = UiLayer;
 		go.transform.localPosition = new Vector3(x, y, 0);
 		go.GetComponent<BoxCollider>().size = new Vector3(1.6f, 1.6f, 1f);

@@ -85,7 +85,10 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
+		/// <summary>The object's own component whatever its active state, else the first in its active children.</summary>
 		public T GetComponentInChildren<T>() {
+			var own = GetComponent<T>();
+			if (own != null) return own;
 			var all = GetComponentsInChildren<T>(false);
 			return all.Length > 0 ? all[0] : default(T);
 		}

@@ -147,6 +147,10 @@ public class RaceExtrasTests
 	{
 		using var w = new World();
 		World.ToBoosts();
+		bool waiting = Gc.isPaused;
+		World.Step("touch 1072 648", "wait 1");                  // the HUD's pause icon is not shown yet
+		Assert.Equal(waiting, Gc.isPaused);
+		Assert.False(GameInterface.instance.pauseWindow.activeSelf);
 		World.Step("call Boosts.Race", "wait 3", "key Escape");   // the pause key
 		Assert.True(Gc.isPaused);
 		Assert.Equal(0f, Time.timeScale);

@@ -213,9 +213,15 @@ public class RaceTests
 		Assert.Equal(distance, PrefsManager.prefsContainer.totalDistance);
 		Assert.Equal(1, PrefsManager.prefsContainer.gamesPlayed);
 		Assert.Equal(0, PrefsManager.prefsContainer.gamesFinished);   // a crash is no finish
+		// the game rolls its video offer: the x5 icon (touched), else the x2 video window
+		bool five = AndroidDevice.AdSdk.shownIcon?.imgName == "X5";
+		string offer = five ? "touch 380 250" : "call ResultWindow2.TryShowVideo";
+		World.Step(offer, "wait 1");
+		Assert.Equal(money + (five ? 6 : 2) * expected, PrefsManager.prefsContainer.moneyBalance);
+		Assert.Equal(Global.NumbersDivider((five ? 5 : 2) * expected), result.reward[0].text);
 		World.Step("call ResultWindow2.GoToModeSelect", "wait 3");
 		Assert.Equal("NewMainMenu", Engine.ActiveScene);
-		Assert.Equal(money + expected, PrefsManager.prefsContainer.moneyBalance);
+		Assert.Equal(money + (five ? 6 : 2) * expected, PrefsManager.prefsContainer.moneyBalance);
 	}
 
 	/// <summary>Places an instance of the scene's own traffic prefab (a generator entry) that gap ahead of the player in its lane, at that speed.</summary>
