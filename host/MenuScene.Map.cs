@@ -11,7 +11,7 @@ using Id = TextsData.textId;
 /// </summary>
 public static partial class MenuScene
 {
-	const int Tiers = 7, Achievements = 66;
+	const int Tiers = 7, Achievements = 66, PinLayer = 9;
 
 	static void BuildMapSide()
 	{
@@ -24,6 +24,10 @@ public static partial class MenuScene
 		map.swipeable = map.tierSwipe.gameObject;
 		Leave.Add("MainMap.track");   // SetPins fills it with the instantiated pins
 		map.pinPrefab = PinPrefab();
+		// the map's buttons
+		foreach (var show in new[] { "ShowGarage", "ShowCustomize", "ShowAchievements", "ShowLeaderboards" })
+			Tap<Button>(show.Substring(4), map.pane.transform, menu, show);
+		menu.freeCar = Tap<Button>("FreeCar", map.pane.transform, menu, "ShowFreeCar").gameObject;
 		map.tierLockObj = new GameObject[Tiers];
 		map.tierLock = new TierLock[Tiers];
 		map.tierLockAnims = new TierLockAnims[Tiers];
@@ -45,6 +49,16 @@ public static partial class MenuScene
 			map.clouds_anims[i] = go.GetComponent<Clouds_anims>();
 		}
 		var swipe = map.tierSwipe;
+		// the map's camera (a unit a pixel, the screen's centre at x 0): a touch on the map's box
+		// drags it, and a short one picks the pin under the finger (TierSwipe's own ray on the pins' layer)
+		swipe.swipeCamera = Obj("MapCamera", map.transform, typeof(Camera)).GetComponent<Camera>();
+		swipe.swipeCamera.orthographic = true;
+		swipe.swipeCamera.orthographicSize = 360;
+		swipe.swipeCamera.transform.position = new Vector3(0, 0, -300);   // the pins within its 500-unit ray
+		var area = swipe.gameObject.AddComponent<BoxCollider>();
+		area.center = new Vector3(16000, 0, 50);   // before the pins (z 139) for every camera
+		area.size = new Vector3(40000, 720, 98);
+		swipe.lm = 1 << PinLayer;
 		swipe.lMinBorder = Obj("MinBorder", swipe.transform);
 		swipe.lMinBorder.transform.localPosition = new Vector3(swipe.minX, 0, 0);
 		swipe.rMaxBorder = Obj("MaxBorder", swipe.transform);
@@ -52,8 +66,10 @@ public static partial class MenuScene
 
 		// stage windows, shown by MenuController2 (StageInfo/BossStageInfo on a pin's second tap)
 		menu.stageInfo = Hidden("StageInfo", null, typeof(StageInfo));
+		Tap<Button>("Race", menu.stageInfo.transform, menu.stageInfo.GetComponent<StageInfo>(), "Race");
 		menu.bossStageInfo = Hidden("BossStageInfo", null, typeof(BossStageInfo));
 		menu.levelUp = Hidden("LevelUpPopup", null, typeof(LevelUpPopup));
+		Tap<Button>("Collect", menu.levelUp.transform, menu.levelUp.GetComponent<LevelUpPopup>(), "Collect");
 		Give(menu.levelUp.GetComponent<LevelUpPopup>(), new[] { typeof(ParticleSystem) }, "particleStar");
 		Captions(menu.stageInfo.transform, Id.conditions_title, Id.button_go_race);
 		Captions(menu.levelUp.transform, Id.levelUp_desc, Id.levelUp_reward);
@@ -63,7 +79,8 @@ public static partial class MenuScene
 		boss.CompletedPopup = Hidden("CompletedPopup", boss.transform);
 		Tap<Button>("Race", boss.HaveCarPopup.transform, boss, "Race");
 		Tap<Button>("Garage", boss.NoCarPopup.transform, boss, "GoToGarage");
-		Add<DailyRaceController>("DailyRaceController");
+		var dailyRace = Add<DailyRaceController>("DailyRaceController");
+		dailyRace.dailyRacePinPlate = Tap<Button>("DailyRacePlate", map.pane.transform, dailyRace, "TryStartDaily").gameObject;
 
 		// achievements: the pane holds one box per achievement, in the manager's id order
 		var achiev = Add<AchievementsPane>("AchievementsPane");
@@ -77,10 +94,16 @@ public static partial class MenuScene
 			box.rewardButton = Tap<Button>("RewardButton", box.transform, box, "ClaimReward").gameObject;
 		}
 
-		// free car and promo keys
-		Captions(Add<FreeCarPane>("FreeCarPane").transform, Id.freeCar_howTo_title, Id.freeCar_howTo_desc);
+		// free car and promo keys: the pane (hidden by its Start) with the player's key and the new-key popup
+		var freeCar = Add<FreeCarPane>("FreeCarPane");
+		Captions(freeCar.transform, Id.freeCar_howTo_title, Id.freeCar_howTo_desc);
+		freeCar.pane = Obj("Pane", freeCar.transform);
+		freeCar.newKeyPopup = Hidden("NewKeyPopup", freeCar.transform);
+		Tap<Button>("NewKey", freeCar.pane.transform, freeCar, "ShowNewKeyPopup");
 		Add<PromoKeyController>("PromoKeyController");
 		var keys = Add<PromoKeyPopup>("PromoKeyPopup");
+		keys.noKeyItems = new[] { Tap<Button>("Generate", freeCar.pane.transform, keys, "GeneratePlayerKey").gameObject };
+		Tap<Button>("EnterKey", freeCar.newKeyPopup.transform, keys, "EnterNewKey");
 		GiveN(keys, "keyLock", 3);
 		Off(keys.keyLock);   // Refresh shows one a used key
 	}
@@ -96,6 +119,8 @@ public static partial class MenuScene
 		return Prefab(() =>
 		{
 			var pin = new GameObject("Pin").AddComponent<TrackPin>();
+			pin.gameObject.layer = PinLayer;
+			pin.gameObject.AddComponent<BoxCollider>().size = new Vector3(200, 200, 1);
 			GiveN(pin, "star", 3, typeof(SpriteRenderer));
 			GiveN(pin, "starParticle", 3, typeof(ParticleSystem));
 			GiveN(pin, "trackObjects", 2);

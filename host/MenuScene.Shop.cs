@@ -33,6 +33,11 @@ public static partial class MenuScene
 		Captions(garage.upgrades.transform, Id.upgrade_speed, Id.upgrade_nitro, Id.upgrade_gas);
 		Captions(garage.customize.transform, Id.customize_color, Id.customize_decal_color);
 		var paint = garage.customize.GetComponent<CustomizeController>();
+		paint.rArrowColor = Tap<Button>("NextColor", paint.transform, paint, "NextColor").gameObject;
+		paint.rArrowDecal = Tap<Button>("NextDecal", paint.transform, paint, "NextDecal").gameObject;
+		paint.buyDecal = Tap<Button>("BuyDecal", paint.transform, paint, "TryBuyDecal").gameObject;
+		paint.buyPremiumDecal = Tap<Button>("BuyPremiumDecal", paint.transform, paint, "TryBuyDecal").gameObject;
+		paint.selectBtn = Tap<Button>("SelectDecal", paint.transform, paint, "EquipDecal").gameObject;
 		paint.colorBall = Parts(paint.transform, "ColorBall", 1, typeof(MeshRenderer))[0];
 		paint.decalColorBall = Parts(paint.transform, "DecalColorBall", 1, typeof(MeshRenderer))[0];
 		var models = Obj("Cars", garage.pane.transform).transform;
@@ -52,14 +57,21 @@ public static partial class MenuScene
 		Sizes["UpgradesController.tankStar"] = 3;
 		Sizes["CustomizeController.pagination"] = CarsData.instance.decals.Length + 1;
 		Sizes["GarageTutorial.tutorialArrow"] = 10;
-		Add<GarageTutorial>("GarageTutorial");
-		Add<GarageSkillsHints>("GarageSkillsHints");
+		var guide = Add<GarageTutorial>("GarageTutorial");
+		guide.tutorialCollider = Tap<Button>("TutorialCollider", guide.transform, guide, "Continue").gameObject;   // a tap anywhere goes on
+		var hints = Add<GarageSkillsHints>("GarageSkillsHints");
+		for (int i = 1; i <= 4; i++)
+			Tap<Button>("SkillHint" + i, garage.pane.transform, hints, "ShowCarHint" + i);
 
 		menu.shop = Hidden("Shop", null, typeof(ShopPaneController));
 		Captions(menu.shop.transform, Id.shop_gold, Id.shop_cash);
 		Sizes["ShopPaneController.price"] = 8;
-		Sizes["ShopPaneController.doubleCashBtnGold"] = 2;
-		Sizes["ShopPaneController.doubleCashBtnDark"] = 2;
+		// the shop's buttons: the panes' tabs, the doubler (gold while it can be bought) and the six offers
+		var shop = menu.shop.GetComponent<ShopPaneController>();
+		shop.doubleCashBtnGold = new[] { Tap<Button>("Doubler", menu.shop.transform, shop, "TryBuy1").gameObject };
+		foreach (var method in new[] { "ShowMoneyPane", "ShowPremiumPane", "TryBuy2", "TryBuy3", "TryBuy4", "TryBuy5", "TryBuy6", "TryBuy7" })
+			Tap<Button>(method, menu.shop.transform, shop, method);
+		Sizes["ShopPaneController.doubleCashBtnDark"] = 1;
 		menu.popupBuy = Hidden("PopupBuy", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
 		Tap<Button>("Confirm", menu.popupBuy.transform, menu, "BuyPopupConfirm");
 		Tap<Button>("Back", menu.popupBuy.transform, menu, "BuyPopupBack");
@@ -90,9 +102,13 @@ public static partial class MenuScene
 		show.particleCoinRain = Parts(show.transform, "ParticleCoinRain", 1, typeof(ParticleSystem), typeof(MeshRenderer))[0];
 		show.particleStarBlink = Parts(show.transform, "ParticleStarBlink", 1, typeof(ParticleSystem))[0];
 		show.rewardText = Parts(show.transform, "RewardText", 1, typeof(TextMesh), typeof(MeshRenderer))[0];
-		Sizes["FirstScreen.avatarObj"] = 5;
 		Sizes["FirstScreen.selectCircle"] = 5;
-		Add<FirstScreen>("FirstScreen");
+		var first = Add<FirstScreen>("FirstScreen");
+		first.pane = Obj("Pane", first.transform);   // hidden by FirstScreen.Start
+		first.avatarObj = new GameObject[5];
+		for (int i = 0; i < 5; i++)
+			first.avatarObj[i] = Tap<Button>("Avatar" + (i + 1), first.pane.transform, first, "SelectAvatar" + (i + 1)).gameObject;
+		first.buttonOK = Tap<Button>("OK", first.pane.transform, first, "SelectBtn").gameObject;
 	}
 
 	/// <summary>n child objects of parent holding these components (what GetComponent is asked for).</summary>

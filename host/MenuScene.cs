@@ -14,9 +14,13 @@ public static partial class MenuScene
 	{
 		var cam = Obj("InterfaceCamera", null, typeof(Camera), typeof(TouchManager));
 		cam.tag = "MainCamera";
-		Obj("MenuController2", null, typeof(MenuController2));
+		var menu = Add<MenuController2>("MenuController2");
 		var belt = Add<UpperBelt>("UpperBelt");
-		belt.shopButton = Obj("ShopButton", belt.transform, typeof(MeshRenderer));   // its shine sets a material value
+		menu.upperBelt = belt.gameObject;
+		belt.shopButton = Tap<Button>("ShopButton", belt.transform, menu, "ShowShop").gameObject;
+		belt.shopButton.AddComponent<MeshRenderer>();   // its shine sets a material value
+		belt.optionsBtn = Tap<Button>("Options", belt.transform, menu, "ShowOptions").gameObject;
+		belt.backBtn = Tap<Button>("Back", belt.transform, menu, "Back").gameObject;
 		BuildShopSide();
 		BuildMapSide();
 		BuildOptionsSide();

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// The start: plays the engine's part. Boots the first scene, runs to the main menu, then runs the
 /// steps given as arguments or on standard input, one per line:
 ///   wait S | key NAME | hold NAME | release NAME | touch X Y [S [X2 Y2]] | tilt X Y [Z]
-///   | pad in [NAME] | pad out | stick X [Y] | call Type[which].Method [args] | show Type[which].member[.member...]
+///   | pad in [NAME] | pad out | stick X [Y] | call Type[which].Method | show Type[which].member[.member...]
 /// Settings (host/settings.txt, or environment variables of the same names): GAME_DATA (the
 /// persistentDataPath folder), GAME_URL_MAP ("from=to;from=to": the code's addresses pointed at
 /// this machine) and LANGUAGE (the device's language, a SystemLanguage name).
@@ -165,15 +165,8 @@ public static class Steps
 		Engine.Frame(1f / 60f);
 	}
 
-	/// <summary>What only the game's own code or an SDK's answer reaches (a popup's confirm button, a paid or
-	/// watched answer): never a tap.</summary>
-	static readonly string[] NotTapped = { "ShopManager.", "AdPayCallback.", "AdVedioCallBack.", "GaragePane.AdCar", "DailyRewardPane.GetRewardParticleMat",
-		"ShopPaneController.LateBuy", "GamePopupsController.Buy", "InstantVideo.VideoCallBack", "GameController.VideoWatched", "ResultWindow2.ShowDoubleCash",
-		"ResultWindow2.ShowfiveCash", "ResultWindow2.DailyCompleted" };
-
-	/// <summary>Type[which].Method [args]: a tap. Where the scene holds a button for that method (a Button,
-	/// GameButton or RaterButton: control and methodName), the tap goes to it with its own checks, and
-	/// only while it is shown; else a public method of the live component.</summary>
+	/// <summary>Type[which].Method: a tap on the button the scene holds for that method (a Button, GameButton
+	/// or RaterButton: control and methodName), with its own checks, and only while it is shown.</summary>
 	public static void Call(string arg)
 	{
 		var parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
@@ -186,25 +179,12 @@ public static class Steps
 		if (type == typeof(TouchScreenKeyboard)) { TouchScreenKeyboard.Type(string.Join(" ", parts.Skip(1))); return; }
 		var which = typeName.EndsWith("]") ? Live(typeName) ?? throw new ArgumentException("no live " + typeName) : null;
 		var buttons = Engine.AllComponents().Where(c => Taps(c, type, name, which)).ToList();
-		if (buttons.Count > 0)
-		{
-			var button = buttons.FirstOrDefault(c => c.gameObject.activeInHierarchy);
-			if (button == null) { Console.WriteLine("call: the " + name + " button is hidden: nothing happens"); return; }
-			// a Touchable or Multitouchable fires on the finger's release, a RaterButton on OnMouseDown
-			(button.GetType().GetMethod("OnTouchUp", Type.EmptyTypes) ?? button.GetType().GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)).Invoke(button, null);
-			Engine.Run(0.5f);	// the press animation, then the click; the buttons' lock is over
-			return;
-		}
-		if (type.Namespace == "AndroidDevice" || NotTapped.Any(n => (type.Name + "." + name).StartsWith(n)))
-		{
-			Console.WriteLine("call: " + type.Name + "." + name + " is reached by the game's own code or an SDK's answer, not by a tap");
-			return;
-		}
-		var target = which ?? Live(typeName) ?? throw new ArgumentException("no live " + typeName);
-		var m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == parts.Length - 1);
-		if (m == null) throw new ArgumentException(type.Name + " has no button or public method " + name + " taking " + (parts.Length - 1) + " argument(s)");
-		if (parts.Length == 1) { ((MonoBehaviour)target).Invoke(name, 0f); return; }
-		m.Invoke(target, m.GetParameters().Select((p, i) => Convert(parts[i + 1], p.ParameterType)).ToArray());
+		if (buttons.Count == 0) { Console.WriteLine("call: no button for " + type.Name + "." + name + ": nothing happens"); return; }
+		var button = buttons.FirstOrDefault(c => c.gameObject.activeInHierarchy);
+		if (button == null) { Console.WriteLine("call: the " + name + " button is hidden: nothing happens"); return; }
+		// a Touchable or Multitouchable fires on the finger's release, a RaterButton on OnMouseDown
+		(button.GetType().GetMethod("OnTouchUp", Type.EmptyTypes) ?? button.GetType().GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)).Invoke(button, null);
+		Engine.Run(0.5f);	// the press animation, then the click; the buttons' lock is over
 	}
 
 	/// <summary>Whether c is a button (control and methodName) calling that method on a component of that type (or on which).</summary>
@@ -212,12 +192,6 @@ public static class Steps
 	{
 		var control = c.GetType().GetField("control")?.GetValue(c) as MonoBehaviour;
 		return control != null && type.IsInstanceOfType(control) && (which == null || control == which) && c.GetType().GetField("methodName")?.GetValue(c) as string == method;
-	}
-
-	static object Convert(string s, Type t)
-	{
-		if (t.IsEnum) return Enum.Parse(t, s, true);
-		return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>A game type by its name or full name; a name may end in [which] (see Live).</summary>

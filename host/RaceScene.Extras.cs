@@ -47,6 +47,7 @@ public static partial class RaceScene
 		popups.popupTwoButtons = Hidden("PopupTwoButtons", null, typeof(TwoButtonsPopupController)).GetComponent<TwoButtonsPopupController>();
 		popups.popupOneButton = Hidden("PopupOneButton", null, typeof(OneButtonPopupController)).GetComponent<OneButtonPopupController>();
 		popups.popupNoCash = Hidden("PopupNoCash", null, typeof(NoCashPopup)).GetComponent<NoCashPopup>();
+		Tap<GameButton>("Close", popups.popupNoCash.transform, popups, "CloseNoCashPopup");
 		popups.animationSkip = Hidden("AnimationSkip", null);
 		var shopPane = new GameObject("ShopPane");   // the menu's shop pane never opens in a race
 		shopPane.SetActive(false);
@@ -89,6 +90,7 @@ public static partial class RaceScene
 			gi.pauseWindow = Hidden("PauseWindow", null, typeof(PauseWindow));
 			Obj("PauseObjectives", gi.pauseWindow.transform, typeof(ConditionInterface));
 			Tap<GameButton>("button", Obj("down_belt", gi.pauseWindow.transform).transform, gi, "Pause");   // resume
+			Tap<GameButton>("Restart", gi.pauseWindow.transform, gi, "Restart");
 			gi.bossObjectives = Hidden("BossObjectives", null, typeof(BossRace));
 			gi.shop = Hidden("ResultShop", null);
 			var button = Tap<GameButton>("CameraButton", gi.transform, camTest, "ChangeCam");
@@ -99,6 +101,11 @@ public static partial class RaceScene
 
 		// The tutorial's obstacles: a road work to steer round, then the wall of four cars to brake for.
 		var tutorial = Obj("TutorialController", null, typeof(TutorialController)).GetComponent<TutorialController>();
+		// the steering choice: buttons or tilt, then choose (shown once one is picked)
+		tutorial.choseSteeringPopup = Hidden("ChooseSteeringPopup", null);
+		Tap<GameButton>("Buttons", tutorial.choseSteeringPopup.transform, popups, "SetTutorialSteeringButtons");
+		Tap<GameButton>("Tilt", tutorial.choseSteeringPopup.transform, popups, "SetTutorialSteeringTilt");
+		tutorial.steeringChoose = Tap<GameButton>("Choose", tutorial.choseSteeringPopup.transform, tutorial, "HideChooseSteeringPopup").gameObject;
 		tutorial.obstacle = new[] { Trap("TutorialWork", 6f), Car("TutorialCar", 40, 4.4f), Car("TutorialCar0", 40, 4.4f), Car("TutorialCar1", 40, 4.4f), Car("TutorialCar2", 40, 4.4f), Car("TutorialCar3", 40, 4.4f) };
 		tutorial.brakeRedQuad = Prefab(() => { var quad = new GameObject("BrakeRedQuad"); Child(quad.transform, "Text", typeof(TextMesh)); return quad; });
 	}

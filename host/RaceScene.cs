@@ -46,7 +46,12 @@ public static partial class RaceScene
 		foreach (var t in new[] { typeof(ConditionsChecker), typeof(OverTake) })
 			Obj(t.Name, null, t);
 		var result = Hidden("ResultWindow", null, typeof(ResultWindow2));
-		result.GetComponent<ResultWindow2>().doubledText = Obj("doubledText", result.transform, typeof(MeshRenderer), typeof(TextMesh));
+		var results = result.GetComponent<ResultWindow2>();
+		results.doubledText = Obj("doubledText", result.transform, typeof(MeshRenderer), typeof(TextMesh));
+		results.videoWindow = Hidden("VideoWindow", result.transform);   // the x2 video offer
+		Tap<GameButton>("Video", results.videoWindow.transform, results, "TryShowVideo");
+		foreach (var method in new[] { "GoToModeSelect", "GoToGarage", "RestartGame" })
+			Tap<GameButton>(method, result.transform, results, method);
 		Pending<GameInterface>().resultWindow = result;
 		SummaryStars(result.transform);
 		PlayerCars();

@@ -29,6 +29,7 @@ public static class Scenes
 		var policy = Add<PrivacyPolicy>("PrivacyPolicy");
 		policy.paragraphPrefab = Engine.MakePrefab(() => { var p = new GameObject("Paragraph"); p.AddComponent<RectTransform>(); p.AddComponent<UnityEngine.UI.Text>(); return p; });
 		policy.contentRect = Obj("Content", policy.transform).AddComponent<RectTransform>();
+		policy.startButton = Tap<Button>("Start", policy.transform, policy, "Show");   // loads the text; Show hides it
 		Add<Loader>("Loader").privacyBgr = policy.gameObject;
 		var data = Obj("Data", null).transform;
 		foreach (var t in new[] { typeof(CarsData), typeof(GameParameters), typeof(TextsData), typeof(TracksData), typeof(DailyRaceData),
@@ -55,7 +56,8 @@ public static class Scenes
 		Add<ShopManager>("ShopManager");
 		var rater = Add<Rater>("Rater");
 		rater.raterWindow = MenuScene.RaterWindow(rater.transform);
-		Add<InstantVideo>("InstantVideo", Obj("InstantVideoRoot", null).transform);
+		var video = Add<InstantVideo>("InstantVideo", Obj("InstantVideoRoot", null).transform);
+		video.button = Tap<ButtonNew>("Button", video.transform, video, "PlayVideo");   // the promo's offer
 		Finish();
 	}
 }

@@ -109,7 +109,8 @@ public class BootTests
 		using var w = new World();
 		World.PastPolicy();
 		PrefsManager.prefsContainer.moneyBalance = 4321;
-		World.Step("call PrefsManager.SavePrefs", "wait 5");
+		PrefsManager.instance.SavePrefs();
+		World.Step("wait 5");
 		Assert.DoesNotContain("4321", PlayerPrefs.GetString("PrefsV1"));
 		World.Step("wait 8");
 		Assert.Contains("4321", PlayerPrefs.GetString("PrefsV1"));
@@ -141,7 +142,7 @@ public class BootTests
 		World.Step("call MenuController2.ShowOptions", "call OptionsPane.ChangeLang", "key Escape");   // the Language button: English
 		Assert.All(captions, c => Assert.Equal((TextsData.GetText(c.id.ToString()), "Roboto"), Caption(c)));
 		Assert.DoesNotContain("DE ", Caption(captions[0]).Item1);
-		World.Step("call TrackPin.SelectTrack");
+		World.Step(World.TouchPin(0));
 		MenuController2.instance.stageInfo.GetComponent<StageInfo>().Race();   // its Race button
 		Engine.Frame(1f / 60f);
 		Assert.Equal("loader_scene", Engine.ActiveScene);

@@ -19,6 +19,7 @@ public class MapTests
 		World.Step("call MenuController2.ShowLeaderboards");
 		Assert.Equal(1, PlayGameServices.leaderboardsShown);
 		w.Restart();
+		World.ToMap();
 		World.Step("call MenuController2.ShowAchievements");
 		var box = AchievementsPane.instance.achievementBox[0];
 		Assert.Equal(1, box.status);
@@ -30,6 +31,7 @@ public class MapTests
 		Assert.False(box.rewardButton.activeSelf);
 		Assert.False(AchievementsManager.instance.newAchiev);
 		w.Restart();
+		World.ToMap();
 		World.Step("call MenuController2.ShowAchievements");
 		Assert.Equal(2, AchievementsPane.instance.achievementBox[0].status);
 		Assert.False(AchievementsPane.instance.achievementBox[0].rewardButton.activeSelf);
@@ -54,7 +56,7 @@ public class MapTests
 		Assert.False(Pin(0).locked);
 		Assert.True(Pin(1).locked);
 		Assert.Equal(0, MainMap.instance.activePin);
-		World.Step("call TrackPin.SelectTrack");                 // pin 0, already selected: the second tap
+		World.Step(World.TouchPin(0));                          // pin 0, already selected: the second tap
 		Assert.True(MenuController2.instance.stageInfo.activeSelf);
 		MenuController2.instance.stageInfo.GetComponent<StageInfo>().Race();   // its Race button
 		Engine.Frame(1f / 60f);
@@ -145,12 +147,14 @@ public class MapTests
 		Assert.Equal(Global.PlayModeType.bonus, Global.playModeType);
 		Assert.Equal(DailyRaceData.instance.stage[nr].reward, Global.dailyReward);
 		Assert.True(MenuController2.instance.stageInfo.activeSelf);
-		World.Step("call StageInfo.Race");
+		MenuController2.instance.stageInfo.GetComponent<StageInfo>().Race();   // its Race button
+		Engine.Frame(1f / 60f);
 		Assert.Equal(0, PrefsManager.prefsContainer.dailyCompleted);
 		Assert.NotEqual("", PrefsManager.prefsContainer.lastDaily);
 		Assert.NotEmpty(Global.sceneToLoad);
 		w.Restart();
 		World.Step("wait 4");
+		World.ToMap();
 		// back within the retry time: a countdown, and the button does nothing
 		Assert.Matches(@"^\d\d:\d\d:\d\d$", DailyRaceController.instance.dailyText.text);
 		World.Step("call DailyRaceController.TryStartDaily");
@@ -180,7 +184,8 @@ public class MapTests
 		levels.AddExp(levels.levelLock[3]);                        // as the result window pays exp: level 4
 		Assert.Equal(4, Global.playerLevel);
 		var gold = PrefsManager.prefsContainer.premiumBalance;
-		World.Step("call MenuController2.ShowLevelUp", "wait 3");   // as the menu does on return
+		MenuController2.instance.ShowLevelUp();                    // as the menu does on return
+		World.Step("wait 3");
 		var popup = MenuController2.instance.levelUp.GetComponent<LevelUpPopup>();
 		Assert.Equal((levels.premiumCoins[1] + levels.premiumCoins[2] + levels.premiumCoins[3]).ToString(), popup.rewardText.text);
 		World.Step("call LevelUpPopup.Collect");

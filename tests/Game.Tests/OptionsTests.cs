@@ -16,6 +16,7 @@ public class OptionsTests
 	{
 		w.Restart();
 		World.Step("wait 5");
+		World.ToMap();
 	}
 
 	/// <summary>A tap on the scene's Button of that name under parent, then the button's lock time.</summary>
@@ -188,15 +189,18 @@ public class OptionsTests
 	{
 		using var w = new World();
 		World.PastPolicy();
-		for (int i = 0; i < 3; i++) World.Step("call Rater.AddGameWin");
+		for (int i = 0; i < 3; i++) Rater.instance.AddGameWin();
 		World.Step("call MenuController2.ShowGarage");
 		Assert.False(Rater.instance.raterWindow.activeSelf);              // first session: too early
 		Relaunch(w);
 		Assert.Equal(2, SessionInfo.Session);
-		for (int i = 0; i < 3; i++) World.Step("call Rater.AddGameWin");
-		World.Step("call Rater.AddGameLoose", "call MenuController2.ShowGarage");
+		for (int i = 0; i < 3; i++) Rater.instance.AddGameWin();
+		Rater.instance.AddGameLoose();
+		World.Step("call MenuController2.ShowGarage");
 		Assert.False(Rater.instance.raterWindow.activeSelf);              // the last race was lost
-		World.Step("key Escape", "call Rater.AddGameWin", "call MenuController2.ShowGarage");
+		World.Step("key Escape");
+		Rater.instance.AddGameWin();
+		World.Step("call MenuController2.ShowGarage");
 		Assert.True(Rater.instance.raterWindow.activeSelf);
 		Assert.True(MenuController2.instance.isMainMap());                // the rater comes first
 		World.Step("call RaterPopup.High", "wait 1");
@@ -205,7 +209,7 @@ public class OptionsTests
 		Assert.Equal(2, PlayerPrefs.GetInt("RaterAnswer"));
 		Relaunch(w);
 		Relaunch(w);
-		for (int i = 0; i < 3; i++) World.Step("call Rater.AddGameWin");
+		for (int i = 0; i < 3; i++) Rater.instance.AddGameWin();
 		World.Step("call MenuController2.ShowGarage");
 		Assert.False(Rater.instance.raterWindow.activeSelf);              // rated: never again
 	}
@@ -216,17 +220,17 @@ public class OptionsTests
 		using var w = new World();
 		World.PastPolicy();
 		Relaunch(w);
-		for (int i = 0; i < 3; i++) World.Step("call Rater.AddGameWin");
+		for (int i = 0; i < 3; i++) Rater.instance.AddGameWin();
 		World.Step("call MenuController2.ShowGarage", "key Escape");
 		Assert.False(Rater.instance.raterWindow.activeSelf);
 		Assert.Equal(1, PlayerPrefs.GetInt("RaterLater"));
 		Assert.Equal(0, PlayerPrefs.GetInt("RaterAnswer"));
 		Relaunch(w);                                                      // session 3: too soon
-		for (int i = 0; i < 3; i++) World.Step("call Rater.AddGameWin");
+		for (int i = 0; i < 3; i++) Rater.instance.AddGameWin();
 		World.Step("call MenuController2.ShowGarage");
 		Assert.False(Rater.instance.raterWindow.activeSelf);
 		Relaunch(w);                                                      // session 4
-		for (int i = 0; i < 3; i++) World.Step("call Rater.AddGameWin");
+		for (int i = 0; i < 3; i++) Rater.instance.AddGameWin();
 		World.Step("call MenuController2.ShowGarage");
 		Assert.True(Rater.instance.raterWindow.activeSelf);
 	}

@@ -207,7 +207,7 @@ public class RaceExtrasTests
 		Assert.True(GameInterface.instance.camIcon[1].activeSelf && !GameInterface.instance.camIcon[0].activeSelf);
 		World.Step("call CamTest.ChangeCam");
 		Assert.Equal(3, PrefsManager.prefsContainer.camNum);
-		World.Step("call GameInterface.Restart", "wait 3", "call Boosts.Race", "wait 1");   // the next race keeps it
+		World.Step("key Escape", "call GameInterface.Restart", "wait 3", "call Boosts.Race", "wait 1");   // the next race keeps it
 		Assert.Equal(3, CamTest.instance.camNum);
 		Assert.True(CamTest.instance.cam3);
 		Assert.True(GameInterface.instance.camIcon[2].activeSelf);
@@ -225,7 +225,7 @@ public class RaceExtrasTests
 		Assert.Equal("beach", Engine.ActiveScene);
 		Assert.True(World.RunUntil(() => TutorialController.instance.choseSteeringPopup.activeSelf, 5));   // after the launch
 		Assert.Equal(0f, Time.timeScale);
-		World.Step("call TutorialController.SetSteeringKeys", "call TutorialController.HideChooseSteeringPopup");
+		World.Step("call GamePopupsController.SetTutorialSteeringButtons", "call TutorialController.HideChooseSteeringPopup");
 		var tutorial = TutorialController.instance;
 		Assert.Equal(2, tutorial.step);                           // steer round the obstacle
 		Assert.Equal(TextsData.GetText("tutorial_steering_buttons"), tutorial.hintText.text);
@@ -243,7 +243,7 @@ public class RaceExtrasTests
 		Assert.Equal(1, tutorial.step);                     // the skills hint
 		World.Step("call GaragePane.NextCar");              // not yet: the tutorial holds the car
 		Assert.Equal(1, tutorial.step);
-		World.Step("call GarageSkillsHints.ShowCarHint 0", "call GarageTutorial.Continue", "call GarageTutorial.Continue");
+		World.Step("call GarageSkillsHints.ShowCarHint1", "call GarageTutorial.Continue", "call GarageTutorial.Continue");
 		Assert.Equal(4, tutorial.step);                     // the next-car arrow
 		World.Step("call GaragePane.NextCar", "wait 1", "call GarageTutorial.Continue", "call GarageTutorial.Continue");
 		Assert.Equal(0, PrefsManager.prefsContainer.garageTutorial);
@@ -251,6 +251,7 @@ public class RaceExtrasTests
 		Assert.False(tutorial.isGarageTutorial);
 		Assert.Equal(1, PrefsManager.prefsContainer.garageTutorial);
 		w.Restart();
+		World.ToMap();
 		World.Step("call MenuController2.ShowGarage", "wait 1");
 		Assert.False(GarageTutorial.instance.isGarageTutorial);
 	}

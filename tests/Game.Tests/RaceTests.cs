@@ -120,7 +120,7 @@ public class RaceTests
 	public void J28_Tilt_steers_and_pad_keys_drive_as_chosen_in_the_options()
 	{
 		using var w = new World();
-		World.Step("key Escape", "wait 10", "call OptionsPane.Open", "call OptionsPane.SetSteering3");   // tilt, manual
+		World.Step("key Escape", "wait 10", "call MenuController2.ShowOptions", "call OptionsPane.SetSteering3");   // tilt, manual
 		StartRace();
 		World.Step("wait 3");
 		Assert.True(Hud.throttleButton.gameObject.activeSelf);
@@ -136,7 +136,7 @@ public class RaceTests
 
 		using var w2 = new World();
 		Input.SetJoystickNames("pad");
-		World.Step("key Escape", "wait 10", "call OptionsPane.Open", "call OptionsPane.SetSteering5");   // pad, manual
+		World.Step("key Escape", "wait 10", "call MenuController2.ShowOptions", "call OptionsPane.SetSteering5");   // pad, manual
 		StartRace();
 		World.Step("wait 3");
 		Input.SetKey(KeyCode.JoystickButton9, true);             // throttle
@@ -213,10 +213,10 @@ public class RaceTests
 		Assert.Equal(distance, PrefsManager.prefsContainer.totalDistance);
 		Assert.Equal(1, PrefsManager.prefsContainer.gamesPlayed);
 		Assert.Equal(0, PrefsManager.prefsContainer.gamesFinished);   // a crash is no finish
-		// the game rolls its video offer: the x5 icon (touched), else the x2 video window
+		// the game rolls its video offer: the x5 icon (touched), else the x2 video window; a second try pays nothing
 		bool five = AndroidDevice.AdSdk.shownIcon?.imgName == "X5";
 		string offer = five ? "touch 380 250" : "call ResultWindow2.TryShowVideo";
-		World.Step(offer, "wait 1");
+		World.Step(offer, "wait 1", offer, "wait 1");
 		Assert.Equal(money + (five ? 6 : 2) * expected, PrefsManager.prefsContainer.moneyBalance);
 		Assert.Equal(Global.NumbersDivider((five ? 5 : 2) * expected), result.reward[0].text);
 		World.Step("call ResultWindow2.GoToModeSelect", "wait 3");
@@ -242,7 +242,7 @@ public class RaceTests
 	public void J30_A_same_way_car_is_bumped_below_60_even_steering_on_throttle_and_crashed_into_at_80()
 	{
 		using var w = new World();
-		World.Step("key Escape", "wait 10", "call OptionsPane.Open", "call OptionsPane.SetSteering1");   // buttons, manual throttle
+		World.Step("key Escape", "wait 10", "call MenuController2.ShowOptions", "call OptionsPane.SetSteering1");   // buttons, manual throttle
 		StartRace();
 		World.Step("wait 3");
 		var gc = GameController.instance;

@@ -88,11 +88,24 @@ public sealed class World : IDisposable
 		Step("key Escape", "wait 10");
 	}
 
-	/// <summary>Past the policy, the first pin tapped twice, Race on its stage info: the boosts pane waits.</summary>
+	/// <summary>A new day's launch opens the daily wheel first: its free spin, then on to the map.</summary>
+	public static void ToMap()
+	{
+		if (DailyRewardPane.instance.pane.activeSelf) Step("call DailyRewardPane.Spin", "wait 11", "key Escape");
+	}
+
+	/// <summary>Past the policy, the first pin (selected on a first run) tapped, Race on its stage info: the boosts pane waits.</summary>
 	public static void ToBoosts()
 	{
-		Step("key Escape", "wait 10", "call TrackPin.SelectTrack", "wait 1", "call TrackPin.SelectTrack", "wait 1",
-			"call StageInfo.Race", "wait 3");
+		PastPolicy();
+		Step(TouchPin(0), "wait 1", "call StageInfo.Race", "wait 3");
+	}
+
+	/// <summary>The touch step on pin n, where the map's camera shows it.</summary>
+	public static string TouchPin(int n)
+	{
+		var p = MainMap.instance.tierSwipe.swipeCamera.WorldToScreenPoint(MainMap.instance.track[n].transform.position);
+		return FormattableString.Invariant($"touch {p.x} {p.y}");
 	}
 
 	/// <summary>A finger on each of those HUD buttons (none: all lifted), as the touch screen reports it.</summary>
