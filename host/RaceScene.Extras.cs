@@ -101,11 +101,14 @@ public static partial class RaceScene
 
 		// The tutorial's obstacles: a road work to steer round, then the wall of four cars to brake for.
 		var tutorial = Obj("TutorialController", null, typeof(TutorialController)).GetComponent<TutorialController>();
-		// the steering choice: buttons or tilt, then choose (shown once one is picked)
+		// the steering choice: buttons or tilt (each hidden while picked), then choose (shown once one is picked)
 		tutorial.choseSteeringPopup = Hidden("ChooseSteeringPopup", null);
-		Tap<GameButton>("Buttons", tutorial.choseSteeringPopup.transform, popups, "SetTutorialSteeringButtons");
-		Tap<GameButton>("Tilt", tutorial.choseSteeringPopup.transform, popups, "SetTutorialSteeringTilt");
-		tutorial.steeringChoose = Tap<GameButton>("Choose", tutorial.choseSteeringPopup.transform, tutorial, "HideChooseSteeringPopup").gameObject;
+		tutorial.steeringButtonsSelect = Tap<GameButton>("Buttons", tutorial.choseSteeringPopup.transform, tutorial, "SetSteeringKeys").gameObject;
+		tutorial.steeringTiltSelect = Tap<GameButton>("Tilt", tutorial.choseSteeringPopup.transform, tutorial, "SetSteeringTilt").gameObject;
+		var choose = Hidden("Choose", tutorial.choseSteeringPopup.transform, typeof(GameButton)).GetComponent<GameButton>();
+		choose.control = tutorial;
+		choose.methodName = "HideChooseSteeringPopup";
+		tutorial.steeringChoose = choose.gameObject;
 		tutorial.obstacle = new[] { Trap("TutorialWork", 6f), Car("TutorialCar", 40, 4.4f), Car("TutorialCar0", 40, 4.4f), Car("TutorialCar1", 40, 4.4f), Car("TutorialCar2", 40, 4.4f), Car("TutorialCar3", 40, 4.4f) };
 		tutorial.brakeRedQuad = Prefab(() => { var quad = new GameObject("BrakeRedQuad"); Child(quad.transform, "Text", typeof(TextMesh)); return quad; });
 	}

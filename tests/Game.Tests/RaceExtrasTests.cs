@@ -225,7 +225,7 @@ public class RaceExtrasTests
 		Assert.Equal("beach", Engine.ActiveScene);
 		Assert.True(World.RunUntil(() => TutorialController.instance.choseSteeringPopup.activeSelf, 5));   // after the launch
 		Assert.Equal(0f, Time.timeScale);
-		World.Step("call GamePopupsController.SetTutorialSteeringButtons", "call TutorialController.HideChooseSteeringPopup");
+		World.Step("call TutorialController.SetSteeringKeys", "call TutorialController.HideChooseSteeringPopup");
 		var tutorial = TutorialController.instance;
 		Assert.Equal(2, tutorial.step);                           // steer round the obstacle
 		Assert.Equal(TextsData.GetText("tutorial_steering_buttons"), tutorial.hintText.text);
