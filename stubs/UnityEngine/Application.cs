@@ -35,7 +35,8 @@ namespace UnityEngine
 		public static void Quit() {
 			Engine.QuitRequested = true;
 			Engine.Log("[quit]");
-		}	}
+		}
+	}
 }
 
 // Imported by ConditionInterface.cs; nothing from it is used.

@@ -15,5 +15,6 @@ namespace UnityEngine {
 		public static int Range(int min, int max) {
 			if (max <= min) return min;
 			return rng.Next(min, max);
-		}	}
+		}
+	}
 }

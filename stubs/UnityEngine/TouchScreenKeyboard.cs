@@ -30,5 +30,6 @@ namespace UnityEngine {
 			open.done = true;
 			open.active = false;
 			return true;
-		}	}
+		}
+	}
 }
