@@ -105,10 +105,7 @@ public static partial class RaceScene
 		tutorial.choseSteeringPopup = Hidden("ChooseSteeringPopup", null);
 		tutorial.steeringButtonsSelect = Tap<GameButton>("Buttons", tutorial.choseSteeringPopup.transform, tutorial, "SetSteeringKeys").gameObject;
 		tutorial.steeringTiltSelect = Tap<GameButton>("Tilt", tutorial.choseSteeringPopup.transform, tutorial, "SetSteeringTilt").gameObject;
-		var choose = Hidden("Choose", tutorial.choseSteeringPopup.transform, typeof(GameButton)).GetComponent<GameButton>();
-		choose.control = tutorial;
-		choose.methodName = "HideChooseSteeringPopup";
-		tutorial.steeringChoose = choose.gameObject;
+		tutorial.steeringChoose = Tap<GameButton>("Choose", tutorial.choseSteeringPopup.transform, tutorial, "HideChooseSteeringPopup", false).gameObject;
 		tutorial.obstacle = new[] { Trap("TutorialWork", 6f), Car("TutorialCar", 40, 4.4f), Car("TutorialCar0", 40, 4.4f), Car("TutorialCar1", 40, 4.4f), Car("TutorialCar2", 40, 4.4f), Car("TutorialCar3", 40, 4.4f) };
 		tutorial.brakeRedQuad = Prefab(() => { var quad = new GameObject("BrakeRedQuad"); Child(quad.transform, "Text", typeof(TextMesh)); return quad; });
 	}

@@ -40,10 +40,10 @@ public static class SceneKit
 	}
 
 	/// <summary>A button (Button, GameButton or RaterButton) under parent calling method on control when tapped; the call
-	/// step taps it, and a hidden one does nothing.</summary>
-	public static T Tap<T>(string name, Transform parent, MonoBehaviour control, string method) where T : Component
+	/// step taps it, and a hidden one does nothing. Not shown: the scene holds it off until the code shows it.</summary>
+	public static T Tap<T>(string name, Transform parent, MonoBehaviour control, string method, bool shown = true) where T : Component
 	{
-		var b = Obj(name, parent, typeof(T)).GetComponent<T>();
+		var b = (shown ? Obj(name, parent, typeof(T)) : Hidden(name, parent, typeof(T))).GetComponent<T>();
 		typeof(T).GetField("control").SetValue(b, control);
 		typeof(T).GetField("methodName").SetValue(b, method);
 		return b;
