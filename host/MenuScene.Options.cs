@@ -29,6 +29,7 @@ public static partial class MenuScene
 		Sizes["OptionsPane.steeringSprite"] = 5;
 		for (int i = 0; i < 6; i++)
 			Tap("Steering" + (i + 1), pane.transform, options, "SetSteering" + (i + 1), new Vector3(-250 + 100 * i, 100, 0));
+		Tap("Restore", pane.transform, options, "Restore", new Vector3(250, -50, 0));
 		options.LanguageLabel = Obj("LanguageLabel", pane.transform);
 		Captions(options.LanguageLabel.transform, Id.options_changeLanguage);
 		Tap("Language", options.LanguageLabel.transform, options, "ChangeLang", new Vector3(-100, -50, 0));

@@ -34,7 +34,11 @@ public static partial class MenuScene
 		Captions(garage.customize.transform, Id.customize_color, Id.customize_decal_color);
 		var paint = garage.customize.GetComponent<CustomizeController>();
 		paint.rArrowColor = Tap<Button>("NextColor", paint.transform, paint, "NextColor").gameObject;
+		paint.lArrowColor = Tap<Button>("PreviousColor", paint.transform, paint, "PreviousColor").gameObject;
 		paint.rArrowDecal = Tap<Button>("NextDecal", paint.transform, paint, "NextDecal").gameObject;
+		paint.lArrowDecal = Tap<Button>("PreviousDecal", paint.transform, paint, "PreviousDecal").gameObject;
+		paint.rArrowDecalColor = Tap<Button>("NextDecalColor", paint.transform, paint, "NextDecalColor").gameObject;
+		paint.lArrowDecalColor = Tap<Button>("PreviousDecalColor", paint.transform, paint, "PreviousDecalColor").gameObject;
 		paint.buyDecal = Tap<Button>("BuyDecal", paint.transform, paint, "TryBuyDecal").gameObject;
 		paint.buyPremiumDecal = Tap<Button>("BuyPremiumDecal", paint.transform, paint, "TryBuyDecal").gameObject;
 		paint.selectBtn = Tap<Button>("SelectDecal", paint.transform, paint, "EquipDecal").gameObject;
@@ -58,10 +62,12 @@ public static partial class MenuScene
 		Sizes["CustomizeController.pagination"] = CarsData.instance.decals.Length + 1;
 		Sizes["GarageTutorial.tutorialArrow"] = 10;
 		var guide = Add<GarageTutorial>("GarageTutorial");
-		guide.tutorialCollider = Tap<Button>("TutorialCollider", guide.transform, guide, "Continue").gameObject;   // a tap anywhere goes on
+		guide.tutorialCollider = Tap<Button>("TutorialCollider", guide.transform, guide, "Continue", shown: false).gameObject;   // a tap anywhere goes on, while a guide shows it
 		var hints = Add<GarageSkillsHints>("GarageSkillsHints");
 		for (int i = 1; i <= 4; i++)
 			Tap<Button>("SkillHint" + i, garage.pane.transform, hints, "ShowCarHint" + i);
+		Tap<Button>("DecalHint", garage.pane.transform, hints, "ShowDecalHint");
+		Tap<Button>("UpgradeHint", garage.pane.transform, hints, "ShowUpgradeHint");
 
 		menu.shop = Hidden("Shop", null, typeof(ShopPaneController));
 		Captions(menu.shop.transform, Id.shop_gold, Id.shop_cash);
@@ -80,6 +86,8 @@ public static partial class MenuScene
 		Tap<Button>("Back", menu.popupBuy2.transform, menu, "BuyPopup2Back");
 		menu.popupNoCash = Hidden("PopupNoCash", null, typeof(NoCashPopup)).GetComponent<NoCashPopup>();
 		Sizes["NoCashPopup.purchasePopup"] = 6;
+		Tap<Button>("Left", menu.popupNoCash.transform, menu, "NoCashButtonPopupLeft");
+		Tap<Button>("Right", menu.popupNoCash.transform, menu, "NoCashButtonPopupRight");
 
 		Sizes["DailyRewardPane.dayCheck"] = 7;
 		Sizes["DailyRewardPane.dayText"] = 7;

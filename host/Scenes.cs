@@ -30,6 +30,7 @@ public static class Scenes
 		policy.paragraphPrefab = Engine.MakePrefab(() => { var p = new GameObject("Paragraph"); p.AddComponent<RectTransform>(); p.AddComponent<UnityEngine.UI.Text>(); return p; });
 		policy.contentRect = Obj("Content", policy.transform).AddComponent<RectTransform>();
 		policy.startButton = Tap<Button>("Start", policy.transform, policy, "Show");   // loads the text; Show hides it
+		Tap<Button>("Close", policy.transform, policy, "Close");
 		Add<Loader>("Loader").privacyBgr = policy.gameObject;
 		var data = Obj("Data", null).transform;
 		foreach (var t in new[] { typeof(CarsData), typeof(GameParameters), typeof(TextsData), typeof(TracksData), typeof(DailyRaceData),

@@ -236,7 +236,7 @@ public class RaceExtrasTests
 	[Fact]
 	public void J41_Garage_tutorial_leads_through_its_steps_and_is_recorded_as_done()
 	{
-		using var w = World.WithParameters("tutorialGarage");
+		using var w = World.WithParameters("tutorialGarage", "tutorialCustomize");
 		World.PastPolicy();
 		World.Step("call MenuController2.ShowGarage", "wait 1");
 		var tutorial = GarageTutorial.instance;
@@ -254,5 +254,14 @@ public class RaceExtrasTests
 		World.ToMap();
 		World.Step("call MenuController2.ShowGarage", "wait 1");
 		Assert.False(GarageTutorial.instance.isGarageTutorial);
+		World.Step("key Escape", "call MenuController2.ShowCustomize", "wait 1", "call GarageTutorial.Continue", "call CustomizeController.NextColor",
+			"call GarageTutorial.Continue", "call CustomizeController.NextDecal");
+		Assert.Equal(12, GarageTutorial.instance.step);          // pick a decal colour
+		World.Step("call CustomizeController.NextDecalColor", "call GarageTutorial.Continue", "call CustomizeController.TryBuyDecal",
+			"wait 1", "call GarageTutorial.Continue");
+		Assert.False(GarageTutorial.instance.isCustomizeTutorial);
+		Assert.Equal(1, PrefsManager.prefsContainer.customizeTutorial);
+		Assert.Equal(0, CarInfo.Load(CarsData.instance.cars[0]).decal);   // the guide's decal, given free
+		Assert.Equal(2000, PrefsManager.prefsContainer.moneyBalance);
 	}
 }

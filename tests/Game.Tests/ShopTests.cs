@@ -186,6 +186,8 @@ public class ShopTests
 		var start = Car(0).color;
 		World.Step("call CustomizeController.NextColor");
 		Assert.Equal(start + 1, Car(0).color);
+		World.Step("call CustomizeController.NextDecalColor", "call CustomizeController.NextDecalColor", "call CustomizeController.PreviousDecalColor");
+		Assert.Equal(1, Car(0).decalColor);
 		World.Step("call CustomizeController.NextDecal", "call CustomizeController.TryBuyDecal", "call MenuController2.BuyPopupConfirm");
 		Assert.Equal(1500, Cash);                                   // decal 1: 500 cash
 		Assert.Equal(0, Car(0).decal);
