@@ -40,15 +40,24 @@ public static partial class RaceScene
 		boosts.fasterNitroRefillBuy = new[] { Tap<GameButton>("BuyFasterNitroRefill", boosts.transform, popups, "TryToBuyFasterNitroRefill").gameObject };
 		boosts.randomBuy = new[] { Tap<GameButton>("BuyRandom", boosts.transform, popups, "TryToBuyRandom").gameObject };
 		Tap<GameButton>("Race", boosts.transform, boosts, "Race");
+		Tap<GameButton>("Info", boosts.transform, boosts, "InfoButton");   // the boosts' descriptions, on and off
+		// the popups' buttons, as the menu's
 		popups.popupBuy = Hidden("PopupBuy", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
 		Tap<GameButton>("Confirm", popups.popupBuy.transform, popups, "BuyPopupConfirm");
+		Tap<GameButton>("Back", popups.popupBuy.transform, popups, "BuyPopupBack");
 		popups.popupBuy2 = Hidden("PopupBuy2", null, typeof(BuyPopupController)).GetComponent<BuyPopupController>();
 		Tap<GameButton>("Confirm", popups.popupBuy2.transform, popups, "BuyPopup2Confirm");
+		Tap<GameButton>("Back", popups.popupBuy2.transform, popups, "BuyPopup2Back");
 		popups.popupTwoButtons = Hidden("PopupTwoButtons", null, typeof(TwoButtonsPopupController)).GetComponent<TwoButtonsPopupController>();
+		Tap<GameButton>("Left", popups.popupTwoButtons.transform, popups, "TwoButtonPopupLeft");
+		Tap<GameButton>("Right", popups.popupTwoButtons.transform, popups, "TwoButtonPopupRight");
 		popups.popupOneButton = Hidden("PopupOneButton", null, typeof(OneButtonPopupController)).GetComponent<OneButtonPopupController>();
+		Tap<GameButton>("Ok", popups.popupOneButton.transform, popups, "OneButtonPopup");
 		popups.popupNoCash = Hidden("PopupNoCash", null, typeof(NoCashPopup)).GetComponent<NoCashPopup>();
 		Tap<GameButton>("Close", popups.popupNoCash.transform, popups, "CloseNoCashPopup");
-		popups.animationSkip = Hidden("AnimationSkip", null);
+		Tap<GameButton>("Left", popups.popupNoCash.transform, popups, "NoCashButtonPopupLeft");
+		Tap<GameButton>("Right", popups.popupNoCash.transform, popups, "NoCashButtonPopupRight");
+		popups.animationSkip = Tap<GameButton>("AnimationSkip", popups.transform, popups, "SkipAnims", false).gameObject;   // the random boost's
 		var shopPane = new GameObject("ShopPane");   // the menu's shop pane never opens in a race
 		shopPane.SetActive(false);
 		popups.shopPaneController = shopPane.AddComponent<ShopPaneController>();
@@ -83,14 +92,24 @@ public static partial class RaceScene
 			gc.bossContinuePrice = Obj("BossContinuePrice", gc.bossRepairPopup.transform, typeof(MeshRenderer), typeof(TextMesh)).GetComponent<TextMesh>();
 		}
 
-		// HUD parts opened by the code: the pause window (with its objectives panel), the boss
-		// objectives (BossRace runs while they show), the shop, the camera button
+		// HUD parts opened by the code: the pause window (with its objectives panel, its exit and
+		// options buttons and the pad's popups), the options pane, the boss objectives (BossRace runs
+		// while they show), the shop, the camera button
 		if (gi != null)
 		{
 			gi.pauseWindow = Hidden("PauseWindow", null, typeof(PauseWindow));
+			var pause = gi.pauseWindow.GetComponent<PauseWindow>();
 			Obj("PauseObjectives", gi.pauseWindow.transform, typeof(ConditionInterface));
 			Tap<GameButton>("button", Obj("down_belt", gi.pauseWindow.transform).transform, gi, "Pause");   // resume
 			Tap<GameButton>("Restart", gi.pauseWindow.transform, gi, "Restart");
+			pause.exitBtnEnabled = Tap<GameButton>("Exit", gi.pauseWindow.transform, gi, "OpenModeSelect").gameObject;
+			pause.optiionsBtnEnabled = Tap<GameButton>("Options", gi.pauseWindow.transform, gi, "OpenOptions").gameObject;
+			pause.controllerConnectedPopup = Hidden("ControllerConnectedPopup", gi.pauseWindow.transform);
+			Tap<GameButton>("Set", pause.controllerConnectedPopup.transform, pause, "SetControllerAction");
+			Tap<GameButton>("Ignore", pause.controllerConnectedPopup.transform, pause, "IgnoreControllerAction");
+			pause.controllerDisconnectedPopup = Hidden("ControllerDisconnectedPopup", gi.pauseWindow.transform);
+			Tap<GameButton>("SteeringSettings", pause.controllerDisconnectedPopup.transform, pause, "GoToSteeringSettingsAction");
+			gi.optionsPane = MenuScene.Options<GameButton>();
 			gi.bossObjectives = Hidden("BossObjectives", null, typeof(BossRace));
 			gi.shop = Hidden("ResultShop", null);
 			var button = Tap<GameButton>("CameraButton", gi.transform, camTest, "ChangeCam");

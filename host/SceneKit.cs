@@ -43,7 +43,12 @@ public static class SceneKit
 	/// step taps it, and a hidden one does nothing. Not shown: the scene holds it off until the code shows it.</summary>
 	public static T Tap<T>(string name, Transform parent, MonoBehaviour control, string method, bool shown = true) where T : Component
 	{
-		var b = (shown ? Obj(name, parent, typeof(T)) : Hidden(name, parent, typeof(T))).GetComponent<T>();
+		return Wire((shown ? Obj(name, parent, typeof(T)) : Hidden(name, parent, typeof(T))).GetComponent<T>(), control, method);
+	}
+
+	/// <summary>Makes the button b (Button, GameButton or RaterButton) call method on control when tapped.</summary>
+	public static T Wire<T>(T b, MonoBehaviour control, string method) where T : Component
+	{
 		typeof(T).GetField("control").SetValue(b, control);
 		typeof(T).GetField("methodName").SetValue(b, method);
 		return b;

@@ -256,7 +256,12 @@ public class GameInterface : MonoBehaviour {
 
 	void Update() {
 		DriveCar();
-		if(GameInput.IsKeyDown(GameKey.Pause)) {
+		// over the options pane Back and the pause key go back to the paused race, once no inner view takes the press
+		if(optionsPane.pane.activeSelf) {
+			if((GameInput.IsKeyDown(GameKey.Back) || GameInput.IsKeyDown(GameKey.Pause)) && optionsPane.Back()) {
+				optionsPane.pane.SetActive(false);
+			}
+		} else if(GameInput.IsKeyDown(GameKey.Pause)) {
 			PauseKey();
 		}
 		if(!counting) {

@@ -633,9 +633,8 @@ public class ResultWindow2 : MonoBehaviour
                     }
                     break;
             }
-            // isComplete is never set to true, so this branch always runs, even after
-            // DailyCompleted.
-            if (!isComplete)
+            // A daily race whose goal was not met counts as a loss; DailyCompleted counted the win.
+            if (!dailyCompleted)
             {
                 MIVEFEN.Rater.Example.Rater.instance.AddGameLoose();
             }
@@ -1076,8 +1075,8 @@ public class ResultWindow2 : MonoBehaviour
         string textTex = "Congratulations on getting  five times cash !!!";
         Adunion4Unity.Instance.Toast(textTex);
 
-        // This overwrites the first TextMesh under doubledText. doubledText itself is not
-        // activated here.
+        // This overwrites the first TextMesh under doubledText and shows it.
+        doubledText.SetActive(true);
         doubledText.GetComponentInChildren<TextMesh>().text = "Cash X5!";
         print("+++++++++++ShowFivetext==" + doubledText.GetComponentInChildren<TextMesh>().text);
         doubled = true;

@@ -215,6 +215,20 @@ public class OptionsTests
 	}
 
 	[Fact]
+	public void J25_A_won_daily_race_counts_one_win_for_the_rater()
+	{
+		using var w = new World(boot: false);
+		w.Table("DAILY_RACE.txt", t => string.Join("\n", t.Split('\n').Select((l, i) => i == 0 ? l
+			: string.Join("\t", l.Split('\t').Select((c, j) => j == 3 ? "distance" : j == 4 ? "1" : c)))));   // any run wins
+		Program.Boot(w.DataPath, 7);
+		World.PastPolicy();
+		World.Step("call DailyRaceController.TryStartDaily", "call StageInfo.Race", "wait 4", "call Boosts.Race");
+		Assert.True(World.RunUntil(() => ResultWindow2.instance != null, 90));
+		Assert.Equal(1, PrefsManager.prefsContainer.dailyCompleted);
+		Assert.Equal((1, 1, 1), (SessionInfo.GameCounter, SessionInfo.GameBalance, SessionInfo.WonInARow));
+	}
+
+	[Fact]
 	public void J25_J26_Back_on_the_rater_means_later_and_it_asks_again_two_sessions_on()
 	{
 		using var w = new World();

@@ -189,9 +189,30 @@ public class RaceExtrasTests
 		Assert.True(2 == Gc.continueCounter, "gold " + gold);
 		Assert.Equal(gold, PrefsManager.prefsContainer.premiumBalance);
 		Assert.True(GamePopupsController.instance.popupNoCash.gameObject.activeSelf);
-		World.Step("call GamePopupsController.CloseNoCashPopup", "wait 6");   // the timer runs out: the results
+		World.Step("call GamePopupsController.NoCashButtonPopupRight");        // a video for 5 gold
+		Assert.Equal(gold + 5, PrefsManager.prefsContainer.premiumBalance);
+		Assert.False(GamePopupsController.instance.popupNoCash.gameObject.activeSelf);
+		World.Step("wait 6");                                       // the timer runs out: the results
 		Assert.True(ResultWindow2.instance != null, $"t{timer.timeText.text} popup{Gc.repairPopup.activeSelf} res{GameInterface.instance.resultWindow.activeSelf} two{GamePopupsController.instance.popupTwoButtons.gameObject.activeSelf} nc{GamePopupsController.instance.popupNoCash.gameObject.activeSelf} shop{GameInterface.instance.shop.activeSelf} anim{Gc.policeCatch.anim.activeSelf}");
 		Assert.False(Gc.repairPopup.activeSelf);
+	}
+
+	[Fact]
+	public void J38_The_pause_windows_options_change_the_steering_and_its_exit_leaves_without_results()
+	{
+		using var w = new World();
+		World.ToBoosts();
+		int money = PrefsManager.prefsContainer.moneyBalance;
+		World.Step("call Boosts.Race", "wait 3", "key Escape", "call GameInterface.OpenOptions", "call OptionsPane.SetSteering4", "key Escape");
+		Assert.False(GameInterface.instance.optionsPane.pane.activeSelf);
+		Assert.True(GameInterface.instance.pauseWindow.activeSelf);   // back to the paused race
+		World.Step("call GameInterface.Pause", "wait 2");
+		Assert.False(Gc.isPaused);
+		Assert.True(Car.tiltSteering);
+		World.Step("key Escape", "call GameInterface.OpenModeSelect", "wait 3");
+		Assert.Equal("NewMainMenu", Engine.ActiveScene);
+		Assert.Equal(money, PrefsManager.prefsContainer.moneyBalance);
+		Assert.Equal(0, PrefsManager.prefsContainer.gamesPlayed);
 	}
 
 	[Fact]

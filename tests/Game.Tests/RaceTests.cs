@@ -219,6 +219,8 @@ public class RaceTests
 		World.Step(offer, "wait 1", offer, "wait 1");
 		Assert.Equal(money + (five ? 6 : 2) * expected, PrefsManager.prefsContainer.moneyBalance);
 		Assert.Equal(Global.NumbersDivider((five ? 5 : 2) * expected), result.reward[0].text);
+		Assert.True(result.doubledText.activeSelf);                  // its caption
+		if (five) Assert.Equal("Cash X5!", result.doubledText.GetComponent<TextMesh>().text);
 		World.Step("call ResultWindow2.GoToModeSelect", "wait 3");
 		Assert.Equal("NewMainMenu", Engine.ActiveScene);
 		Assert.Equal(money + (five ? 6 : 2) * expected, PrefsManager.prefsContainer.moneyBalance);
