@@ -290,9 +290,7 @@ public static partial class RaceScene
 		var brake = Button<GameBoolButton>("Brake", gi, -4, -3);
 		var throttle = Button<GameBoolButton>("Throttle", gi, 4, -3);
 		var nitro = Button<GameBoolButton>("Nitro", gi, 4, 0);
-		var pause = Button<GameButton>("icon_pause", gi, 6, 4);
-		pause.control = gi;
-		pause.methodName = "Pause";
+		var pause = Wire(Button<GameButton>("icon_pause", gi, 6, 4), gi, "Pause");
 		gi.controls = new[] { left.gameObject, right.gameObject, brake.gameObject, throttle.gameObject, nitro.gameObject, pause.gameObject };
 		gi.turnButtons = new[] { left.gameObject, right.gameObject };
 		gi.throttleButton = throttle;
