@@ -58,6 +58,7 @@ public static class Scenes
 		var rater = Add<Rater>("Rater");
 		rater.raterWindow = MenuScene.RaterWindow(rater.transform);
 		var video = Add<InstantVideo>("InstantVideo", Obj("InstantVideoRoot", null).transform);
+		video.transform.localPosition = new Vector3(-420, -207, 0);   // the map's lower left, across from the free car
 		video.button = Tap<ButtonNew>("Button", video.transform, video, "PlayVideo");   // the promo's offer
 		Finish();
 	}

@@ -7,6 +7,11 @@ using MIVEFEN.ExtendedInput.Navigation;
 /// </summary>
 public class ButtonNew : Button
 {
+	// Hides Button's OnEnable: enabling registers nothing, the owner does once it shows.
+	void OnEnable()
+	{
+	}
+
 	public void SetActiveForNavigation(bool active)
 	{
 		if (active) {

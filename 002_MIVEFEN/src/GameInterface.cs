@@ -231,6 +231,7 @@ public class GameInterface : MonoBehaviour {
 			return;
 		}
 		// with auto acceleration the throttle is always on (PlayerCarControl reads brakes as the way off)
+		car.autoAcceleration = PrefsManager.prefsContainer.acceleration == 0;
 		car.isThrottleOn = throttleButton.IsPressed || car.autoAcceleration;
 		car.isBrakesOn = false;
 		for(int i = 0; i < brakeButtons.Length; i++) {

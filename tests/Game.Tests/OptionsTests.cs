@@ -135,9 +135,15 @@ public class OptionsTests
 	{
 		using var w = new World();
 		ChoosePadSteering();
+		w.Restart();                                                       // the relaunch opens the daily wheel
 		Input.SetJoystickNames("Gamepad");
-		World.Step("wait 1.5");
-		Assert.NotNull(NavigationManager.CurrentItem);                    // auto-selected on the map
+		World.Step("wait 1.5", "stick -1 -1", "wait 0.3", "stick 0");
+		Assert.False(InstantVideo.instance.shown);
+		Assert.Equal("BuySpin", ((Component)NavigationManager.CurrentItem).name);   // the hidden promo is no pad item
+		World.Step("stick 1 1", "wait 0.3", "stick 0", "key JoystickButton0", "wait 11", "key JoystickButton1", "wait 2");   // spin, then the map
+		Assert.True(InstantVideo.instance.shown);
+		World.Step("stick 0 -1", "wait 0.3", "stick 0", "stick -1", "wait 0.3", "stick 0");
+		Assert.IsType<ButtonNew>(NavigationManager.CurrentItem);          // shown on the map, it is one again
 		World.Step("key JoystickButton1");                                 // the pad's Back
 		var popup = MenuController2.instance.popupTwoButtons;
 		Assert.True(popup.gameObject.activeSelf);

@@ -203,12 +203,13 @@ public class RaceExtrasTests
 		using var w = new World();
 		World.ToBoosts();
 		int money = PrefsManager.prefsContainer.moneyBalance;
-		World.Step("call Boosts.Race", "wait 3", "key Escape", "call GameInterface.OpenOptions", "call OptionsPane.SetSteering4", "key Escape");
+		World.Step("call Boosts.Race", "wait 3", "key Escape", "call GameInterface.OpenOptions", "call OptionsPane.SetSteering3", "key Escape");   // tilt, manual
 		Assert.False(GameInterface.instance.optionsPane.pane.activeSelf);
 		Assert.True(GameInterface.instance.pauseWindow.activeSelf);   // back to the paused race
 		World.Step("call GameInterface.Pause", "wait 2");
 		Assert.False(Gc.isPaused);
 		Assert.True(Car.tiltSteering);
+		Assert.False(Car.autoAcceleration);                          // the race began on auto
 		World.Step("key Escape", "call GameInterface.OpenModeSelect", "wait 3");
 		Assert.Equal("NewMainMenu", Engine.ActiveScene);
 		Assert.Equal(money, PrefsManager.prefsContainer.moneyBalance);
