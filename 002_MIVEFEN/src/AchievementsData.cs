@@ -41,16 +41,16 @@ public class AchievementsData : MonoBehaviour
 		if (File.Exists(filePath))
 		{
 			string fileContent = File.ReadAllText(filePath);
-			lines = fileContent.Split('\n');
+			lines = fileContent.TrimEnd('\r', '\n').Split('\n');
 		}
 		else
 		{
 			filePath = "text/ACHIEVEMENTS";
 			TextAsset t = Resources.Load(filePath) as TextAsset;
-			lines = t.text.Split('\n');
+			lines = t.text.TrimEnd('\r', '\n').Split('\n');
 		}		
-		// Line 0 is the header, so arrays get one slot fewer than there are lines. A trailing
-		// newline leaves an empty last line, whose split has too few columns and throws.
+		// Line 0 is the header, so arrays get one slot fewer than there are lines. Trailing
+		// newlines are trimmed first so no empty last line is counted as a row.
 		achievName = new string[lines.Length-1];
 		description = new string[lines.Length-1];
 		maxValue = new int[lines.Length-1];
