@@ -176,7 +176,7 @@ public class Boost_Pane_Animations : MonoBehaviour {
 	/// shader sweep.
 	/// </summary>
 	public void  SelectBoost (int boostNum){
-		
+		skalaOn = false;
 		for (int i=0; i<4; i++) {
 			selectCircle[i].SetActive(false);
 		}		
