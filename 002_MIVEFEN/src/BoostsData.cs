@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Security.Cryptography;
 using UnityEngine;
@@ -68,34 +69,34 @@ public class BoostsData : MonoBehaviour
 		// coin magnet
 		string[] values = lines[1].Split('\t');
 		coinMagnet.boostCurrency = Convert.ToInt32(values[1]);
-		magnetRadius = Convert.ToSingle(values[2]);
+		magnetRadius = Convert.ToSingle(values[2], CultureInfo.InvariantCulture);
 		// Columns 8 and 9 hold the chances for every boost except the random one, which reads only
 		// its price.
-		coinMagnet.boostChance = Convert.ToSingle(values[8]);
-		coinMagnet.boostChanceFirst = Convert.ToSingle(values[9]);
+		coinMagnet.boostChance = Convert.ToSingle(values[8], CultureInfo.InvariantCulture);
+		coinMagnet.boostChanceFirst = Convert.ToSingle(values[9], CultureInfo.InvariantCulture);
 
 		// turbo
 		values = lines[2].Split('\t');
 		turbo.boostCurrency = Convert.ToInt32(values[1]);
-		turboTimeToMax = Convert.ToSingle(values[3]);
-		turboMaxSpeed = Convert.ToSingle(values[4]);
-		turbo.boostChance = Convert.ToSingle(values[8]);
-		turbo.boostChanceFirst = Convert.ToSingle(values[9]);
+		turboTimeToMax = Convert.ToSingle(values[3], CultureInfo.InvariantCulture);
+		turboMaxSpeed = Convert.ToSingle(values[4], CultureInfo.InvariantCulture);
+		turbo.boostChance = Convert.ToSingle(values[8], CultureInfo.InvariantCulture);
+		turbo.boostChanceFirst = Convert.ToSingle(values[9], CultureInfo.InvariantCulture);
 
 		// faster nitro refill
 		values = lines[3].Split('\t');
 		fasterNitroRefill.boostCurrency = Convert.ToInt32(values[1]);
-		nitroRefillAuto = Convert.ToSingle(values[5]);
-		nitroRefillNearMiss = Convert.ToSingle(values[6]);
-		fasterNitroRefill.boostChance = Convert.ToSingle(values[8]);
-		fasterNitroRefill.boostChanceFirst = Convert.ToSingle(values[9]);
+		nitroRefillAuto = Convert.ToSingle(values[5], CultureInfo.InvariantCulture);
+		nitroRefillNearMiss = Convert.ToSingle(values[6], CultureInfo.InvariantCulture);
+		fasterNitroRefill.boostChance = Convert.ToSingle(values[8], CultureInfo.InvariantCulture);
+		fasterNitroRefill.boostChanceFirst = Convert.ToSingle(values[9], CultureInfo.InvariantCulture);
 
 		// x2 cash
 		values = lines[4].Split('\t');
 		cashMultiplier.boostCurrency = Convert.ToInt32(values[1]);
-		cashMultiplierValue = Convert.ToSingle(values[7]);
-		cashMultiplier.boostChance = Convert.ToSingle(values[8]);
-		cashMultiplier.boostChanceFirst = Convert.ToSingle(values[9]);
+		cashMultiplierValue = Convert.ToSingle(values[7], CultureInfo.InvariantCulture);
+		cashMultiplier.boostChance = Convert.ToSingle(values[8], CultureInfo.InvariantCulture);
+		cashMultiplier.boostChanceFirst = Convert.ToSingle(values[9], CultureInfo.InvariantCulture);
 
 		// random boost
 		values = lines[5].Split('\t');
