@@ -88,7 +88,7 @@ public class BossRace : MonoBehaviour
 	public void StartRace()
 	{
 		// Get the value of points that the teacher needs to collect per second
-		bossValuePesSec = ConditionsChecker.instance.valueReq[0] / GameController.instance.startMaxTime;
+		bossValuePesSec = (float)bossEndValue / GameController.instance.startMaxTime;
 
 		// Set that the game has been started
 		gameStarted = true;
