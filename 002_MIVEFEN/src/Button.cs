@@ -38,9 +38,9 @@ public class Button : Touchable, INavigatable
 				activeObject = this.gameObject;
 			}
 			
-			startScaleX = activeObject.transform.lossyScale.x;
-			startScaleY = activeObject.transform.lossyScale.y;
-			startScaleZ = activeObject.transform.lossyScale.z;
+			startScaleX = activeObject.transform.localScale.x;
+			startScaleY = activeObject.transform.localScale.y;
+			startScaleZ = activeObject.transform.localScale.z;
 			
 			if (showClick == true && whileClicking == false && showScale == true) {
 				whileClicking = true;
