@@ -27,6 +27,8 @@ public class ContinueTimer : MonoBehaviour {
 
 	void OnEnable(){
 		wasPaused=false;
+		buyPopupShowed=false;
+		continueTime=GameParameters.instance.cotinueTime;
 
 		// The timer restarts from the full count every time the screen is enabled.
 		currentTime=Convert.ToSingle(continueTime);
