@@ -285,9 +285,9 @@ public class DailyRaceController : MonoBehaviour
 					// Picks a stage from the current tier's slice of the stage table, assuming 7
 					// equal slices. With 70 stages and tier 3, Range(0,10)+20 gives 20.0..30.0.
 					// Convert.ToInt32 rounds to the nearest integer instead of truncating, so the
-					// result can reach the first index of the next slice, or equal Length for the
-					// top tier.
-					loadTrackNr = Convert.ToInt32(UnityEngine.Random.Range (0.0f, DailyRaceData.instance.stage.Length/7.0f) + (DailyRaceData.instance.stage.Length/7.0f) * (Global.GetCurrentTier() - 1));
+					// result can reach the first index of the next slice; it is capped at the last
+					// stage index for the top tier.
+					loadTrackNr = Mathf.Min(Convert.ToInt32(UnityEngine.Random.Range (0.0f, DailyRaceData.instance.stage.Length/7.0f) + (DailyRaceData.instance.stage.Length/7.0f) * (Global.GetCurrentTier() - 1)), DailyRaceData.instance.stage.Length - 1);
 					currentMapNr = DailyRaceData.instance.stage [loadTrackNr].mapNr;
 					// Storing the index here is what lets a retry on the same day load the same
 					// stage.

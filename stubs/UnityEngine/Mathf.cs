@@ -25,6 +25,7 @@ namespace UnityEngine {
 
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(params float[] values) {
 			if (values.Length == 0) return 0f;
 			float m = values[0];
