@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -42,19 +43,19 @@ public class DailyRaceData : MonoBehaviour
 		if (File.Exists(filePath)) 
 		{ 
 			string filedata = File.ReadAllText(filePath);											
-			linesFromFile = filedata.Split(new char[1] { '\n' });
+			linesFromFile = filedata.TrimEnd('\r', '\n').Split(new char[1] { '\n' });
 		} 
 		else // load file from resources
 		{
 			
 			filePath = "text/DAILY_RACE";
 			TextAsset file = (TextAsset)Resources.Load(filePath);
-			linesFromFile = file.text.Split(new char[1] { '\n' });
+			linesFromFile = file.text.TrimEnd('\r', '\n').Split(new char[1] { '\n' });
 		}
 		
-		// Row 0 is treated as a header, so one stage is made per remaining line. A trailing
-		// newline at the end of the file leaves an empty last line, which still gets a slot and
-		// then fails to parse.
+		// Row 0 is treated as a header, so one stage is made per remaining line. Trailing
+		// line breaks at the end of the file are trimmed before splitting, so they add no
+		// empty last line.
 		stage = new StageData[linesFromFile.Length-1];
 		
 		// Columns are read by fixed position, so adding or reordering a column in the data file
@@ -67,10 +68,10 @@ public class DailyRaceData : MonoBehaviour
 			// the last column of each row.
 			string[] values = linesFromFile[i].Split('\t');
 			stage[i-1] = new StageData();
-			// Column 0 is never read. Convert.ToSingle and Convert.ToInt32 use the current
-			// culture, so a decimal comma or point in the file parses differently depending on the
-			// device locale.
-			stage[i-1].multiplier = Convert.ToSingle(values[1]);
+			// Column 0 is never read. Convert.ToSingle uses the invariant culture, so decimals in
+			// the file use a point regardless of the device locale; Convert.ToInt32 uses the
+			// current culture.
+			stage[i-1].multiplier = Convert.ToSingle(values[1], CultureInfo.InvariantCulture);
 			stage[i-1].mode = GetMode(values[2]);
 			stage[i-1].scoreToBeatReq = GetScoreReq(values[3]);
 			stage[i-1].scoreToBeat = Convert.ToInt32(values[4]);
@@ -90,7 +91,7 @@ public class DailyRaceData : MonoBehaviour
 			index++;
 			stage[i-1].timeToNewCar = Convert.ToInt32(values[index]);
 			index++;
-			stage[i-1].rayDistance = Convert.ToSingle(values[index]);
+			stage[i-1].rayDistance = Convert.ToSingle(values[index], CultureInfo.InvariantCulture);
 			index++;
 			stage[i-1].spawnType = Convert.ToInt32(values[index]);
 			index++;
@@ -132,11 +133,11 @@ public class DailyRaceData : MonoBehaviour
 			index++;
 			stage[i-1].policeStartSpeed = Convert.ToInt32(values[index]);
 			index++;
-			stage[i-1].policeEscapeSpeed = Convert.ToSingle(values[index]);
+			stage[i-1].policeEscapeSpeed = Convert.ToSingle(values[index], CultureInfo.InvariantCulture);
 			index++;
-			stage[i-1].policeEscapeOn = Convert.ToSingle(values[index]);
+			stage[i-1].policeEscapeOn = Convert.ToSingle(values[index], CultureInfo.InvariantCulture);
 			index++;
-			stage[i-1].policeCatchOn = Convert.ToSingle(values[index]);
+			stage[i-1].policeCatchOn = Convert.ToSingle(values[index], CultureInfo.InvariantCulture);
 			index++;
 			stage[i-1].policeMaxTime = Convert.ToInt32(values[index]);
 			index++;
@@ -150,15 +151,15 @@ public class DailyRaceData : MonoBehaviour
 			index++;
 			stage[i-1].maxStarsInGroup = Convert.ToInt32(values[index]);
 			index++;
-			stage[i-1].timeToCar = Convert.ToSingle(values[index]);
+			stage[i-1].timeToCar = Convert.ToSingle(values[index], CultureInfo.InvariantCulture);
 			index++;
-			stage[i-1].minAddCarSpawnDistance = Convert.ToSingle(values[index]);
+			stage[i-1].minAddCarSpawnDistance = Convert.ToSingle(values[index], CultureInfo.InvariantCulture);
 			index++;
-			stage[i-1].maxAddCarSpawnDistance = Convert.ToSingle(values[index]);
+			stage[i-1].maxAddCarSpawnDistance = Convert.ToSingle(values[index], CultureInfo.InvariantCulture);
 			index++;
-			stage[i-1].trafficCarsSpeedModMin = Convert.ToSingle(values[index]);
+			stage[i-1].trafficCarsSpeedModMin = Convert.ToSingle(values[index], CultureInfo.InvariantCulture);
 			index++;
-			stage[i-1].trafficCarsSpeedModMax = Convert.ToSingle(values[index]);
+			stage[i-1].trafficCarsSpeedModMax = Convert.ToSingle(values[index], CultureInfo.InvariantCulture);
 			index++;
 			
 			// The defaults declared on StageData for these fields are always overwritten here,
