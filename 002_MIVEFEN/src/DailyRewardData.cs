@@ -48,17 +48,17 @@ public class DailyRewardData : MonoBehaviour
 		if (File.Exists(filePath)) 
 		{
 			string filedata = File.ReadAllText(filePath);											
-			linesFromFile = filedata.Split(new char[1] { '\n' });
+			linesFromFile = filedata.Split(new char[1] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 		} 
 		else // load file from resources
 		{
 			filePath = "text/DAILY_REWARD";
 			TextAsset file = (TextAsset)Resources.Load(filePath);
-			linesFromFile = file.text.Split(new char[1] { '\n' });
+			linesFromFile = file.text.Split(new char[1] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 		}
 		
-		// Line 0 is a header. Each remaining line is one day, and an empty trailing line still
-		// gets a slot and fails to parse.
+		// Line 0 is a header. Each remaining line is one day, and empty lines are skipped when
+		// splitting.
 		daily = new DailyReward[linesFromFile.Length-1];
 		
 		for (int i=1; i<linesFromFile.Length; i++) // Read all days that are defined in the data files
