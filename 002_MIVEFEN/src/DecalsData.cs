@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Text;
+using System.Globalization;
 
 /************************************************************
  * Script used to hold all info while loading files about the decal skills
@@ -45,25 +46,25 @@ public class DecalsData : MonoBehaviour
 		if (File.Exists(filePath)) 
 		{
 			string filedata = File.ReadAllText(filePath);											
-			linesFromFile = filedata.Split(new char[1] { '\n' });
+			linesFromFile = filedata.TrimEnd('\r', '\n').Split(new char[1] { '\n' });
 		} 
 		else // load file from resources
 		{
 			filePath = "text/DECAL_SKILLS";
 			TextAsset file = (TextAsset)Resources.Load(filePath);
-			linesFromFile = file.text.Split(new char[1] { '\n' });
+			linesFromFile = file.text.TrimEnd('\r', '\n').Split(new char[1] { '\n' });
 		}
 
 		// Line 0 is a header, and column 0 of each row is not read. Rows are stored by position,
 		// so the file order decides which index each entry lands at.
 		for (int i = 1; i < linesFromFile.Length; i++)
 		{
-			// A trailing empty line has only one value, so reading index 1 throws.
+			// Trailing line breaks are trimmed before splitting, so no empty last line is read.
 			string[] values = linesFromFile[i].Split(new char[1] { '\t' });
 			
 			swrveId[i-1] = Convert.ToInt32(values[1]);
-			extraTime[i-1] = Convert.ToSingle(values[2]);
-			cashModifier[i-1] = Convert.ToSingle(values[3]);
+			extraTime[i-1] = Convert.ToSingle(values[2], CultureInfo.InvariantCulture);
+			cashModifier[i-1] = Convert.ToSingle(values[3], CultureInfo.InvariantCulture);
 			currency[i-1] = Convert.ToInt32(values[4]);
 		}
 	}
