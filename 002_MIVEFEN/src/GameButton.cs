@@ -21,6 +21,8 @@ public class GameButton : Multitouchable, INavigatable {
 	public bool selectable = true;
 
 	public int pauseNum=1;
+
+	private static int sharedPauseNum=1;
 	
 
 	public override void OnTouchUp() {
@@ -31,20 +33,22 @@ public class GameButton : Multitouchable, INavigatable {
 		Debug.Log("++Gamename=="+this.name);
 		Debug.Log("++Gameparentname=="+this.transform.parent.name);
 			
-		// Opening the in-game pause icon sets pauseNum to 0; only then does the down_belt button
-		// resume the ad-video timer, so the timer is never stopped without a prior pause.
+		// Opening the in-game pause icon sets the shared sharedPauseNum to 0; only then does the
+		// down_belt button stop the ad-video pause timer, so it is never stopped without a prior pause.
 		if(this.name =="icon_pause" && this.transform.parent.name =="GameInterface")
 		{
 			pauseNum=0;
+			sharedPauseNum=0;
 			Adunion4Unity.Instance.CloseBanner();
 
 			AdVedioCallBack.Instance.startPauseTimer();
 
 		}
-		 if(pauseNum==0 && this.name =="button" && this.transform.parent.name =="down_belt")
+		 if(sharedPauseNum==0 && this.name =="button" && this.transform.parent.name =="down_belt")
 		{
 
 			pauseNum=1;
+			sharedPauseNum=1;
             Adunion4Unity.Instance.CloseBanner();
 			
 			AdVedioCallBack.Instance.stopPauseTimer();
