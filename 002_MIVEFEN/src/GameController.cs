@@ -1629,7 +1629,7 @@ public class GameController : MonoBehaviour
             Debug.Log("++GameController_VideoWatched");
             // The continue is granted only while the repair popup is still open, so a late
             // callback does nothing.
-            if (repairPopup.activeSelf) {
+            if (repairPopup.activeSelf || bossRepairPopup.activeSelf) {
                 videoContinue = true;
                 PrefsManager.prefsContainer.videoContinueCounter++;
                 PrefsManager.instance.SavePrefs();

@@ -107,6 +107,10 @@ public class RaceExtrasTests
 		Assert.Equal(ConditionsChecker.instance.currentValue[0] > (int)boss.currentBossValue, boss.playerFirst);   // the places follow the values
 		Assert.True(World.RunUntil(() => Gc.bossRepairPopup.activeSelf, 80));   // crashed or out of fuel: the boss popup
 		Assert.False(Gc.repairPopup.activeSelf);
+		World.Step("call GameController.TryShowVideo");           // a video continues the boss race too
+		Assert.Equal(1, Gc.continueCounter);
+		Assert.False(Gc.bossRepairPopup.activeSelf);
+		Assert.True(World.RunUntil(() => Gc.bossRepairPopup.activeSelf, 80));
 		World.Step("call EndGameBoss.Resign");                    // the boss plays out its fuel, then the results
 		Assert.True(World.RunUntil(() => ResultWindow2.instance != null, 6));
 		Assert.False(Gc.bossRepairPopup.activeSelf);
