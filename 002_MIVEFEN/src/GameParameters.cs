@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Globalization;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -121,16 +123,16 @@ public class GameParameters : MonoBehaviour {
 		string persistentPath = Application.persistentDataPath+"/GAME_PARAMETERS.txt";
 		string[] data;
 		if (File.Exists (persistentPath)) {
-			data = File.ReadAllText (persistentPath).Split ('\n');
+			data = File.ReadAllText (persistentPath).TrimEnd ('\r', '\n').Split ('\n');
 		} else { 
 			string path = "text/GAME_PARAMETERS";
-			data = (Resources.Load (path) as TextAsset).text.Split('\n');			
+			data = (Resources.Load (path) as TextAsset).text.TrimEnd('\r', '\n').Split('\n');			
 		}
 
 		
 		// The first line is a header and is skipped, so dataSplit[k] is the second column of table
-		// line k+1. Every line needs at least two tab-separated columns, or line[1] throws; a
-		// trailing newline leaves an empty last line that also throws.
+		// line k+1. Every line needs at least two tab-separated columns, or line[1] throws;
+		// trailing line breaks are trimmed first, so they leave no empty last line.
 		var dataSplit = new string[data.Length-1];
 		for(int i=1; i<data.Length; i++) {
 			string[] line = data[i].Split('\t');
@@ -141,8 +143,11 @@ public class GameParameters : MonoBehaviour {
 		// Fields are bound by position: inserting or removing a row in the table shifts every
 		// later field.
 		version = dataSplit[0];
-		// Convert.ToSingle and ToBoolean use the current culture, so the number and boolean text
-		// must parse in the device locale.
+		// Values are parsed under the invariant culture, so numbers use a dot as the decimal
+		// separator whatever the device locale.
+		CultureInfo previousCulture = Thread.CurrentThread.CurrentCulture;
+		Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+		try {
 		timeToChangeGear = Convert.ToSingle(dataSplit[1]);
 		distanceBetweenStarsInGroup = Convert.ToSingle(dataSplit[2]);
 		minDistToNextStarGroup = Convert.ToSingle(dataSplit[3]);
@@ -247,6 +252,9 @@ public class GameParameters : MonoBehaviour {
 		highSpeedBonusMinSpeed = Convert.ToInt32(dataSplit[86]);	
 		nearMissMinSpeed = Convert.ToInt32(dataSplit[87]);	
 		dailyRewardsSession = Convert.ToInt32(dataSplit[88]);	
+		} finally {
+			Thread.CurrentThread.CurrentCulture = previousCulture;
+		}
 		
 		// dailyRaceWaitingTime is in hours, e.g. 3 gives a 3:00:00 retry span.
 		Global.retryTime = new TimeSpan(dailyRaceWaitingTime, 0, 0);
