@@ -407,7 +407,7 @@ public class GaragePane : MonoBehaviour
         if (carsInfo[Global.AvailableCarToCar(1)].available && num <= 4)
         {
             Debug.Log("car1 true");
-            PlayerPrefs.GetString("GarageAd", "AdCar4");
+            PlayerPrefs.SetString("GarageAd", "AdCar4");
         }
         if (carsInfo[Global.AvailableCarToCar(2)].available)
         {
