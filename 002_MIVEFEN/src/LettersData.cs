@@ -66,10 +66,12 @@ public class LettersData : MonoBehaviour
 			linesFromFile = file.text.Split(new char[1] { '\n' });
 		}
 		
-		// There is no header row here, unlike the other tables: every line, starting at 0, must
-		// hold a word and its letter count.
+		// There is no header row here, unlike the other tables: every non-blank line, starting at 0,
+		// must hold a word and its letter count.
 		for (int i=0; i<linesFromFile.Length; i++) // Add all words that are defined in the data files
 		{
+			if (linesFromFile[i].Trim().Length == 0)
+				continue;
 			string[] values = linesFromFile[i].Split('\t');
 			// A trailing '\r' on the count column is accepted, because Convert.ToInt32 allows
 			// surrounding whitespace. Counts outside 3 to 7 are dropped by AddWord.
