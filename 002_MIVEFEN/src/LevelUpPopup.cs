@@ -17,7 +17,7 @@ public class LevelUpPopup : MonoBehaviour {
 	public GameObject particleStar;
 
 	/// <summary>
-	/// reward is never reset, so if the popup is enabled again the new sum is added to the old one.
+	/// reward is reset each time the popup is enabled, then summed over the levels gained.
 	/// </summary>
 	int reward=0;
 	int lastLvl;
@@ -37,6 +37,7 @@ public class LevelUpPopup : MonoBehaviour {
 		lastLvl=PlayerLevelController.instance.lastLvl;
 		currentLvl=(int)Global.playerLevel;
 		levelList.text=string.Empty;
+		reward=0;
 		// Lists levels from current down to last. Only levels above lastLvl pay; level i pays
 		// premiumCoins[i-1]. Going from 3 to 5 pays premiumCoins[3] plus premiumCoins[4].
 		for(int i=currentLvl; i>=lastLvl; i--)
