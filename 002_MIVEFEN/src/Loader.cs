@@ -92,7 +92,10 @@ public class Loader : MonoBehaviour {
 
 	private void OnDestroy()
 	{
-		
+		if (!InstantVideo.loaderFinished) {
+			AdManager.Instance.MarkLoaderFinished ();
+			InstantVideo.loaderFinished = true;
+		}
 	}
 
 	public IEnumerator LoaderStart() {
