@@ -90,12 +90,19 @@ namespace MIVEFEN.ExtendedInput
         /// <param name="swapExisting">True if the key should be swapped</param>
         private static void SetKey(int inputDevice, GameKey key, KeyCode keyCode, bool swapExisting)
         {
-            // With swapping on, a key code already bound anywhere leaves the binding unchanged;
-            // nothing is swapped here.
-            if (!IsKeyBound(keyCode) || !swapExisting)
+            // With swapping on, a game key already holding this key code on the same device
+            // takes over the previous key code of the game key being set.
+            if (swapExisting && IsKeyBound(keyCode))
             {
-                inputKeys[key][inputDevice] = keyCode;
+                foreach (GameKey other in GetBoundKeys(keyCode))
+                {
+                    if (other != key && inputKeys[other][inputDevice] == keyCode)
+                    {
+                        inputKeys.SwapKeys(key, other, inputDevice);
+                    }
+                }
             }
+            inputKeys[key][inputDevice] = keyCode;
 
             // Saves on every call, even when no binding changed.
             Save();
