@@ -434,6 +434,10 @@ namespace MIVEFEN.ExtendedInput.Navigation
       for (int i = 0; i < highestPriorityItems.Count; i++)
       {
         INavigatable item = highestPriorityItems[i];
+        if (!item.IsNaviSelectable())
+        {
+          continue;
+        }
 
         // Picks the top-priority item closest to the last selected position, so selection returns
         // near where it was.
@@ -447,9 +451,11 @@ namespace MIVEFEN.ExtendedInput.Navigation
         }
       }
 
-      // Never null here because items.Count > 0 was checked and the top-priority list then has at
-      // least one entry.
-      SelectItem(bestMatch);
+      // Null when no top-priority item is selectable; nothing is selected then.
+      if (bestMatch != null)
+      {
+        SelectItem(bestMatch);
+      }
     }
 
     void HandleInputSeparation(float frameTime)
