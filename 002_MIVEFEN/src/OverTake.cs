@@ -28,6 +28,7 @@ public class OverTake : MonoBehaviour {
 	public float maxCombo = 0;
 	public float maxCombo2 = 0;
 	public float maxCombo3 = 0;
+	private float maxComboBefore = 0;
 	
 	public Dictionary<int,TrafficCar> trafficDict = new Dictionary<int, TrafficCar>();
 	public Dictionary<int,RoadTrap> trapDict = new Dictionary<int, RoadTrap>();
@@ -83,7 +84,7 @@ public class OverTake : MonoBehaviour {
 		if(overTakingTime < 0 && overTakedCurrent > 0) {
 			if(overTakedCurrent>=maxCombo) {
 				maxCombo3 = maxCombo2;
-				maxCombo2 = maxCombo;
+				maxCombo2 = maxComboBefore;
 			} else if(overTakedCurrent>=maxCombo2) {
 				maxCombo3 = maxCombo2;
 				maxCombo2 = overTakedCurrent;
@@ -174,6 +175,9 @@ public class OverTake : MonoBehaviour {
 				if ((overTakingCar != null && carCollider.bounds.min.x > overTakingCar.carCollider.bounds.max.x)
 					|| (overTakingTrap != null && carCollider.bounds.min.x > overTakingTrapColldier.bounds.max.x)) {
 						overTakedCurrent++;
+						if(overTakedCurrent == 1) {
+							maxComboBefore = maxCombo;
+						}
 						AchievementsManager.instance.AddCombo(overTakedCurrent);
 						if(overTakedCurrent>=maxCombo) {
 							maxCombo = overTakedCurrent;
@@ -241,6 +245,8 @@ public class OverTake : MonoBehaviour {
 		
 		
 						overTaking = false;
+						overTakingCar = null;
+						overTakingTrap = null;
 						if(GameController.instance.easyCombo!=0) {
 							// Each near miss restarts the combo window, scaled when easyCombo is
 							// nonzero.
