@@ -90,8 +90,8 @@ public class PinAnims : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Empty stars fade in over 0.3 seconds, staggered at 0.5 and 0.6 seconds; only the second
-	/// tween chains to PinScaleUp.
+	/// Empty stars fade in over 0.3 seconds, staggered at 0.5, 0.6 and 0.7 seconds; only the
+	/// second star's tween chains to PinScaleUp.
 	/// </summary>
 	void StarsEmptyOn(){
 		
@@ -108,6 +108,15 @@ public class PinAnims : MonoBehaviour {
 			"time",0.3f,
 			"delay",0.5f,
 			"onupdate","OnColorUpdatedStar1",
+			"easetype","linear"
+			));
+		
+		iTween.ValueTo(gameObject,iTween.Hash(
+			"from",new Color(1f,1f,1f,0f),
+			"to",new Color(1f,1f,1f,1f),
+			"time",0.3f,
+			"delay",0.7f,
+			"onupdate","OnColorUpdatedStar3",
 			"easetype","linear"
 			));
 		
