@@ -153,13 +153,13 @@ public class PlayerLevelController : MonoBehaviour
 		if(File.Exists(dataPath))
 		{
 			string textdir = File.ReadAllText(dataPath);
-			lines = textdir.Split(new char[] {'\n'});
+			lines = textdir.TrimEnd(new char[] {'\r', '\n'}).Split(new char[] {'\n'});
 		}
 		else
 		{
 			dataPath = "text/PLAYER_LEVEL";
 			TextAsset text = Resources.Load(dataPath) as TextAsset;
-			lines = text.text.Split(new char[] {'\n'});
+			lines = text.text.TrimEnd(new char[] {'\r', '\n'}).Split(new char[] {'\n'});
 		}
 		
 		levelLock = new int[lines.Length-1];
