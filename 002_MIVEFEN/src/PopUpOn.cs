@@ -7,8 +7,9 @@ using UnityEngine;
 public class PopUpOn : MonoBehaviour {
 
 	void OnEnable() {
-		// Runs only when Time.time is exactly 1 as a float, so most enables skip the intro.
-		if (Time.time == 1){
+		// Runs once Time.time has reached 1 while the game is not paused, so enables during the
+		// first second or a pause skip the intro.
+		if (Time.time >= 1f && Time.timeScale > 0f){
 			PopUpIn();
 		}
 	}
