@@ -140,7 +140,7 @@ public class Loader : MonoBehaviour {
 			yield return 0;
 		}
 
-		PrefsManager.instance.LoadPrefsLate ();
+		PrefsManager.instance.LoadPrefsLocal ();
 
 		while(!Global.prefsLoaded)
 		{

@@ -75,8 +75,6 @@ public class PrefsManager : MonoBehaviour {
 	/// it.
 	/// </summary>
 	public void LoadPrefsLate(){
-		tmpJson = PlayerPrefs.GetString (prefsName, String.Empty);
-		
 		if (GameParameters.instance.initialized == false){
 			Invoke( "LoadPrefsLate", 0.1f);
 			return;
@@ -237,7 +235,7 @@ public class PrefsManager : MonoBehaviour {
 	/// </summary>
 	public void SavePrefs(){
 		if (GameController.instance != null){
-			if (GameController.instance.gameOver == false || GameController.instance.isPaused == false) return;
+			if (GameController.instance.gameOver == false && GameController.instance.isPaused == false) return;
 		}	
 
 		if (lateSave == false){
@@ -261,7 +259,7 @@ public class PrefsManager : MonoBehaviour {
 	/// </summary>
 	public void QuickSavePrefs(){
 		saveText = JsonMapper.ToJson (prefsContainer);
-		if (Global.googleDrive == false){
+		if (Global.googleDrive == true){
 			byte[] dataAsByte = Encoding.UTF8.GetBytes(saveText);
 		
 			byte[] dataAsByteProgress = Encoding.UTF8.GetBytes(prefsContainer.playerExp.ToString() + ";" + Global.starsCollected + ";" + DateTime.Now.toEpochTime());

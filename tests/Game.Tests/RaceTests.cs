@@ -354,6 +354,12 @@ public class RaceTests
 		Assert.True(gc.repairIconTimeout[0].activeSelf);
 		Assert.False(gc.repairIconCrash[0].activeSelf);
 		Assert.Equal(gc.startMaxTime, gc.totalTime, 0);            // the whole tank was driven
+		int money = PrefsManager.prefsContainer.moneyBalance;
+		World.Step("call GameController.FinishGame", "wait 1");    // declined: the results pay
+		Assert.True(PrefsManager.prefsContainer.moneyBalance > money);
+		money = PrefsManager.prefsContainer.moneyBalance;
+		World.Step("wait 11");                                      // and save after the quiet time
+		Assert.Contains("\"moneyBalance\":" + money + ",", PlayerPrefs.GetString("PrefsV1"));
 	}
 
 	[Fact]
