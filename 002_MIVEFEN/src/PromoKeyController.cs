@@ -132,8 +132,12 @@ public class PromoKeyController : MonoBehaviour
 				empty = c + empty;
 				empty2 = this.GetCharNumber(c) + empty2;
 			}
-			long num = Convert.ToInt64(empty2);
-			if (num == this.usedKeysLong[0] || num == this.usedKeysLong[1] || num == this.usedKeysLong[2])
+			long num;
+			if (!long.TryParse(empty2, out num))
+			{
+				PromoKeyPopup.instance.showError(3);
+			}
+			else if (num == this.usedKeysLong[0] || num == this.usedKeysLong[1] || num == this.usedKeysLong[2])
 			{
 				PromoKeyPopup.instance.showError(1);
 			}

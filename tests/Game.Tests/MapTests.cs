@@ -234,12 +234,14 @@ public class MapTests
 		var popup = PromoKeyPopup.instance;
 		EnterKey(popup.playerPublicKeyText.text);
 		Assert.Equal(TextsData.GetText("popupTitle_promoKey_ownKey"), popup.errorTitle.text);
+		EnterKey("ab#de");                                         // a sign no key holds
+		Assert.Equal(TextsData.GetText("popupTitle_promoKey_wrongKey"), popup.errorTitle.text);
 		EnterKey("12345");
 		Assert.Equal(TextsData.GetText("popupTitle_promoKey_wrongKey"), popup.errorTitle.text);
 		EnterKey("000av");
 		EnterKey("000av");
 		Assert.Equal(TextsData.GetText("popupTitle_promoKey_keyUsed"), popup.errorTitle.text);
 		Assert.Equal(1, PrefsManager.prefsContainer.usedKeys);
-		Assert.Equal(3, PlayerPrefs.GetInt("freeCarWrongKeys"));
+		Assert.Equal(4, PlayerPrefs.GetInt("freeCarWrongKeys"));
 	}
 }
