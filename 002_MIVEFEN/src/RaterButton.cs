@@ -23,9 +23,11 @@ public class RaterButton : MonoBehaviour, INavigatable
 			activeObject = gameObject;
 			}
 		
-		startScaleX = activeObject.transform.lossyScale.x;
-		startScaleY = activeObject.transform.lossyScale.y;
-		startScaleZ = activeObject.transform.lossyScale.z;
+		if (!whileClicking) {
+			startScaleX = activeObject.transform.localScale.x;
+			startScaleY = activeObject.transform.localScale.y;
+			startScaleZ = activeObject.transform.localScale.z;
+		}
 		if (showClick && !whileClicking) {
 			whileClicking = true;
 			StartCoroutine(ShowButton());
