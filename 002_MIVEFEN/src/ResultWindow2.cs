@@ -1067,8 +1067,8 @@ public class ResultWindow2 : MonoBehaviour
         GameController.instance.TryShowVideo();
     }
     /// <summary>
-    /// Credits 5 * money on top of the earlier credit, so the balance gains 6 * money in total,
-    /// while the label shows 5 * money. videoWindow is left as it is here.
+    /// Credits 4 * money on top of the earlier credit, so the balance gains 5 * money in total,
+    /// matching the label, which shows 5 * money. videoWindow is left as it is here.
     /// </summary>
     public void ShowfiveCash()
     {
@@ -1082,7 +1082,7 @@ public class ResultWindow2 : MonoBehaviour
         doubled = true;
         videoDoubled = true;
         purchaseWindow.SetActive(false);
-        ShopManager.instance.CreditBalance(5 * money);
+        ShopManager.instance.CreditBalance(4 * money);
         for (int i = 0; i < scoreText.Length; i++)
         {
             reward[i].text = Global.NumbersDivider(5 * money);

@@ -217,13 +217,13 @@ public class RaceTests
 		bool five = AndroidDevice.AdSdk.shownIcon?.imgName == "X5";
 		string offer = five ? "touch 380 250" : "call ResultWindow2.TryShowVideo";
 		World.Step(offer, "wait 1", offer, "wait 1");
-		Assert.Equal(money + (five ? 6 : 2) * expected, PrefsManager.prefsContainer.moneyBalance);
+		Assert.Equal(money + (five ? 5 : 2) * expected, PrefsManager.prefsContainer.moneyBalance);
 		Assert.Equal(Global.NumbersDivider((five ? 5 : 2) * expected), result.reward[0].text);
 		Assert.True(result.doubledText.activeSelf);                  // its caption
 		if (five) Assert.Equal("Cash X5!", result.doubledText.GetComponent<TextMesh>().text);
 		World.Step("call ResultWindow2.GoToModeSelect", "wait 3");
 		Assert.Equal("NewMainMenu", Engine.ActiveScene);
-		Assert.Equal(money + (five ? 6 : 2) * expected, PrefsManager.prefsContainer.moneyBalance);
+		Assert.Equal(money + (five ? 5 : 2) * expected, PrefsManager.prefsContainer.moneyBalance);
 	}
 
 	/// <summary>Places an instance of the scene's own traffic prefab (a generator entry) that gap ahead of the player in its lane, at that speed.</summary>
