@@ -225,11 +225,11 @@ public class ShopSwipe : MonoBehaviour {
 
 			if (tr.position.x < minX)
 			{
-				StartCoroutine (MoveLeft ());
+				StartCoroutine ("MoveLeft");
 			}
 			else if (tr.position.x > maxX)
 			{
-				StartCoroutine (MoveRight ());
+				StartCoroutine ("MoveRight");
 			}
 		}
 
@@ -241,8 +241,8 @@ public class ShopSwipe : MonoBehaviour {
 		move = true;
 		checkDif = true;
 		StopCoroutine ("CheckDifference");
-		StopCoroutine ("MoveTop");
-		StopCoroutine ("MoveBot");
+		StopCoroutine ("MoveLeft");
+		StopCoroutine ("MoveRight");
 		touchVec = swipeCamera.ScreenToWorldPoint (Input.mousePosition);
 		differenceX = touchVec.x - tr.position.x;
 		// Started by name so the StopCoroutine("CheckDifference") call on the next press can
