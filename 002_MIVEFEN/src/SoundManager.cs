@@ -385,7 +385,7 @@ public class SoundManager : MonoBehaviour {
         objectiveCompletedSource.loop = false;
 
 		pinStarSource = gameObject.AddComponent<AudioSource>();
-        pinStarSource.clip = objectiveCompleted;
+        pinStarSource.clip = pinStar;
         pinStarSource.loop = false;
 
         starSource = gameObject.AddComponent<AudioSource>();
