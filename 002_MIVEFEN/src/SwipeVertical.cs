@@ -174,11 +174,11 @@ public class SwipeVertical : MonoBehaviour
 		// limit.
 		if(tr.position.y < minY)
 		{
-			StartCoroutine(MoveUp());
+			StartCoroutine("MoveUp");
 		}
 		else if(tr.position.y > maxY)
 		{
-			StartCoroutine(MoveDown());
+			StartCoroutine("MoveDown");
 		}
 	}
 	
@@ -186,8 +186,8 @@ public class SwipeVertical : MonoBehaviour
 	{
 		move = true;
 		checkDif = true;
-		// Stopping by name only affects coroutines started by name, and MoveUp and MoveDown
-		// started from CheckDifference are started by reference.
+		// Stopping by name only affects coroutines started by name, so MoveUp and MoveDown
+		// are always started by name.
 		StopCoroutine("CheckDifference");
 		StopCoroutine("MoveUp");
 		StopCoroutine("MoveDown");
