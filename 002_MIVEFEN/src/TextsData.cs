@@ -640,24 +640,24 @@ public class TextsData : MonoBehaviour {
 		// A config in persistent data replaces the bundled one entirely, not row by row.
 		if(File.Exists(filePath)){
 			tsv = File.ReadAllText(filePath);
-			lines = tsv.Split('\n');
+			lines = tsv.TrimEnd('\r', '\n').Split('\n');
 		}else{
 			filePath = "text/lang/language_config";
 			tsvText = Resources.Load(filePath) as TextAsset;
-			lines = tsvText.text.Split('\n');
+			lines = tsvText.text.TrimEnd('\r', '\n').Split('\n');
 		}
 
 		// Row 0 is a header. Each row needs at least three tab-separated columns (name, font,
-		// size), or indexing throws. A repeated name, or a blank trailing line from a final
-		// newline, makes Add throw.
+		// size), or indexing throws. A repeated name makes Add throw; trailing line breaks are
+		// trimmed before splitting, so a final newline adds no blank line.
 		for(int i = 1; i < lines.Length; ++i){
 
 			string[] content = lines[i].Split('\t');
 
 			langFont.Add(content[0], content[1]);
-			// Convert.ToSingle uses the current culture, so a size like 1.5 parses differently on
-			// devices that use a comma for decimals.
-			langSize.Add(content[0], System.Convert.ToSingle(content[2]));
+			// Sizes are parsed with the invariant culture, so a size like 1.5 reads the same on
+			// every device.
+			langSize.Add(content[0], System.Convert.ToSingle(content[2], System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		// This offers a local option only when the config lists the device language. Whether a
@@ -672,7 +672,7 @@ public class TextsData : MonoBehaviour {
 
 			filePath = Application.persistentDataPath + "/lang/" + language + ".txt";
 			tsv = File.ReadAllText(filePath);
-			lines = tsv.Split('\n');
+			lines = tsv.TrimEnd('\r', '\n').Split('\n');
 			translationSet = true;
 			lang = Lang.local;
 			currentLang = language;
@@ -685,7 +685,7 @@ public class TextsData : MonoBehaviour {
 			tsvText = Resources.Load(filePath) as TextAsset;
 
 			if (tsvText != null) {
-				lines = tsvText.text.Split('\n');
+				lines = tsvText.text.TrimEnd('\r', '\n').Split('\n');
 				translationSet = true;
 				lang = Lang.local;
 				currentLang = language;
@@ -701,11 +701,11 @@ public class TextsData : MonoBehaviour {
 
 			if(File.Exists(filePath)){
 				tsv = File.ReadAllText(filePath);
-				lines = tsv.Split('\n');
+				lines = tsv.TrimEnd('\r', '\n').Split('\n');
 			}else{
 				filePath = "text/lang/English";
 				tsvText = Resources.Load(filePath) as TextAsset;
-				lines = tsvText.text.Split('\n');
+				lines = tsvText.text.TrimEnd('\r', '\n').Split('\n');
 			}
 
 			// currentLang must match a row in the language config, or GetFont's lookup throws;
@@ -794,7 +794,7 @@ public class TextsData : MonoBehaviour {
 
 				filePath = Application.persistentDataPath + "/lang/" + language + ".txt";
 				tsv = File.ReadAllText(filePath);
-				lines = tsv.Split('\n');
+				lines = tsv.TrimEnd('\r', '\n').Split('\n');
 				translationSet = true;
 				lang = Lang.local;
 				currentLang = language;
@@ -807,7 +807,7 @@ public class TextsData : MonoBehaviour {
 				tsvText = Resources.Load(filePath) as TextAsset;
 
 				if (tsvText != null) {
-					lines = tsvText.text.Split('\n');
+					lines = tsvText.text.TrimEnd('\r', '\n').Split('\n');
 					translationSet = true;
 					lang = Lang.local;
 					currentLang = language;
@@ -825,11 +825,11 @@ public class TextsData : MonoBehaviour {
 
 			if(File.Exists(filePath)){
 				tsv = File.ReadAllText(filePath);
-				lines = tsv.Split('\n');
+				lines = tsv.TrimEnd('\r', '\n').Split('\n');
 			}else{
 				filePath = "text/lang/English";
 				tsvText = Resources.Load(filePath) as TextAsset;
-				lines = tsvText.text.Split('\n');
+				lines = tsvText.text.TrimEnd('\r', '\n').Split('\n');
 			}
 
 			currentLang = "English";
