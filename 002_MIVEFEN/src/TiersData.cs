@@ -47,8 +47,9 @@ public class TiersData : MonoBehaviour
 			lines = tsvText.text.Split('\n');
 		}
 
-		// One entry per line after the header. A trailing newline adds an empty line, and its
-		// missing second column makes the parse throw.
+		// One entry per line after the header. Blank lines, such as the one a trailing newline
+		// adds, are dropped before parsing.
+		lines = Array.FindAll(lines, l => l.Trim().Length > 0);
 		starsLock = new int[lines.Length-1];
 
 		for (int i = 1; i < lines.Length; ++i) {
