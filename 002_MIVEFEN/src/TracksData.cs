@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -58,7 +59,7 @@ public class TracksData : MonoBehaviour
 			string text2 = File.ReadAllText(path);
 			// Splitting on '\n' alone leaves a trailing '\r' on the last field of each line when
 			// the file has Windows line endings; that field is read by Convert.ToBoolean.
-			array = text2.Split(new char[]
+			array = text2.TrimEnd(new char[] { '\r', '\n' }).Split(new char[]
 			{
 				'\n'
 			});
@@ -67,13 +68,13 @@ public class TracksData : MonoBehaviour
 		{
 			text = "text/STAGES";
 			TextAsset textAsset = (TextAsset)(Resources.Load(text) as TextAsset);
-			array = textAsset.text.Split(new char[]
+			array = textAsset.text.TrimEnd(new char[] { '\r', '\n' }).Split(new char[]
 			{
 				'\n'
 			});
 		}
-		// Row 0 is a header and is skipped, so stage i-1 comes from line i. A trailing newline
-		// leaves an empty last line, whose parse throws on the first numeric field.
+		// Row 0 is a header and is skipped, so stage i-1 comes from line i. Trailing line breaks
+		// are trimmed before splitting, so no empty last line is parsed.
 		this.stage = new TracksData.StageData[array.Length - 1];
 		for (int i = 1; i < array.Length; i++)
 		{
@@ -85,7 +86,7 @@ public class TracksData : MonoBehaviour
 			});
 			// Column 0 is never read. Goals come in (requirement, value) pairs at columns 3..8, so
 			// requirement j is at 3+2j and its value at 4+2j.
-			this.stage[i - 1].multiplier = Convert.ToSingle(array2[1]);
+			this.stage[i - 1].multiplier = Convert.ToSingle(array2[1], CultureInfo.InvariantCulture);
 			this.stage[i - 1].mode = this.GetMode(array2[2]);
 			for (int j = 0; j < 3; j++)
 			{
@@ -132,7 +133,7 @@ public class TracksData : MonoBehaviour
 			num++;
 			this.stage[i - 1].timeToNewCar = Convert.ToInt32(array2[num]);
 			num++;
-			this.stage[i - 1].rayDistance = Convert.ToSingle(array2[num]);
+			this.stage[i - 1].rayDistance = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
 			num++;
 			this.stage[i - 1].spawnType = Convert.ToInt32(array2[num]);
 			num++;
@@ -180,11 +181,11 @@ public class TracksData : MonoBehaviour
 			num++;
 			this.stage[i - 1].policeStartSpeed = Convert.ToInt32(array2[num]);
 			num++;
-			this.stage[i - 1].policeEscapeSpeed = Convert.ToSingle(array2[num]);
+			this.stage[i - 1].policeEscapeSpeed = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
 			num++;
-			this.stage[i - 1].policeEscapeOn = Convert.ToSingle(array2[num]);
+			this.stage[i - 1].policeEscapeOn = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
 			num++;
-			this.stage[i - 1].policeCatchOn = Convert.ToSingle(array2[num]);
+			this.stage[i - 1].policeCatchOn = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
 			num++;
 			this.stage[i - 1].policeMaxTime = Convert.ToInt32(array2[num]);
 			num++;
@@ -198,15 +199,15 @@ public class TracksData : MonoBehaviour
 			num++;
 			this.stage[i - 1].maxStarsInGroup = Convert.ToInt32(array2[num]);
 			num++;
-			this.stage[i - 1].timeToCar = Convert.ToSingle(array2[num]);
+			this.stage[i - 1].timeToCar = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
 			num++;
-			this.stage[i - 1].minAddCarSpawnDistance = Convert.ToSingle(array2[num]);
+			this.stage[i - 1].minAddCarSpawnDistance = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
 			num++;
-			this.stage[i - 1].maxAddCarSpawnDistance = Convert.ToSingle(array2[num]);
+			this.stage[i - 1].maxAddCarSpawnDistance = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
 			num++;
-			this.stage[i - 1].trafficCarsSpeedModMin = Convert.ToSingle(array2[num]);
+			this.stage[i - 1].trafficCarsSpeedModMin = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
 			num++;
-			this.stage[i - 1].trafficCarsSpeedModMax = Convert.ToSingle(array2[num]);
+			this.stage[i - 1].trafficCarsSpeedModMax = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
 			num++;
 			this.stage[i - 1].roadWorkSideMin = Convert.ToInt32(array2[num]);
 			num++;
