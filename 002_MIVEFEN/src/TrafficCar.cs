@@ -708,7 +708,7 @@ public class TrafficCar : CarController
                 }
                 trafficTr.position = new Vector3(trafficTr.position.x, trafficTr.position.y, newPositionZ);
                 turnBackTo0 = true;
-                trackIndex += changingTrack != ChangeTrackType.left ? 1 : -1;
+                trackIndex += changingTrack != ChangeTrackType.left ? -1 : 1;
             }
         }
         // ChangeTurnSpeed loops forever, so it must be stopped here. turnSpeed is reset to the
