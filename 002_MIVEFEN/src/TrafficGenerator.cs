@@ -654,6 +654,8 @@ public class TrafficGenerator : MonoBehaviour
                         else
                             GameController.instance.roadWorkGenerated += 1;
 
+                        if (oil)
+                            currentRoadTrap = tempObj.GetComponent<RoadTrap>();
                         if (currentRoadTrap != null)
                             AddRoadTrap(currentRoadTrap);
                     }
