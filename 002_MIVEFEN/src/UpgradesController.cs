@@ -549,7 +549,7 @@ public class UpgradesController : MonoBehaviour
             {
                 tankUpgradePrice.text = Global.NumbersDivider(CarsData.instance.cars[Global.AvailableCarToCar(GaragePane.instance.activeCarNr)].upgradeTankPrice[carsInfo[Global.AvailableCarToCar(GaragePane.instance.activeCarNr)].tankCapacity]);
             }
-            tankUpgrade.text = "+ " + Convert.ToSingle(tankWithUpgrade);
+            tankUpgrade.text = "+ " + Mathf.Round(CarsData.instance.cars[Global.AvailableCarToCar(GaragePane.instance.activeCarNr)].upgradeTankAdd[carsInfo[Global.AvailableCarToCar(GaragePane.instance.activeCarNr)].tankCapacity] / Global.maxTankCapacity * 100f);
 
             for (int i = 0; i < tankUIUpgrade.Length; i++)
             {
@@ -560,7 +560,7 @@ public class UpgradesController : MonoBehaviour
                 tankUIUpgraded[i].SetActive(false);
             }
 
-            tankWithUpgrade.text = (tankValue + Convert.ToSingle(tankWithUpgrade)).ToString();
+            tankWithUpgrade.text = (tankValue + Mathf.Round(CarsData.instance.cars[Global.AvailableCarToCar(GaragePane.instance.activeCarNr)].upgradeTankAdd[carsInfo[Global.AvailableCarToCar(GaragePane.instance.activeCarNr)].tankCapacity] / Global.maxTankCapacity * 100f)).ToString();
         }
 
         // Each stat has three stars, all cleared first and then lit up to the level. A level above

@@ -147,6 +147,7 @@ public class ShopTests
 		using var w = Menu();
 		World.Step("call MenuController2.ShowGarage", "wait 1", "call GaragePane.OpenUpgrades");
 		Assert.Equal("1 000", World.Show("UpgradesController.speedUpgradePrice.text"));
+		Assert.Equal("+ 4", World.Show("UpgradesController.tankUpgrade.text"));   // the tank's next level shows too
 		World.Step("call UpgradesController.TryUpgradeSpeed", "call MenuController2.BuyPopupConfirm", "wait 1");
 		Assert.Equal(1000, Cash);
 		Assert.Equal(1, Car(0).speed);
