@@ -419,11 +419,11 @@ public class TierSwipe : MonoBehaviour
 			
 			if (tr.position.x < minX)
 			{
-				StartCoroutine (MoveLeft ());
+				StartCoroutine ("MoveLeft");
 			}
 			else if (tr.position.x > maxX)
 			{
-				StartCoroutine (MoveRight ());
+				StartCoroutine ("MoveRight");
 			}
 		}
 
@@ -438,8 +438,8 @@ public class TierSwipe : MonoBehaviour
 		// Stopping the previous CheckDifference cancels any momentum still running from the last
 		// swipe before a new drag begins.
 		StopCoroutine ("CheckDifference");
-		StopCoroutine ("MoveTop");
-		StopCoroutine ("MoveBot");
+		StopCoroutine ("MoveLeft");
+		StopCoroutine ("MoveRight");
 		
 		touchVec = swipeCamera.ScreenToWorldPoint (Input.mousePosition);
 		
