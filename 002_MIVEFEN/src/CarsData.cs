@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -164,13 +165,13 @@ public class CarsData : MonoBehaviour
 		if (File.Exists(filePath))
 		{
 			string fileContent = File.ReadAllText(filePath);
-			lines = fileContent.Split('\n');
+			lines = fileContent.TrimEnd('\r', '\n').Split('\n');
 		}
 		else
 		{
 			filePath = "text/CARS";
 			TextAsset t = Resources.Load(filePath) as TextAsset;
-			lines = t.text.Split('\n');
+			lines = t.text.TrimEnd('\r', '\n').Split('\n');
 		}
 		// One car per line after the header; carNum equals its row index minus one.
 		cars = new CarData[lines.Length-1];
@@ -194,18 +195,18 @@ public class CarsData : MonoBehaviour
 					cars[i-1].gears[j2] = new PlayerCarControl.Gear();
 					// All gears share one curve instance, so editing it changes every car.
 					cars[i-1].gears[j2].curve = curveAcc;
-					cars[i-1].gears[j2].minVel = Convert.ToSingle(values[4+j2*5]);
-					cars[i-1].gears[j2].maxVel = Convert.ToSingle(values[5+j2*5]);
-					cars[i-1].gears[j2].timeToMax = Convert.ToSingle(values[6+j2*5]);
-					cars[i-1].gears[j2].minRPM = Convert.ToSingle(values[7+j2*5]);
-					cars[i-1].gears[j2].maxRPM = Convert.ToSingle(values[8+j2*5]);
+					cars[i-1].gears[j2].minVel = Convert.ToSingle(values[4+j2*5], CultureInfo.InvariantCulture);
+					cars[i-1].gears[j2].maxVel = Convert.ToSingle(values[5+j2*5], CultureInfo.InvariantCulture);
+					cars[i-1].gears[j2].timeToMax = Convert.ToSingle(values[6+j2*5], CultureInfo.InvariantCulture);
+					cars[i-1].gears[j2].minRPM = Convert.ToSingle(values[7+j2*5], CultureInfo.InvariantCulture);
+					cars[i-1].gears[j2].maxRPM = Convert.ToSingle(values[8+j2*5], CultureInfo.InvariantCulture);
 				}
 			cars[i-1].brakeController = new PlayerCarControl.BreakController();
-			cars[i-1].brakeController.timeToMax = Convert.ToSingle(values[34]);
-			cars[i-1].brakeController.minVel = Convert.ToSingle(values[35]);
-			cars[i-1].brakeController.maxVel = Convert.ToSingle(values[36]);
+			cars[i-1].brakeController.timeToMax = Convert.ToSingle(values[34], CultureInfo.InvariantCulture);
+			cars[i-1].brakeController.minVel = Convert.ToSingle(values[35], CultureInfo.InvariantCulture);
+			cars[i-1].brakeController.maxVel = Convert.ToSingle(values[36], CultureInfo.InvariantCulture);
 			cars[i-1].brakeController.curve = curveBrake;
-			cars[i-1].turnSpeed = Convert.ToSingle(values[37]);
+			cars[i-1].turnSpeed = Convert.ToSingle(values[37], CultureInfo.InvariantCulture);
 			cars[i-1].price = Convert.ToInt32(values[38]);
 			cars[i-1].premium = Convert.ToInt32(values[39]);
 			
@@ -219,15 +220,15 @@ public class CarsData : MonoBehaviour
 			// Column 41 is not read; every car gets level lock 1.
 			cars[i-1].levelLock = 1;
 			cars[i-1].name = values[42];
-			cars[i-1].rotTimeLR = Convert.ToSingle(values[43]);
-			cars[i-1].rotTimeF = Convert.ToSingle(values[44]);
-			cars[i-1].rotTimeB = Convert.ToSingle(values[45]);
-			cars[i-1].maxRotLR = Convert.ToSingle(values[46]);
-			cars[i-1].maxCarRot = Convert.ToSingle(values[47]);
-			cars[i-1].maxRotFB = Convert.ToSingle(values[48]);
+			cars[i-1].rotTimeLR = Convert.ToSingle(values[43], CultureInfo.InvariantCulture);
+			cars[i-1].rotTimeF = Convert.ToSingle(values[44], CultureInfo.InvariantCulture);
+			cars[i-1].rotTimeB = Convert.ToSingle(values[45], CultureInfo.InvariantCulture);
+			cars[i-1].maxRotLR = Convert.ToSingle(values[46], CultureInfo.InvariantCulture);
+			cars[i-1].maxCarRot = Convert.ToSingle(values[47], CultureInfo.InvariantCulture);
+			cars[i-1].maxRotFB = Convert.ToSingle(values[48], CultureInfo.InvariantCulture);
 			cars[i-1].premiumCar = Convert.ToInt32(values[49]);
-			cars[i-1].nitroTime = Convert.ToSingle(values[50]);
-			cars[i-1].timeTo100 = Convert.ToSingle(values[51]);
+			cars[i-1].nitroTime = Convert.ToSingle(values[50], CultureInfo.InvariantCulture);
+			cars[i-1].timeTo100 = Convert.ToSingle(values[51], CultureInfo.InvariantCulture);
 			// Twelve decal prices fill columns 52 to 63.
 			for (int j3 = 0; j3 < cars[i-1].decalPrice.Length; j3++)
 			{
@@ -251,13 +252,13 @@ public class CarsData : MonoBehaviour
 		if (File.Exists(filePath))
 		{
 			string fileContent = File.ReadAllText(filePath);
-			lines = fileContent.Split('\n');
+			lines = fileContent.TrimEnd('\r', '\n').Split('\n');
 		}
 		else
 		{
 			filePath = "text/CAR_SKILLS";
 			TextAsset t = Resources.Load(filePath) as TextAsset;
-			lines = t.text.Split('\n');
+			lines = t.text.TrimEnd('\r', '\n').Split('\n');
 		}
 		// Skill rows match cars by position, so row order must follow CARS.txt.
 		for (int i = 1; i < lines.Length; i++)
@@ -270,7 +271,7 @@ public class CarsData : MonoBehaviour
 				CheckSkillType(i-1, skillTypes[j2], skillTypes[j2+1]);
 			}
 			cars[i-1].specialType = skillTypes[skillTypes.Length-2];
-			cars[i-1].specialValue = Convert.ToSingle(skillTypes[skillTypes.Length-1]);
+			cars[i-1].specialValue = Convert.ToSingle(skillTypes[skillTypes.Length-1], CultureInfo.InvariantCulture);
 			cars[i-1].specialUnlocked = false;
 		}
 		// Summary stats are the top gear's max speed, the brake max speed and the turn speed,
@@ -286,13 +287,13 @@ public class CarsData : MonoBehaviour
 		if (File.Exists(filePath))
 		{
 			string fileContent = File.ReadAllText(filePath);
-			lines = fileContent.Split('\n');
+			lines = fileContent.TrimEnd('\r', '\n').Split('\n');
 		}
 		else
 		{
 			filePath = "text/CARS_UPGRADES";
 			TextAsset t = Resources.Load(filePath) as TextAsset;
-			lines = t.text.Split('\n');
+			lines = t.text.TrimEnd('\r', '\n').Split('\n');
 		}
 		int cNum = 0;
 		for (int i = 1; i < lines.Length; i++)
@@ -319,11 +320,11 @@ public class CarsData : MonoBehaviour
 			for (int j1 = 0; j1 < cars[cNum].upgradeCounts; j1++)
 			{
 				string[] values = lines[i].Split('\t');
-				cars[cNum].upgradeSpeedAdd[j1] = Convert.ToSingle(values[3]);
+				cars[cNum].upgradeSpeedAdd[j1] = Convert.ToSingle(values[3], CultureInfo.InvariantCulture);
 				cars[cNum].upgradeSpeedPrice[j1] = Convert.ToInt32(values[4]);
-				cars[cNum].upgradeNitroAdd[j1] = Convert.ToSingle(values[5]);
+				cars[cNum].upgradeNitroAdd[j1] = Convert.ToSingle(values[5], CultureInfo.InvariantCulture);
 				cars[cNum].upgradeNitroPrice[j1] = Convert.ToInt32(values[6]);
-				cars[cNum].upgradeTankAdd[j1] = Convert.ToSingle(values[7]);
+				cars[cNum].upgradeTankAdd[j1] = Convert.ToSingle(values[7], CultureInfo.InvariantCulture);
 				cars[cNum].upgradeTankPrice[j1] = Convert.ToInt32(values[8]);
 				i++;
 			}
@@ -353,28 +354,28 @@ public class CarsData : MonoBehaviour
 		switch (skillName)
 		{
 		case "Reduced_Slow_Down":
-			cars[carNum].oilBraking = Convert.ToSingle(skillValue);
+			cars[carNum].oilBraking = Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Cash_Multiplier":
-			cars[carNum].cashModifier = Convert.ToSingle(skillValue);
+			cars[carNum].cashModifier = Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Points_Multiplier":
-			cars[carNum].pointsModifier = Convert.ToSingle(skillValue);
+			cars[carNum].pointsModifier = Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "More_Coins":
-			cars[carNum].moreCoins = Convert.ToSingle(skillValue);
+			cars[carNum].moreCoins = Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "More_Stars":
-			cars[carNum].moreStars = Convert.ToSingle(skillValue);
+			cars[carNum].moreStars = Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Head_Start":
-			cars[carNum].headStart = Convert.ToSingle(skillValue);
+			cars[carNum].headStart = Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Easy_Near_Miss":
-			cars[carNum].easyNearMiss = Convert.ToSingle(skillValue);
+			cars[carNum].easyNearMiss = Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Easy_Combo":
-			cars[carNum].easyCombo = Convert.ToSingle(skillValue);
+			cars[carNum].easyCombo = Convert.ToSingle(skillValue, CultureInfo.InvariantCulture);
 			break;
 		case "Extra_Life":
 			cars[carNum].bonusLife = Convert.ToInt32(skillValue);
