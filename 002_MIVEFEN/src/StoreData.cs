@@ -29,17 +29,17 @@ public class StoreData : MonoBehaviour
 			if (flag2)
 			{
 				string text2 = File.ReadAllText(text);
-				array = text2.Split(new char[] { '\n' });
+				array = text2.TrimEnd(new char[] { '\r', '\n' }).Split(new char[] { '\n' });
 			}
 			else
 			{
 				text = "text/STORE";
 				TextAsset textAsset = Resources.Load(text) as TextAsset;
-				array = textAsset.text.Split(new char[] { '\n' });
+				array = textAsset.text.TrimEnd(new char[] { '\r', '\n' }).Split(new char[] { '\n' });
 			}
 			// The first two lines are skipped as headings, so a table with fewer than two lines
-			// makes this length negative and throws; a trailing newline adds an empty last row,
-			// which then fails when its columns are read.
+			// makes this length negative and throws; trailing line breaks are trimmed before
+			// splitting, so they add no empty last row.
 			this.storePurchase = new StoreData.Purchase[array.Length - 2];
 			for (int i = 2; i < array.Length; i++)
 			{
