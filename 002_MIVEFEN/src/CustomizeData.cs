@@ -36,7 +36,7 @@ public class CustomizeData : MonoBehaviour
 		string filePath = "text/customize";
 		
 		TextAsset t = Resources.Load(filePath) as TextAsset;
-		string[] lines = t.text.Split('\n');
+		string[] lines = t.text.TrimEnd('\r', '\n').Split('\n');
 		
 		// Row i fills slot i-1, header skipped; each row needs at least three columns.
 		for (int i = 1; i < lines.Length; i++)
