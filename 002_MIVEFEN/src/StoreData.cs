@@ -17,93 +17,87 @@ public class StoreData : MonoBehaviour
 	private void LoadData()
 	{
 		// The initialized flag makes loading run once per instance, even if Start is called again.
-		bool flag = this.initialized;
-		if (!flag)
+		if (!this.initialized)
 		{
 			this.initialized = true;
 			// A copy saved in persistent data takes priority over the table bundled under
 			// Resources.
-			string text = Application.persistentDataPath + "/STORE.txt";
-			string[] array;
-			bool flag2 = File.Exists(text);
-			if (flag2)
+			string filePath = Application.persistentDataPath + "/STORE.txt";
+			string[] lines;
+			if (File.Exists(filePath))
 			{
-				string text2 = File.ReadAllText(text);
-				array = text2.TrimEnd(new char[] { '\r', '\n' }).Split(new char[] { '\n' });
+				string fileContent = File.ReadAllText(filePath);
+				lines = fileContent.TrimEnd(new char[] { '\r', '\n' }).Split(new char[] { '\n' });
 			}
 			else
 			{
-				text = "text/STORE";
-				TextAsset textAsset = Resources.Load(text) as TextAsset;
-				array = textAsset.text.TrimEnd(new char[] { '\r', '\n' }).Split(new char[] { '\n' });
+				filePath = "text/STORE";
+				TextAsset textAsset = Resources.Load(filePath) as TextAsset;
+				lines = textAsset.text.TrimEnd(new char[] { '\r', '\n' }).Split(new char[] { '\n' });
 			}
 			// The first two lines are skipped as headings, so a table with fewer than two lines
 			// makes this length negative and throws; trailing line breaks are trimmed before
 			// splitting, so they add no empty last row.
-			this.storePurchase = new StoreData.Purchase[array.Length - 2];
-			for (int i = 2; i < array.Length; i++)
+			this.storePurchase = new StoreData.Purchase[lines.Length - 2];
+			for (int i = 2; i < lines.Length; i++)
 			{
-				string[] array2 = array[i].Split(new char[] { '\t' });
-				int num = 0;
+				string[] values = lines[i].Split(new char[] { '\t' });
+				int column = 0;
 				this.storePurchase[i - 2] = new StoreData.Purchase();
-				num++;
-				this.storePurchase[i - 2].box_id = Convert.ToInt32(array2[num]);
-				num++;
-				this.storePurchase[i - 2].shop = this.GetShop(array2[num]);
-				// Skips three columns this parser never reads: hard_cost sits in the sixth column
-				// (index 5), after box_id at index 1 and shop at index 2.
-				num += 4;
+				column++;
+				this.storePurchase[i - 2].box_id = Convert.ToInt32(values[column]);
+				column++;
+				this.storePurchase[i - 2].shop = this.GetShop(values[column]);
+				// Skips three columns this parser never reads: hard_cost sits in the seventh column
+				// (index 6), after box_id at index 1 and shop at index 2.
+				column += 4;
 				// An empty cost counts as zero, unlike the "NULL" convention used by later
 				// columns.
-				bool flag3 = array2[num] != string.Empty;
-				if (flag3)
+				if (values[column] != string.Empty)
 				{
-					this.storePurchase[i - 2].hard_cost = Convert.ToInt32(array2[num]);
+					this.storePurchase[i - 2].hard_cost = Convert.ToInt32(values[column]);
 				}
 				else
 				{
 					this.storePurchase[i - 2].hard_cost = 0;
 				}
-				num++;
-				this.storePurchase[i - 2].header1 = array2[num];
-				num++;
+				column++;
+				this.storePurchase[i - 2].header1 = values[column];
+				column++;
 				// The literal text "NULL" in the table marks an absent second heading or currency
 				// amount; an empty cell here is not treated the same way and would throw in
 				// Convert.ToInt32.
-				bool flag4 = array2[num] != "NULL";
-				if (flag4)
+				if (values[column] != "NULL")
 				{
-					this.storePurchase[i - 2].header2 = array2[num];
+					this.storePurchase[i - 2].header2 = values[column];
 				}
 				else
 				{
 					this.storePurchase[i - 2].header2 = string.Empty;
 				}
-				num++;
-				bool flag5 = array2[num] != "NULL";
-				if (flag5)
+				column++;
+				if (values[column] != "NULL")
 				{
-					this.storePurchase[i - 2].currency_amount = Convert.ToInt32(array2[num]);
+					this.storePurchase[i - 2].currency_amount = Convert.ToInt32(values[column]);
 				}
 				else
 				{
 					this.storePurchase[i - 2].currency_amount = 0;
 				}
-				num++;
-				this.storePurchase[i - 2].label = this.GetLabel(array2[num]);
-				num++;
-				this.storePurchase[i - 2].graphics_id = this.GetGraphic(Convert.ToString(array2[num]));
-				num++;
+				column++;
+				this.storePurchase[i - 2].label = this.GetLabel(values[column]);
+				column++;
+				this.storePurchase[i - 2].graphics_id = this.GetGraphic(values[column]);
+				column++;
 				// The last column still carries the '\r' of a CRLF line ending, since only '\n' is
 				// split on; a bare "\r" means the column was empty, so the id becomes 0.
-				bool flag6 = array2[num] == "\r";
-				if (flag6)
+				if (values[column] == "\r")
 				{
 					this.storePurchase[i - 2].swrve_id = 0;
 				}
 				else
 				{
-					this.storePurchase[i - 2].swrve_id = Convert.ToInt32(array2[num]);
+					this.storePurchase[i - 2].swrve_id = Convert.ToInt32(values[column]);
 				}
 			}
 		}
@@ -116,11 +110,9 @@ public class StoreData : MonoBehaviour
 	{
 		StoreData.ShopType result = StoreData.ShopType.SOFT;
 		while (true) {
-			bool flag = string.IsNullOrEmpty(shopStr) || !(shopStr == "HARD");
-			if (flag)
+			if (string.IsNullOrEmpty(shopStr) || !(shopStr == "HARD"))
 			{
-				bool flag2 = string.IsNullOrEmpty(shopStr) || !(shopStr == "SOFT");
-				if (flag2)
+				if (string.IsNullOrEmpty(shopStr) || !(shopStr == "SOFT"))
 				{
 					break;
 				}
@@ -142,17 +134,13 @@ public class StoreData : MonoBehaviour
 	{
 		StoreData.LabelType result = StoreData.LabelType.NULL;
 		while (true) {
-			bool flag = string.IsNullOrEmpty(labelStr) || !(labelStr == "MOST_POPULAR");
-			if (flag)
+			if (string.IsNullOrEmpty(labelStr) || !(labelStr == "MOST_POPULAR"))
 			{
-				bool flag2 = string.IsNullOrEmpty(labelStr) || !(labelStr == "BEST_OFFER");
-				if (flag2)
+				if (string.IsNullOrEmpty(labelStr) || !(labelStr == "BEST_OFFER"))
 				{
-					bool flag3 = string.IsNullOrEmpty(labelStr) || !(labelStr == "X2");
-					if (flag3)
+					if (string.IsNullOrEmpty(labelStr) || !(labelStr == "X2"))
 					{
-						bool flag4 = string.IsNullOrEmpty(labelStr) || !(labelStr == "NULL");
-						if (flag4)
+						if (string.IsNullOrEmpty(labelStr) || !(labelStr == "NULL"))
 						{
 							break;
 						}
@@ -185,41 +173,29 @@ public class StoreData : MonoBehaviour
 	{
 		StoreData.GraphicsType result = StoreData.GraphicsType.MONEY_1;
 		while (true) {
-			bool flag = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_1");
-			if (flag)
+			if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_1"))
 			{
-				bool flag2 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_2");
-				if (flag2)
+				if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_2"))
 				{
-					bool flag3 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_3");
-					if (flag3)
+					if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_3"))
 					{
-						bool flag4 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_4");
-						if (flag4)
+						if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_4"))
 						{
-							bool flag5 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_5");
-							if (flag5)
+							if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_5"))
 							{
-								bool flag6 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_6");
-								if (flag6)
+								if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "PREMIUM_6"))
 								{
-									bool flag7 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_1");
-									if (flag7)
+									if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_1"))
 									{
-										bool flag8 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_2");
-										if (flag8)
+										if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_2"))
 										{
-											bool flag9 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_3");
-											if (flag9)
+											if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_3"))
 											{
-												bool flag10 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_4");
-												if (flag10)
+												if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_4"))
 												{
-													bool flag11 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_5");
-													if (flag11)
+													if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_5"))
 													{
-														bool flag12 = string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_6");
-														if (flag12)
+														if (string.IsNullOrEmpty(graphicStr) || !(graphicStr == "MONEY_6"))
 														{
 															break;
 														}
