@@ -49,52 +49,51 @@ public class TracksData : MonoBehaviour
 		{
 			return;
 		}
-		string text = Application.persistentDataPath + "/STAGES.txt";
-		string[] array;
+		string filePath = Application.persistentDataPath + "/STAGES.txt";
+		string[] lines;
 		// A table saved in persistent data wins over the bundled Resources copy, so an edited file
 		// there overrides the shipped stages.
-		if (File.Exists(text))
+		if (File.Exists(filePath))
 		{
-			string path = Application.persistentDataPath + "/STAGES.txt";
-			string text2 = File.ReadAllText(path);
+			string fileContent = File.ReadAllText(filePath);
 			// Splitting on '\n' alone leaves a trailing '\r' on the last field of each line when
 			// the file has Windows line endings; that field is read by Convert.ToBoolean.
-			array = text2.TrimEnd(new char[] { '\r', '\n' }).Split(new char[]
+			lines = fileContent.TrimEnd(new char[] { '\r', '\n' }).Split(new char[]
 			{
 				'\n'
 			});
 		}
 		else
 		{
-			text = "text/STAGES";
-			TextAsset textAsset = (TextAsset)(Resources.Load(text) as TextAsset);
-			array = textAsset.text.TrimEnd(new char[] { '\r', '\n' }).Split(new char[]
+			filePath = "text/STAGES";
+			TextAsset textAsset = Resources.Load(filePath) as TextAsset;
+			lines = textAsset.text.TrimEnd(new char[] { '\r', '\n' }).Split(new char[]
 			{
 				'\n'
 			});
 		}
 		// Row 0 is a header and is skipped, so stage i-1 comes from line i. Trailing line breaks
 		// are trimmed before splitting, so no empty last line is parsed.
-		this.stage = new TracksData.StageData[array.Length - 1];
-		for (int i = 1; i < array.Length; i++)
+		this.stage = new TracksData.StageData[lines.Length - 1];
+		for (int i = 1; i < lines.Length; i++)
 		{
-			int num = 0;
+			int column = 0;
 			this.stage[i - 1] = new TracksData.StageData();
-			string[] array2 = array[i].Split(new char[]
+			string[] values = lines[i].Split(new char[]
 			{
 				'\t'
 			});
 			// Column 0 is never read. Goals come in (requirement, value) pairs at columns 3..8, so
 			// requirement j is at 3+2j and its value at 4+2j.
-			this.stage[i - 1].multiplier = Convert.ToSingle(array2[1], CultureInfo.InvariantCulture);
-			this.stage[i - 1].mode = this.GetMode(array2[2]);
+			this.stage[i - 1].multiplier = Convert.ToSingle(values[1], CultureInfo.InvariantCulture);
+			this.stage[i - 1].mode = this.GetMode(values[2]);
 			for (int j = 0; j < 3; j++)
 			{
-				this.stage[i - 1].scoreToBeatReq[j] = this.GetScoreReq(array2[3 + 2 * j]);
+				this.stage[i - 1].scoreToBeatReq[j] = this.GetScoreReq(values[3 + 2 * j]);
 			}
 			for (int k = 0; k < 3; k++)
 			{
-				this.stage[i - 1].scoreToBeat[k] = Convert.ToInt32(array2[4 + 2 * k]);
+				this.stage[i - 1].scoreToBeat[k] = Convert.ToInt32(values[4 + 2 * k]);
 				// Values are stored flat, three per stage; stage 2's goals fill scoreReq[6..8].
 				// Prefs are saved once per goal, three times per row.
 				PrefsManager.prefsContainer.scoreReq[3 * (i - 1) + k] = this.stage[i - 1].scoreToBeat[k];
@@ -119,167 +118,167 @@ public class TracksData : MonoBehaviour
 			}
 			// Column 10 is skipped by the double increment; every field after it depends on this
 			// exact column order.
-			num = 9;
-			this.stage[i - 1].mapNr = Convert.ToInt32(array2[num]);
-			num++;
-			num++;
-			this.stage[i - 1].roadWorksChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].oilChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].trafficCarLimit = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].trafficCarLimitMax = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].timeToNewCar = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].rayDistance = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
-			num++;
-			this.stage[i - 1].spawnType = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].startChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].timeToChange = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].minChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].maxChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].timeChange = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].changeChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin2Chance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin2FrontChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin2BackDif = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin2FrontDif = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin2Limit = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin2DoubleChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin3Chance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin3Limit = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin4Chance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin4FarTrackChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coin4Distance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].radarChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].radarLimit = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].farRadarSpeed = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].farRadarSpeed2 = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeStartSpeed = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeEscapeSpeed = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
-			num++;
-			this.stage[i - 1].policeEscapeOn = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
-			num++;
-			this.stage[i - 1].policeCatchOn = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
-			num++;
-			this.stage[i - 1].policeMaxTime = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].escapeModifier = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].time = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].tier = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].minStarsInGroup = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].maxStarsInGroup = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].timeToCar = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
-			num++;
-			this.stage[i - 1].minAddCarSpawnDistance = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
-			num++;
-			this.stage[i - 1].maxAddCarSpawnDistance = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
-			num++;
-			this.stage[i - 1].trafficCarsSpeedModMin = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
-			num++;
-			this.stage[i - 1].trafficCarsSpeedModMax = Convert.ToSingle(array2[num], CultureInfo.InvariantCulture);
-			num++;
-			this.stage[i - 1].roadWorkSideMin = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].roadWorkSideMax = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].oldRoadWorksChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].oneLaneBlockLongChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].oneLaneBlockLongMidChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].oneLaneBlockShortChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].twoLanesChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].twoLanesSChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].twoLanesShortChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].roadWorkSideChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeChaseSpikesChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeRoadWorksChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeTrapChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeTrapLongChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeTrapSameLaneChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeCarOnPlayersTrackChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeRoadWorkSideMin = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeRoadWorkSideMax = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeOldRoadWorkChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeOneLaneBlockLongChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeOneLaneBlockLongMidChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeOneLaneBlockShortChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeTwoLanesChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeTwoLanesSChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeTwoLanesShortChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeOilChance = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].policeTrafficLimit = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].suggestedCar = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].coinMagnetPrice = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].turboPrice = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].fasterNitroRefillPrice = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].cashMultiplierPrice = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].randomBoostPrice = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].continuePrice = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].continuePriceAdd = Convert.ToInt32(array2[num]);
-			num++;
-			this.stage[i - 1].videoContinue = Convert.ToBoolean(array2[num]);
+			column = 9;
+			this.stage[i - 1].mapNr = Convert.ToInt32(values[column]);
+			column++;
+			column++;
+			this.stage[i - 1].roadWorksChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].oilChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].trafficCarLimit = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].trafficCarLimitMax = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].timeToNewCar = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].rayDistance = Convert.ToSingle(values[column], CultureInfo.InvariantCulture);
+			column++;
+			this.stage[i - 1].spawnType = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].startChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].timeToChange = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].minChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].maxChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].timeChange = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].changeChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin2Chance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin2FrontChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin2BackDif = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin2FrontDif = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin2Limit = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin2DoubleChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin3Chance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin3Limit = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin4Chance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin4FarTrackChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coin4Distance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].radarChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].radarLimit = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].farRadarSpeed = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].farRadarSpeed2 = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeStartSpeed = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeEscapeSpeed = Convert.ToSingle(values[column], CultureInfo.InvariantCulture);
+			column++;
+			this.stage[i - 1].policeEscapeOn = Convert.ToSingle(values[column], CultureInfo.InvariantCulture);
+			column++;
+			this.stage[i - 1].policeCatchOn = Convert.ToSingle(values[column], CultureInfo.InvariantCulture);
+			column++;
+			this.stage[i - 1].policeMaxTime = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].escapeModifier = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].time = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].tier = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].minStarsInGroup = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].maxStarsInGroup = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].timeToCar = Convert.ToSingle(values[column], CultureInfo.InvariantCulture);
+			column++;
+			this.stage[i - 1].minAddCarSpawnDistance = Convert.ToSingle(values[column], CultureInfo.InvariantCulture);
+			column++;
+			this.stage[i - 1].maxAddCarSpawnDistance = Convert.ToSingle(values[column], CultureInfo.InvariantCulture);
+			column++;
+			this.stage[i - 1].trafficCarsSpeedModMin = Convert.ToSingle(values[column], CultureInfo.InvariantCulture);
+			column++;
+			this.stage[i - 1].trafficCarsSpeedModMax = Convert.ToSingle(values[column], CultureInfo.InvariantCulture);
+			column++;
+			this.stage[i - 1].roadWorkSideMin = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].roadWorkSideMax = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].oldRoadWorksChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].oneLaneBlockLongChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].oneLaneBlockLongMidChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].oneLaneBlockShortChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].twoLanesChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].twoLanesSChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].twoLanesShortChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].roadWorkSideChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeChaseSpikesChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeRoadWorksChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeTrapChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeTrapLongChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeTrapSameLaneChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeCarOnPlayersTrackChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeRoadWorkSideMin = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeRoadWorkSideMax = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeOldRoadWorkChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeOneLaneBlockLongChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeOneLaneBlockLongMidChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeOneLaneBlockShortChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeTwoLanesChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeTwoLanesSChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeTwoLanesShortChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeOilChance = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].policeTrafficLimit = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].suggestedCar = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].coinMagnetPrice = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].turboPrice = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].fasterNitroRefillPrice = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].cashMultiplierPrice = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].randomBoostPrice = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].continuePrice = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].continuePriceAdd = Convert.ToInt32(values[column]);
+			column++;
+			this.stage[i - 1].videoContinue = Convert.ToBoolean(values[column]);
 			// With 1-based row i, stages 5, 10, 20, 25, 35... are boss races; multiples of 15 are
 			// excluded. Example: i=16 gives stage 15, which is not a boss race.
 			if (i > 1 && (i - 1) % 5 == 0 && (i - 1) % 15 != 0)
@@ -356,16 +355,14 @@ public class TracksData : MonoBehaviour
 	/// </summary>
 	public Global.PlayModeType GetMode(string mode)
 	{
-		string a = mode;
 		Global.PlayModeType result;
-		if (a != null)
+		if (mode != null)
 		{
 			Dictionary<string, int> dictionary = new Dictionary<string, int>(2);
 			dictionary.Add("oneWay", 0);
 			dictionary.Add("twoWay", 1);
-			Dictionary<string, int> dictionary2 = dictionary;
 			int num;
-			if (dictionary2.TryGetValue(a, out num))
+			if (dictionary.TryGetValue(mode, out num))
 			{
 				if (num == 0)
 				{
@@ -389,9 +386,8 @@ public class TracksData : MonoBehaviour
 	/// </summary>
 	public TracksData.scoreReq GetScoreReq(string req)
 	{
-		string a = req;
 		TracksData.scoreReq result;
-		if (a != null)
+		if (req != null)
 		{
 			Dictionary<string, int> dictionary = new Dictionary<string, int>(7);
 			dictionary.Add("distance", 0);
@@ -401,9 +397,8 @@ public class TracksData : MonoBehaviour
 			dictionary.Add("word", 4);
 			dictionary.Add("gears", 5);
 			dictionary.Add("tbulls", 6);
-			Dictionary<string, int> dictionary2 = dictionary;
 			int num;
-			if (dictionary2.TryGetValue(a, out num))
+			if (dictionary.TryGetValue(req, out num))
 			{
 				switch (num)
 				{
