@@ -28,8 +28,7 @@ public class CarInfo
 
 	public void Save(int carNum)
 	{
-		string text = GetText();
-		PrefsManager.prefsContainer.carsInfo[carNum] = text;
+		PrefsManager.prefsContainer.carsInfo[carNum] = GetText();
 		PrefsManager.instance.SavePrefs();
 	}
 
@@ -79,26 +78,26 @@ public class CarInfo
 		string text = PrefsManager.prefsContainer.carsInfo[carNum];
 		if (text != string.Empty && text != null)
 		{
-			string[] array = text.Split('.');
+			string[] parts = text.Split('.');
 			// Failed parses leave the field at 0, but fewer than 8 parts throws.
-			int.TryParse(array[0], out carInfo.color);
-			int.TryParse(array[1], out carInfo.tire);
-			int.TryParse(array[2], out carInfo.decal);
-			int.TryParse(array[3], out carInfo.decalColor);
-			int.TryParse(array[4], out carInfo.speed);
-			int.TryParse(array[5], out carInfo.nitro);
-			int.TryParse(array[6], out carInfo.tankCapacity);
+			int.TryParse(parts[0], out carInfo.color);
+			int.TryParse(parts[1], out carInfo.tire);
+			int.TryParse(parts[2], out carInfo.decal);
+			int.TryParse(parts[3], out carInfo.decalColor);
+			int.TryParse(parts[4], out carInfo.speed);
+			int.TryParse(parts[5], out carInfo.nitro);
+			int.TryParse(parts[6], out carInfo.tankCapacity);
 			int result = 0;
-			int.TryParse(array[7], out result);
+			int.TryParse(parts[7], out result);
 			carInfo.available = result == 1;
-			int num = 8;
+			int colorCount = 8;
 			for (int i = 0; i < carInfo.colors.Length; i++)
 			{
 				// Flags start at index 8; a string shorter than expected leaves the missing flags
 				// false.
-				if (i < num && 8 + i < array.Length)
+				if (i < colorCount && 8 + i < parts.Length)
 				{
-					int.TryParse(array[8 + i], out result);
+					int.TryParse(parts[8 + i], out result);
 					carInfo.colors[i] = result == 1;
 				}
 				else
@@ -106,14 +105,14 @@ public class CarInfo
 					carInfo.colors[i] = false;
 				}
 			}
-			int num2 = 13;
+			int tireCount = 13;
 			for (int j = 0; j < carInfo.tires.Length; j++)
 			{
 				// Tire flags follow the 8 color flags, so tire j sits at index 16 + j; decals
 				// start at 29 and decal colors at 41.
-				if (j < num2 && 8 + num + j < array.Length)
+				if (j < tireCount && 8 + colorCount + j < parts.Length)
 				{
-					int.TryParse(array[8 + num + j], out result);
+					int.TryParse(parts[8 + colorCount + j], out result);
 					carInfo.tires[j] = result == 1;
 				}
 				else
@@ -121,12 +120,12 @@ public class CarInfo
 					carInfo.tires[j] = false;
 				}
 			}
-			int num3 = 12;
+			int decalCount = 12;
 			for (int k = 0; k < carInfo.decals.Length; k++)
 			{
-				if (k < num3 && 8 + num + num2 + k < array.Length)
+				if (k < decalCount && 8 + colorCount + tireCount + k < parts.Length)
 				{
-					int.TryParse(array[8 + num + num2 + k], out result);
+					int.TryParse(parts[8 + colorCount + tireCount + k], out result);
 					carInfo.decals[k] = result == 1;
 				}
 				else
@@ -134,12 +133,12 @@ public class CarInfo
 					carInfo.decals[k] = false;
 				}
 			}
-			int num4 = 8;
+			int decalColorCount = 8;
 			for (int l = 0; l < carInfo.decalColors.Length; l++)
 			{
-				if (l < num4 && 8 + num + num2 + num3 + l < array.Length)
+				if (l < decalColorCount && 8 + colorCount + tireCount + decalCount + l < parts.Length)
 				{
-					int.TryParse(array[8 + num + num2 + num3 + l], out result);
+					int.TryParse(parts[8 + colorCount + tireCount + decalCount + l], out result);
 					carInfo.decalColors[l] = result == 1;
 				}
 				else
@@ -159,7 +158,7 @@ public class CarInfo
 			carInfo.speed = 0;
 			carInfo.nitro = 0;
 			carInfo.tankCapacity = 0;
-			carInfo.available = ((carData.price == 0 && carData.premium == 0) ? true : false);
+			carInfo.available = carData.price == 0 && carData.premium == 0;
 			for (int m = 0; m < carInfo.colors.Length; m++)
 			{
 				carInfo.colors[m] = false;
@@ -168,13 +167,13 @@ public class CarInfo
 			{
 				carInfo.tires[n] = false;
 			}
-			for (int num5 = 0; num5 < carInfo.decals.Length; num5++)
+			for (int o = 0; o < carInfo.decals.Length; o++)
 			{
-				carInfo.decals[num5] = false;
+				carInfo.decals[o] = false;
 			}
-			for (int num6 = 0; num6 < carInfo.decalColors.Length; num6++)
+			for (int p = 0; p < carInfo.decalColors.Length; p++)
 			{
-				carInfo.decalColors[num6] = false;
+				carInfo.decalColors[p] = false;
 			}
 		}
 		// Equal upgrade levels in speed, nitro and tank unlock the special once; specialUnlocked
