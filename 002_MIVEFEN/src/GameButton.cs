@@ -20,9 +20,7 @@ public class GameButton : Multitouchable, INavigatable {
 
 	public bool selectable = true;
 
-	public int pauseNum=1;
-
-	private static int sharedPauseNum=1;
+	public static int pauseNum=1;
 	
 
 	public override void OnTouchUp() {
@@ -33,22 +31,20 @@ public class GameButton : Multitouchable, INavigatable {
 		Debug.Log("++Gamename=="+this.name);
 		Debug.Log("++Gameparentname=="+this.transform.parent.name);
 			
-		// Opening the in-game pause icon sets the shared sharedPauseNum to 0; only then does the
-		// down_belt button stop the ad-video pause timer, so it is never stopped without a prior pause.
+		// Opening the in-game pause icon sets the shared pauseNum to 0; only then does the down_belt
+		// button stop the ad-video pause timer, so it is never stopped without a prior pause.
 		if(this.name =="icon_pause" && this.transform.parent.name =="GameInterface")
 		{
 			pauseNum=0;
-			sharedPauseNum=0;
 			Adunion4Unity.Instance.CloseBanner();
 
 			AdVedioCallBack.Instance.startPauseTimer();
 
 		}
-		 if(sharedPauseNum==0 && this.name =="button" && this.transform.parent.name =="down_belt")
+		 if(pauseNum==0 && this.name =="button" && this.transform.parent.name =="down_belt")
 		{
 
 			pauseNum=1;
-			sharedPauseNum=1;
             Adunion4Unity.Instance.CloseBanner();
 			
 			AdVedioCallBack.Instance.stopPauseTimer();
