@@ -159,8 +159,11 @@ public class MenuController2 : MonoBehaviour {
 			PlayerPrefs.SetInt("screenInchCheck",1);
 		}
 
-		// The start balances are credited only on the very first launch, while start is still 0.
-		if(PrefsManager.prefsContainer.start == 0){
+		// The start balances are credited only on the very first launch, while start is still 0. The
+		// startBalances key keeps a relaunch from the first screen, where start is still 0, from
+		// crediting them again.
+		if(PlayerPrefs.GetInt("startBalances", PrefsManager.prefsContainer.start) == 0){
+			PlayerPrefs.SetInt("startBalances", 1);
 			ShopManager.instance.CreditBalance(GameParameters.instance.softStartAmount);
 			ShopManager.instance.CreditPremiumBalance(GameParameters.instance.hardStartAmount);
 		}

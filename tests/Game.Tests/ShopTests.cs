@@ -51,6 +51,9 @@ public class ShopTests
 		Assert.Equal(20, Gold);
 		Assert.Equal("2 000 / 20", Belt);                           // the belt shows the credit
 		Assert.True(Active("FirstScreen.pane.activeSelf"));
+		SecondLaunch(w);                                            // quit before choosing: no second credit
+		Assert.True(Active("FirstScreen.pane.activeSelf"));
+		Assert.Equal(2000, Cash);
 		World.Step("call FirstScreen.SelectBtn");                 // nothing picked yet: stays
 		Assert.True(Active("FirstScreen.pane.activeSelf"));
 		World.Step("call FirstScreen.SelectAvatar3", "call FirstScreen.SelectBtn");
