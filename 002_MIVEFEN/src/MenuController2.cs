@@ -294,10 +294,16 @@ public class MenuController2 : MonoBehaviour {
 	}
 	public void BackToMainMap(){
 		Debug.Log("++MenuController2_BackToMainMap");
-		// Repeats Back until the main map is current. This only ends if every Back call eventually
-		// moves currentPane to mainMap.
+		// Repeats Back until the main map is current. A Back with no overlay open that leaves
+		// currentPane as it was means the pane refused to close (the first screen, a daily reward
+		// not yet spun, a rebind), and the walk stops there.
 		while(currentPane != Pane.mainMap){
+			Pane pane = currentPane;
+			bool overlay = IsAnyPopupEnabled() || shop.activeSelf || profile.activeSelf || Rater.instance.raterWindow.activeSelf;
 			Back();
+			if(!overlay && currentPane == pane){
+				break;
+			}
 		}		
 	}
 	
